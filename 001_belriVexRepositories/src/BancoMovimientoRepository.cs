@@ -1,0 +1,191 @@
+using belriVex.Domain;
+using belriVex.Infra.Data;
+using belriVex.Infra.Factory;
+using belriVex.Repositories.Contracts;
+using System;
+using System.Collections.Generic;
+using System.Data.Entity;
+using System.Linq;
+
+namespace belriVex.Repositories
+{
+    public class BancoMovimientoRepository : RepositoryBase<BancoMovimiento>, IBancoMovimientoRepository
+    {
+        #region [Constructor]
+        public BancoMovimientoRepository(ApplicationDbContext applicationContext)
+            : base(applicationContext)
+        {
+        }
+        #endregion
+
+        #region [Queries]
+        public void ActualizarMovientoBanco(BancoMovimiento bancoMovimiento)
+        {
+            using (var transaction = _applicationDbContext.Database.BeginTransaction())
+            {
+                try
+                {
+
+                    // Copies only these four fields; Monto, Estado and the dates stay as stored,
+                    // and the account balances are not recalculated.
+                    _applicationDbContext.BancoMovimiento.Where(x => x.BancoMovimientoId == bancoMovimiento.BancoMovimientoId).ToList().ForEach(
+                       d =>
+                       {
+                           d.CuentaBancoId = bancoMovimiento.CuentaBancoId;
+                           d.Descripcion = bancoMovimiento.Descripcion;
+                           d.TipoMovimientoId = bancoMovimiento.TipoMovimientoId;
+                           d.TipoCambio = bancoMovimiento.TipoCambio;
+
+                       }
+                   );
+
+                    _applicationDbContext.SaveChanges();
+                    transaction.Commit();
+                }
+                catch (Exception ex)
+                {
+                    transaction.Rollback();
+                    throw ex;
+                }
+            }
+        }
+
+        public void CrearMovimientoBanco(BancoMovimiento bancoMovimiento)
+        {
+            using (var transaction = _applicationDbContext.Database.BeginTransaction())
+            {
+                try
+                {
+                    // Saved before the balance update so the movement and the balance change share
+                    // one transaction.
+                    _applicationDbContext.BancoMovimiento.Add(bancoMovimiento);
+                    _applicationDbContext.SaveChanges();
+
+
+                    // First throws when the movement type does not exist, which rolls back the
+                    // insert above.
+                    var tipoMovimiento = _applicationDbContext.TipoMovimiento.Where(c => c.TipoMovimientoId == bancoMovimiento.TipoMovimientoId).First();
+
+                    _applicationDbContext.CuentaBanco.Where(x => x.CuentaBancoId == bancoMovimiento.CuentaBancoId).ToList().ForEach(
+                        c =>
+                        {
+
+                            // An income ("IG") increases the balances. When an account still shows
+                            // SaldoActual 0 but has an opening balance, the opening amount is
+                            // added once as well. Example: SaldoInicial 100, SaldoActual 0, Monto
+                            // 50 gives SaldoActual 150.
+                            if (tipoMovimiento.Codigo.Equals("IG"))
+                            {
+                                if (c.SaldoInicial > 0 && c.SaldoActual.Equals(0))
+                                {
+                                    c.SaldoActual += c.SaldoInicial + bancoMovimiento.Monto;
+                                    c.SaldoDisponible += c.SaldoInicial + bancoMovimiento.Monto;
+                                }
+                                else
+                                {
+                                    // In this branch SaldoInicial also grows with each income,
+                                    // alongside both running balances.
+                                    c.SaldoInicial += bancoMovimiento.Monto;
+                                    c.SaldoActual += bancoMovimiento.Monto;
+                                    c.SaldoDisponible += bancoMovimiento.Monto;
+
+                                }
+                            }
+                            // An outflow ("SL") lowers only SaldoDisponible; SaldoActual does not
+                            // change.
+                            if (tipoMovimiento.Codigo.Equals("SL"))
+                            {
+                                c.SaldoDisponible -= bancoMovimiento.Monto;
+                            }
+
+                        }
+                    );
+
+                    
+
+                    _applicationDbContext.SaveChanges();
+                    transaction.Commit();
+                }
+                catch (Exception ex)
+                {
+                    transaction.Rollback();
+                    throw ex;
+                }
+            }
+        }
+
+        public void DeleteMovimientoBanco(BancoMovimiento bancoMovimiento)
+        {
+            using (var transaction = _applicationDbContext.Database.BeginTransaction())
+            {
+                try
+                {
+                    _applicationDbContext.BancoMovimiento.Where(x => x.BancoMovimientoId == bancoMovimiento.BancoMovimientoId).ToList().ForEach(
+                        d =>
+                        {
+                            // This is a soft delete: the row stays with Estado "I", and no account
+                            // balance is reversed.
+                            d.Estado = "I";
+                        }
+                    );
+
+                    _applicationDbContext.SaveChanges();
+                    transaction.Commit();
+                }
+                catch (Exception ex)
+                {
+                    transaction.Rollback();
+                    throw ex;
+                }
+            }
+        }
+
+        public IEnumerable<BancoMovimiento> ListarBancoMovimiento(Dictionary<string, object> parameters)
+        {
+            System.Linq.Expressions.Expression<Func<BancoMovimiento, bool>> query = PredicateBuilder.True<BancoMovimiento>();
+
+            if (parameters.ContainsKey("cuentaBancoId"))
+            {
+                var cuentaBancoId = Convert.ToInt32(parameters["cuentaBancoId"]);
+                query = PredicateBuilder.And<BancoMovimiento>(query, x => x.CuentaBancoId == cuentaBancoId);
+            }
+
+            if (parameters.ContainsKey("estado"))
+            {
+                var estado = Convert.ToString(parameters["estado"]);
+                query = PredicateBuilder.And<BancoMovimiento>(query, x => x.Estado == estado);
+
+            }
+            if (parameters.ContainsKey("fechaInicio"))
+            {
+                var fechaInicio = Convert.ToDateTime(parameters["fechaInicio"]);
+
+                // TruncateTime drops the time of day on the database side, so a movement at any
+                // hour on fechaInicio is included.
+                query = PredicateBuilder.And<BancoMovimiento>(query, x => DbFunctions.TruncateTime(x.FechaMovimiento) >= fechaInicio);
+
+
+            }
+
+            if (parameters.ContainsKey("fechaFinal"))
+            {
+                var fechaFinal = Convert.ToDateTime(parameters["fechaFinal"]);
+                // Comparing the truncated date makes fechaFinal inclusive for the whole day,
+                // provided the value passed in has no time part.
+                query = PredicateBuilder.And<BancoMovimiento>(query, x => DbFunctions.TruncateTime(x.FechaMovimiento) <= fechaFinal);
+
+
+            }
+
+            return _applicationDbContext.BancoMovimiento.Include(x => x.TipoMovimiento)
+                .Include(x => x.CuentaBanco.Empresa)
+                .Include(a => a.CuentaBanco.Banco)
+                .Include(x => x.Moneda)
+                .Where(query).OrderByDescending(c => c.BancoMovimientoId).ToList();
+        }
+
+        #endregion
+
+        
+    }
+}

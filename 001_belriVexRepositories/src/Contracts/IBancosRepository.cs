@@ -1,0 +1,9 @@
+namespace belriVex.Repositories.Contracts
+{
+    /// <summary>
+    /// Empty contract for banks.
+    /// </summary>
+    public class IBancosRepository
+    {
+    }
+}

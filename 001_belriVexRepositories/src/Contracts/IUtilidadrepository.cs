@@ -1,0 +1,9 @@
+namespace belriVex.Repositories.Contracts
+{
+    /// <summary>
+    /// Empty, internal contract for utilities.
+    /// </summary>
+    class IUtilidadrepository
+    {
+    }
+}

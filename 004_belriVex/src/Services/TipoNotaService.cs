@@ -1,0 +1,38 @@
+using AutoMapper;
+using belriVex.Infra.Factory;
+using belriVex.Repositories.Contracts;
+using belriVex.Services.Contratos;
+using belriVex.Transport;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace belriVex.Services
+{
+    /// <summary>
+    /// Read-only service listing note types filtered by the given parameters.
+    /// </summary>
+    public class TipoNotaService : IEntityServiceBase<TipoNotaDTO>, ITipoNotaService
+    {
+        private ITipoNotaRepository tipoNotaRepository;
+        public TipoNotaService(ITipoNotaRepository tipoNotaRepository)
+        {
+            this.tipoNotaRepository = tipoNotaRepository;
+        }
+
+        public IEnumerable<TipoNotaDTO> ListarTipoNota(Dictionary<string, object> parameters)
+        {
+            try
+            {
+                var lista = tipoNotaRepository.ListarTipoNota(parameters);
+                // Mapped list is materialized before returning, so callers receive a concrete
+                // list.
+                return Mapper.Map<IEnumerable<Domain.TipoNota>, IEnumerable<TipoNotaDTO>>(lista).ToList();
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+        }
+    }
+}
