@@ -1,6 +1,5 @@
 using belriVex.Common;
 using belriVex.Domain;
-using belriVex.Domain.SortingPage;
 using belriVex.Domain.StoreProcedure;
 using belriVex.Infra.Data;
 using belriVex.Infra.Factory;

@@ -150,5 +150,11 @@ namespace belriVex.Repositories
             }
 
         }
+
+        public BienImagen CreateBienImagen(BienImagen bienImagen)
+        {
+            CreateBienImagen(new List<BienImagen> { bienImagen });
+            return bienImagen;
+        }
     }
 }

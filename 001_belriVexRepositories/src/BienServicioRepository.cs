@@ -11,7 +11,6 @@ using System.Threading.Tasks;
 using System.Data;
 using System.Linq;
 using belriVex.Common;
-using belriVex.Common.Helper;
 using System.Data.Entity.SqlServer;
 using System.Data.Entity.Core.Objects;
 using Z.EntityFramework.Plus;

@@ -2,6 +2,7 @@ using belriVex.Domain;
 using belriVex.Infra.Data;
 using belriVex.Infra.Factory;
 using belriVex.Repositories.Contracts;
+using System.Collections.Generic;
 
 namespace belriVex.Repositories
 {
@@ -13,6 +14,11 @@ namespace belriVex.Repositories
         public EstadoCuentaRepository(ApplicationDbContext applicationContext) : base(applicationContext)
         {
 
+        }
+
+        public IEnumerable<EstadoCuenta> ListarEstadoCuenta(Dictionary<string, object> parameters)
+        {
+            return SearchFor(parameters, 0, null);
         }
     }
 }

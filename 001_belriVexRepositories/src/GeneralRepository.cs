@@ -4,8 +4,6 @@ using System;
 using System.Collections.Generic;
 using belriVex.Domain;
 using System.Linq;
-using belriVex.Infra.Data.Interfaces;
-using belriVex.Tools;
 using belriVex.Infra.Factory;
 using System.Linq.Expressions;
 using System.Data.Entity;

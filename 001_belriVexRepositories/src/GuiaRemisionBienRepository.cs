@@ -117,5 +117,10 @@ namespace belriVex.Repositories
                 }
             }
         }
+
+        public GuiaRemisionBien GetGuiaRemisionBien(int guiaRemisionId)
+        {
+            return _applicationDbContext.GuiaRemisionBien.FirstOrDefault(x => x.GuiaRemisionId == guiaRemisionId);
+        }
     }
 }

@@ -62,5 +62,15 @@ namespace belriVex.Repositories
             // Always returns null, whatever the id.
             return null;
         }
+
+        public IEnumerable<Modulo> ListarModulo(string query)
+        {
+            return _DbSet.Where(x => x.Nombre.Contains(query)).ToList();
+        }
+
+        public IEnumerable<Modulo> ListarModulo(string query, string nombre)
+        {
+            return _DbSet.Where(x => x.Imagen.Contains(query) && x.Nombre.Contains(nombre)).ToList();
+        }
     }
 }

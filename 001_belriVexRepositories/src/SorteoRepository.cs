@@ -163,5 +163,10 @@ namespace belriVex.Repositories
             // Returns the argument, not the reloaded entity.
             return sorteo;
         }
+
+        public Sorteo GetSorteo(Dictionary<string, object> parameters)
+        {
+            return ListarSorteo(parameters).FirstOrDefault();
+        }
     }
 }

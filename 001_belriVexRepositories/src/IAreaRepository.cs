@@ -1,0 +1,11 @@
+using belriVex.Domain;
+using belriVex.Infra.Factory;
+using System;
+using System.Collections.Generic;
+
+namespace belriVex.Repositories
+{
+    public interface IAreaRepository : IRepositoryBase<Area>
+    {
+    }
+}

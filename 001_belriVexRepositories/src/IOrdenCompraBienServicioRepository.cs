@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+using belriVex.Domain;
+using belriVex.Infra.Factory;
+
+namespace belriVex.Repositories
+{
+    public interface IOrdenCompraBienServicioRepository : IRepositoryBase<OrdenCompraBienServicio>
+    {
+        OrdenCompraBienServicio DeleteItem(int id);
+        IEnumerable<OrdenCompraBienServicio> ListarOrdenCompra(Dictionary<string, object> parameters);
+        IEnumerable<OrdenCompraBienServicio> ReporteOrdeCompra(int ordenCompraId);
+        IEnumerable<OrdenCompraBienServicio> ReporteOrdenCompra(int ordenCompraId);
+    }
+}

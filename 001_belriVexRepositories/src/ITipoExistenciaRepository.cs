@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using belriVex.Domain;
+using belriVex.Infra.Factory;
+
+namespace belriVex.Repositories
+{
+    public interface ITipoExistenciaRepository : IRepositoryBase<TipoExistencia>
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+
+namespace belriVex.Domain
+{
+    public class Almacen
+    {
+        public int AlmacenId { get; set; }
+        public string Nombre { get; set; }
+        public virtual Sucursal Sucursal { get; set; }
+        public int SucursalId { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+
+namespace belriVex.Domain
+{
+    public class Asiento
+    {
+        public int AsientoId { get; set; }
+        public virtual ICollection<AsientoItem> AsientoItem { get; set; }
+        public virtual Cliente Cliente { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+
+namespace belriVex.Domain
+{
+    public class AsientoItem
+    {
+        public int AsientoItemId { get; set; }
+        public int AsientoId { get; set; }
+        public virtual PlanContable PlanContable { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace belriVex.Domain
+{
+    public class Banco
+    {
+        public int BancoId { get; set; }
+        public string Nombre { get; set; }
+    }
+}

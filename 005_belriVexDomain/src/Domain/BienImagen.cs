@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+namespace belriVex.Domain
+{
+    public class BienImagen
+    {
+        public int BienImagenId { get; set; }
+        public int BienImageId { get; set; }
+        public int BienServicioId { get; set; }
+        public string Estado { get; set; }
+        public bool Principal { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+
+namespace belriVex.Domain
+{
+    public class ConceptoTraslado
+    {
+        public int ConceptoTrasladoId { get; set; }
+    }
+}

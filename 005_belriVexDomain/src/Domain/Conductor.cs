@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+
+namespace belriVex.Domain
+{
+    public class Conductor
+    {
+        public int ConductorId { get; set; }
+    }
+}

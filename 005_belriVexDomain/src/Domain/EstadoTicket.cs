@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+
+namespace belriVex.Domain
+{
+    public class EstadoTicket
+    {
+        public int EstadoTicketId { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace belriVex.Domain
+{
+    public class Libro
+    {
+        public int LibroId { get; set; }
+        public virtual PlanContable PlanContable { get; set; }
+    }
+}

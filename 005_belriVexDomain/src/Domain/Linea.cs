@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+
+namespace belriVex.Domain
+{
+    public class Linea
+    {
+        public int LineaId { get; set; }
+    }
+}

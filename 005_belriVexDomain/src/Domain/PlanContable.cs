@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+
+namespace belriVex.Domain
+{
+    public class PlanContable
+    {
+        public int PlanContableId { get; set; }
+    }
+}

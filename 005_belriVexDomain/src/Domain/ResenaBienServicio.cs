@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace belriVex.Domain
+{
+    public class ResenaBienServicio
+    {
+        public int ResenaBienServicioId { get; set; }
+        public int BienServicioId { get; set; }
+    }
+}

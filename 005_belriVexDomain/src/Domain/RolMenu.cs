@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+namespace belriVex.Domain
+{
+    public class RolMenu
+    {
+        public int RolMenuId { get; set; }
+        public string Menu { get; set; }
+        public int MenuId { get; set; }
+        public virtual Rol Rol { get; set; }
+        public int RolId { get; set; }
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using System.Collections.Generic;
+
+namespace belriVex.Domain.StoreProcedure
+{
+    public class NotaCreditoStore
+    {
+        public decimal DescuentoGlobal { get; set; }
+        public List<Discrepancia> Discrepancias { get; set; }
+        public Contribuyente Emisor { get; set; }
+        public decimal Exoneradas { get; set; }
+        public string FechaEmision { get; set; }
+        public string FechaVencimiento { get; set; }
+        public string Formato { get; set; }
+        public decimal Gratuitas { get; set; }
+        public decimal Gravadas { get; set; }
+        public string HoraEmision { get; set; }
+        public string IdDocumento { get; set; }
+        public decimal Inafectas { get; set; }
+        public List<DetalleDocumentoStore> Items { get; set; }
+        public string Moneda { get; set; }
+        public string MonedaTexto { get; set; }
+        public decimal MontoDetraccion { get; set; }
+        public decimal MontoPercepcion { get; set; }
+        public Contribuyente Receptor { get; set; }
+        public List<DocumentoRelacionado> Relacionados { get; set; }
+        public string RequestId { get; set; }
+        public string Simbolo { get; set; }
+        public string TipoDocumento { get; set; }
+        public decimal TotalIgv { get; set; }
+        public decimal TotalIsc { get; set; }
+        public decimal TotalOtrosTributos { get; set; }
+        public decimal TotalVenta { get; set; }
+    }
+}

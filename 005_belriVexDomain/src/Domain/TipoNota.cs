@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace belriVex.Domain
+{
+    public class TipoNota
+    {
+        public int TipoNotaId { get; set; }
+        public string Concepto { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace belriVex.Domain
+{
+    public class TipoOperacion
+    {
+        public int TipoOperacionId { get; set; }
+        public string Codigo { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace belriVex.Domain
+{
+    public class TipoPrecio
+    {
+        public int TipoPrecioId { get; set; }
+        public string Codigo { get; set; }
+    }
+}

@@ -1,0 +1,27 @@
+using System;
+using System.Collections.Generic;
+
+namespace belriVex.Domain
+{
+    public class VentaSaldo
+    {
+        public int VentaSaldoId { get; set; }
+        public int ClienteId { get; set; }
+        public string Codigo { get; set; }
+        public string Descripcion { get; set; }
+        public int DireccionId { get; set; }
+        public virtual DocumentoComercial DocumentoComercial { get; set; }
+        public int DocumentoComercialId { get; set; }
+        public DateTime FechaCreacion { get; set; }
+        public DateTime FechaEmision { get; set; }
+        public DateTime FechaVecimiento { get; set; }
+        public string Moneda { get; set; }
+        public string Observacion { get; set; }
+        public virtual Cliente Proveedor { get; set; }
+        public decimal SubTotal { get; set; }
+        public decimal TotalImpuesto { get; set; }
+        public decimal TotalPedido { get; set; }
+        public int? OrdenId { get; set; }
+        public DateTime? FechaEnvio { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+
+namespace belriVex.Domain
+{
+    public class VentaSaldoItem
+    {
+        public int VentaSaldoItemId { get; set; }
+        public string UnidadMedida { get; set; }
+        public int VentaSaldoId { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace belriVex.Transport
+{
+    public class DepartamentoDTO
+    {
+        public int DepartamentoId { get; set; }
+        public string Nombre { get; set; }
+    }
+}

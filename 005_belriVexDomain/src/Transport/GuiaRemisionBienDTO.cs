@@ -1,0 +1,24 @@
+using System;
+using System.Collections.Generic;
+
+namespace belriVex.Transport
+{
+    public class GuiaRemisionBienDTO
+    {
+        public BienServicioDTO BienServicioDTO { get; set; }
+        public int BienServicioId { get; set; }
+        public decimal Cantidad { get; set; }
+        public int GuiaRemisionBienId { get; set; }
+        public GuiaRemisionDTO GuiaRemisionDTO { get; set; }
+        public decimal ImporteDescuento { get; set; }
+        public decimal ImporteTotal { get; set; }
+        public int MarcaId { get; set; }
+        public decimal PesoBruto { get; set; }
+        public decimal PesoNeto { get; set; }
+        public decimal PorcentajeDescuento { get; set; }
+        public UnidadMedidaDTO UnidadMedidaDTO { get; set; }
+        public int UnidadMedidaId { get; set; }
+        public decimal ValorDescuento { get; set; }
+        public decimal ValorUnitario { get; set; }
+    }
+}

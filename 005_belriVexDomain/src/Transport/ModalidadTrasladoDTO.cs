@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+
+namespace belriVex.Transport
+{
+    public class ModalidadTrasladoDTO
+    {
+        public string Codigo { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+namespace belriVex.Transport
+{
+    public class ModuloDTO
+    {
+        public string Imagen { get; set; }
+        public int ModuloId { get; set; }
+        public string Nombre { get; set; }
+        public string Orden { get; set; }
+        public string menuDTOs { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+
+namespace belriVex.Transport
+{
+    public class MovimientoAlmacenBienDTO
+    {
+        public int Control { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+
+namespace belriVex.Transport
+{
+    public class ReporteScoreDto
+    {
+        public int BienServicioId { get; set; }
+        public decimal Cantidad { get; set; }
+        public int ClienteId { get; set; }
+        public string Codigo { get; set; }
+        public string Denominacion { get; set; }
+        public string Descripcion { get; set; }
+        public string NumeroDocumento { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+
+namespace belriVex.Transport
+{
+    public class SucursalDTO
+    {
+        public string Nombre { get; set; }
+    }
+}

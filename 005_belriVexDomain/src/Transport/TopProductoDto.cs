@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+
+namespace belriVex.Transport
+{
+    public class TopProductoDto
+    {
+        public string AlmacenDto { get; set; }
+        public int AlmacenId { get; set; }
+        public string BienServicioDto { get; set; }
+        public int BienServicioId { get; set; }
+        public string Estado { get; set; }
+        public int TopProductoId { get; set; }
+    }
+}
