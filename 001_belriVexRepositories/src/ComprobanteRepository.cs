@@ -222,6 +222,16 @@ namespace belriVex.Repositories
             return entidad;
         }
 
+        /// <summary>
+        /// dbo.list_notas returns the note of any order, credit or debit, so a debit note is read
+        /// the same way and copied into its own type.
+        /// </summary>
+        public async Task<NotaDebitoStore> NotaDebito(Dictionary<string, Object> parameters)
+        {
+            NotaCreditoStore nota = await NotaCredito(parameters);
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<NotaDebitoStore>(Newtonsoft.Json.JsonConvert.SerializeObject(nota));
+        }
+
         private NotaCreditoStore LlenarNotaCredito(DbDataReader reader)
         {
             // The note's totals are read from the order columns. Taxes and charges that this code

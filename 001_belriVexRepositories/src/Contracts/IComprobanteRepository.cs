@@ -12,6 +12,7 @@ namespace belriVex.Repositories.Contracts
         Task<ComprobanteStore> FacturaBoleta(Dictionary<string, Object> parameters);
         Task<GuiaRemisionStore> GuiaRemision(Dictionary<string, Object> parameters);
         Task<NotaCreditoStore> NotaCredito(Dictionary<string, Object> parameters);
+        Task<NotaDebitoStore> NotaDebito(Dictionary<string, Object> parameters);
         Task<ResumenDiarioStore> ResumenDiario(Dictionary<string, Object> parameters);
     }
 }

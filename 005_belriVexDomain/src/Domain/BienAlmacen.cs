@@ -21,8 +21,8 @@ namespace belriVex.Domain
         public DateTime FechaModificacion { get; set; }
         public decimal MargenLista { get; set; }
         public virtual Moneda Moneda { get; set; }
-        public int MonedaId { get; set; }
-        public int MonedaVentaId { get; set; }
+        public int? MonedaId { get; set; }
+        public int? MonedaVentaId { get; set; }
         public string Observacion { get; set; }
         public string Pagina { get; set; }
         public string Pasarela { get; set; }

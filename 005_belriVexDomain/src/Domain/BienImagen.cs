@@ -10,5 +10,8 @@ namespace belriVex.Domain
         public int BienServicioId { get; set; }
         public string Estado { get; set; }
         public bool Principal { get; set; }
+        public string NombreFisico { get; set; }
+        public string NombreReal { get; set; }
+        public string Url { get; set; }
     }
 }

@@ -12,7 +12,7 @@ namespace belriVex.Domain
         public string Busqueda { get; set; }
         public virtual Categoria Categoria { get; set; }
         public int CategoriaId { get; set; }
-        public int ClienteId { get; set; }
+        public int? ClienteId { get; set; }
         public string Codigo { get; set; }
         public string CodigoComercial { get; set; }
         public string CodigoFabricante { get; set; }
@@ -30,7 +30,7 @@ namespace belriVex.Domain
         public virtual Marca Marca { get; set; }
         public int MarcaId { get; set; }
         public string Modelo { get; set; }
-        public int MonedaId { get; set; }
+        public int? MonedaId { get; set; }
         public virtual ICollection<MovimientoAlmacenSaldo> MovimientoAlmacenSaldo { get; set; }
         public string Nombre { get; set; }
         public string NombreCorto { get; set; }
@@ -38,11 +38,11 @@ namespace belriVex.Domain
         public decimal PesoBruto { get; set; }
         public decimal PesoNeto { get; set; }
         public virtual PlanContable PlanContable { get; set; }
-        public int PlanContableId { get; set; }
+        public int? PlanContableId { get; set; }
         public decimal PrecioUnitario { get; set; }
         public decimal PrecioVenta { get; set; }
         public string Procedencia { get; set; }
-        public string Proveedor { get; set; }
+        public virtual Cliente Proveedor { get; set; }
         public decimal StockMaximo { get; set; }
         public decimal StockMinimo { get; set; }
         public virtual SubCategoria SubCategoria { get; set; }
@@ -50,9 +50,9 @@ namespace belriVex.Domain
         public int TipoBienId { get; set; }
         public int TipoExistenciaId { get; set; }
         public virtual TipoImpuesto TipoImpuesto { get; set; }
-        public int TipoImpuestoId { get; set; }
+        public int? TipoImpuestoId { get; set; }
         public virtual UnidadMedida UnidadMedida { get; set; }
-        public int UnidadMedidaId { get; set; }
+        public int? UnidadMedidaId { get; set; }
         public int UsuarioCreacionId { get; set; }
         public int UsuarioModificacionId { get; set; }
     }

@@ -16,5 +16,7 @@ namespace belriVex.Domain
         public int PersonalId { get; set; }
         public virtual TipoMovimiento TipoMovimiento { get; set; }
         public int? OrdenId { get; set; }
+        public DateTime FechaCreacion { get; set; }
+        public string Concepto { get; set; }
     }
 }

@@ -13,7 +13,7 @@ namespace belriVex.Domain
         public virtual ICollection<Contacto> Contacto { get; set; }
         public string CorreoDos { get; set; }
         public string CorreoUno { get; set; }
-        public string Direccion { get; set; }
+        public virtual ICollection<DireccionCliente> Direccion { get; set; }
         public virtual Distrito Distrito { get; set; }
         public int DistritoId { get; set; }
         public virtual DocumentoIdentidad DocumentoIdentidad { get; set; }

@@ -6,5 +6,6 @@ namespace belriVex.Domain
     public class Conductor
     {
         public int ConductorId { get; set; }
+        public string NumeroLicencia { get; set; }
     }
 }

@@ -16,7 +16,7 @@ namespace belriVex.Domain
         public virtual ICollection<CotizacionRequerimientoBien> CotizacionRequerimientoBien { get; set; }
         public decimal Descuento { get; set; }
         public DateTime FechaEmision { get; set; }
-        public DateTime FechaEntrega { get; set; }
+        public DateTime? FechaEntrega { get; set; }
         public virtual FormaPago FormaPago { get; set; }
         public int FormaPagoId { get; set; }
         public int ImpuestoId { get; set; }

@@ -6,5 +6,13 @@ namespace belriVex.Domain
     public class DireccionCliente
     {
         public int DireccionClienteId { get; set; }
+        public int DireccionId { get; set; }
+        public int ClienteId { get; set; }
+        public string Fiscal { get; set; }
+        public string NombreDireccion { get; set; }
+        public int DistritoId { get; set; }
+        public virtual Distrito Distrito { get; set; }
+        public string Referencia { get; set; }
+        public string Estado { get; set; }
     }
 }

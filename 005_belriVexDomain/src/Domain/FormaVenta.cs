@@ -6,5 +6,8 @@ namespace belriVex.Domain
     public class FormaVenta
     {
         public int FormaVentaId { get; set; }
+        public string Codigo { get; set; }
+        public string Nombre { get; set; }
+        public string Estado { get; set; }
     }
 }

@@ -37,7 +37,7 @@ namespace belriVex.Domain
         public DateTime FechaEmision { get; set; }
         public DateTime FechaEntrega { get; set; }
         public DateTime FechaInicioTraslado { get; set; }
-        public DateTime FechaPartida { get; set; }
+        public DateTime? FechaPartida { get; set; }
         public string Glosa { get; set; }
         public virtual ICollection<GuiaRemisionBien> GuiaRemisionBien { get; set; }
         public string IdDocumento { get; set; }

@@ -7,7 +7,8 @@ namespace belriVex.Domain
     {
         public int MovimientoAlmacenId { get; set; }
         public virtual Almacen Almacen { get; set; }
-        public string AlmacenDest { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.ForeignKey("AlmacenDestinoId")]
+        public virtual Almacen AlmacenDest { get; set; }
         public int? AlmacenDestinoId { get; set; }
         public int AlmacenId { get; set; }
         public virtual ICollection<BienControl> BienControl { get; set; }
@@ -16,7 +17,7 @@ namespace belriVex.Domain
         public string Codigo { get; set; }
         public decimal Descuento { get; set; }
         public virtual DocumentoComercial DocumentoComercial { get; set; }
-        public int DocumentoComercialId { get; set; }
+        public int? DocumentoComercialId { get; set; }
         public virtual EstadoOperacion EstadoOperacion { get; set; }
         public int EstadoOperacionId { get; set; }
         public DateTime? FechaEntrega { get; set; }

@@ -18,7 +18,7 @@ namespace belriVex.Domain
         public decimal StockSistema { get; set; }
         public string TipoMovimiento { get; set; }
         public virtual UnidadMedida UnidadMedida { get; set; }
-        public int UnidadMedidaId { get; set; }
+        public int? UnidadMedidaId { get; set; }
         public int UsuarioCreacionId { get; set; }
         public decimal ValorUnitario { get; set; }
     }

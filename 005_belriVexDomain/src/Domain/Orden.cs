@@ -54,5 +54,6 @@ namespace belriVex.Domain
         public virtual ICollection<EnvioDocumento> EnvioDocumento { get; set; }
         public virtual Impuesto Impuesto { get; set; }
         public int? PersonalId { get; set; }
+        public virtual ICollection<FormaCancelacion> FormaCancelacion { get; set; }
     }
 }

@@ -20,7 +20,7 @@ namespace belriVex.Domain
         public virtual EstadoOperacion EstadoOperacion { get; set; }
         public int EstadoOperacionId { get; set; }
         public DateTime FechaEmision { get; set; }
-        public DateTime FechaEntrega { get; set; }
+        public DateTime? FechaEntrega { get; set; }
         public virtual FormaPago FormaPago { get; set; }
         public int FormaPagoId { get; set; }
         public int ImpuestoId { get; set; }
@@ -39,8 +39,9 @@ namespace belriVex.Domain
         public virtual Personal Personal { get; set; }
         public int PersonalId { get; set; }
         public decimal SubTotal { get; set; }
-        public string TipoDocumento { get; set; }
-        public int TipoDocumentoId { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.ForeignKey("TipoDocumentoId")]
+        public virtual DocumentoComercial TipoDocumento { get; set; }
+        public int? TipoDocumentoId { get; set; }
         public int TipoMovimientoId { get; set; }
         public string TipoOperacion { get; set; }
         public decimal TotalExonerado { get; set; }

@@ -10,5 +10,6 @@ namespace belriVex.Domain
         public int PeriodoEmpresaId { get; set; }
         public virtual Tabla Tabla { get; set; }
         public int Correlativo { get; set; }
+        public int TablaId { get; set; }
     }
 }

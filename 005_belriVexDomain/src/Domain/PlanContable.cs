@@ -6,5 +6,7 @@ namespace belriVex.Domain
     public class PlanContable
     {
         public int PlanContableId { get; set; }
+        public string Nombre { get; set; }
+        public string Codigo { get; set; }
     }
 }

@@ -6,5 +6,6 @@ namespace belriVex.Domain
     public class Prioridad
     {
         public int PrioridadId { get; set; }
+        public string Nombre { get; set; }
     }
 }

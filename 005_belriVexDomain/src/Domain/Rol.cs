@@ -7,5 +7,7 @@ namespace belriVex.Domain
     {
         public int RolId { get; set; }
         public string Codigo { get; set; }
+        public string Nombre { get; set; }
+        public string Estado { get; set; }
     }
 }

@@ -7,5 +7,10 @@ namespace belriVex.Domain
     {
         public int SerieId { get; set; }
         public int AlmacenId { get; set; }
+        public virtual Almacen Almacen { get; set; }
+        public int DocumentoComercialId { get; set; }
+        public virtual DocumentoComercial DocumentoComercial { get; set; }
+        public string NumeroSerie { get; set; }
+        public string Estado { get; set; }
     }
 }

@@ -15,6 +15,6 @@ namespace belriVex.Domain
         public DateTime FechaInicio { get; set; }
         public string Ganador { get; set; }
         public virtual Opciones Opciones { get; set; }
-        public virtual SorteoItem SorteoItem { get; set; }
+        public virtual ICollection<SorteoItem> SorteoItem { get; set; }
     }
 }

@@ -9,7 +9,7 @@ namespace belriVex.Domain
         public int ClienteId { get; set; }
         public decimal Costo { get; set; }
         public DateTime FechaCreacion { get; set; }
-        public virtual Opciones Opciones { get; set; }
+        public string Opciones { get; set; }
         public virtual Cliente Proveedor { get; set; }
         public virtual Sorteo Sorteo { get; set; }
         public int sorteoId { get; set; }

@@ -6,5 +6,6 @@ namespace belriVex.Domain
     public class TipoTicket
     {
         public int TipoTicketId { get; set; }
+        public string Nombre { get; set; }
     }
 }

@@ -8,5 +8,6 @@ namespace belriVex.Transport
         public int AlmacenId { get; set; }
         public string Direccion { get; set; }
         public string Nombre { get; set; }
+        public SucursalDTO SucursalDTO { get; set; }
     }
 }

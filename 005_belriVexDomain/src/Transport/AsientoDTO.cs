@@ -10,6 +10,6 @@ namespace belriVex.Transport
         public int ClienteId { get; set; }
         public string Descripcion { get; set; }
         public DateTime FechaEmision { get; set; }
-        public string asientoItemDTOs { get; set; }
+        public List<AsientoItemDTO> asientoItemDTOs { get; set; }
     }
 }

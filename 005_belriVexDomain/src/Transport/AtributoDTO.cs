@@ -5,5 +5,7 @@ namespace belriVex.Transport
 {
     public class AtributoDTO
     {
+        public int AtributoId { get; set; }
+        public string Nombre { get; set; }
     }
 }

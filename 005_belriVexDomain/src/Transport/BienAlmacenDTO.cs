@@ -11,7 +11,7 @@ namespace belriVex.Transport
         public BienServicioDTO BienServicioDTO { get; set; }
         public int BienServicioId { get; set; }
         public string Busqueda { get; set; }
-        public int CategoriaId { get; set; }
+        public int? CategoriaId { get; set; }
         public int ClienteId { get; set; }
         public string Codigo { get; set; }
         public string CodigoComercial { get; set; }
@@ -19,14 +19,14 @@ namespace belriVex.Transport
         public decimal CostoAdicionalDolar { get; set; }
         public decimal CostoAdicionalSoles { get; set; }
         public string Descripcion { get; set; }
-        public int DetalleCategoriaId { get; set; }
+        public int? DetalleCategoriaId { get; set; }
         public string EditAction { get; set; }
         public string Garantia { get; set; }
-        public int GrupoId { get; set; }
+        public int? GrupoId { get; set; }
         public string ImagenFisico { get; set; }
-        public string Impuesto { get; set; }
+        public decimal Impuesto { get; set; }
         public int LineaId { get; set; }
-        public int MarcaId { get; set; }
+        public int? MarcaId { get; set; }
         public decimal MargenLista { get; set; }
         public string Modelo { get; set; }
         public int MonedaId { get; set; }
@@ -34,7 +34,7 @@ namespace belriVex.Transport
         public string NombreCorto { get; set; }
         public string Pasarela { get; set; }
         public string PlanContable { get; set; }
-        public int PlanContableId { get; set; }
+        public int? PlanContableId { get; set; }
         public decimal PorcentajePasarela { get; set; }
         public decimal PrecioCompraInc { get; set; }
         public decimal PrecioCompraSn { get; set; }
@@ -43,12 +43,13 @@ namespace belriVex.Transport
         public string Procedencia { get; set; }
         public decimal StockMaximo { get; set; }
         public decimal StockSistema { get; set; }
-        public int SubCategoriaId { get; set; }
+        public int? SubCategoriaId { get; set; }
         public int TipoBienId { get; set; }
         public decimal TipoCambio { get; set; }
         public int TipoExistenciaId { get; set; }
-        public int TipoImpuestoId { get; set; }
-        public int UnidadMedidaId { get; set; }
+        public int? TipoImpuestoId { get; set; }
+        public int? UnidadMedidaId { get; set; }
         public decimal ValorUnitario { get; set; }
+        public MonedaDTO MonedaDTO { get; set; }
     }
 }

@@ -9,7 +9,7 @@ namespace belriVex.Transport
         public int BienServicioId { get; set; }
         public string NombreFisico { get; set; }
         public string NombreReal { get; set; }
-        public string Online { get; set; }
+        public bool Online { get; set; }
         public string RequestId { get; set; }
         public string Url { get; set; }
     }

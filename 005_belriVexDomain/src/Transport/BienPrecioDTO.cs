@@ -16,5 +16,6 @@ namespace belriVex.Transport
         public TipoPrecioDTO TipoPrecioDTO { get; set; }
         public int TipoPrecioId { get; set; }
         public decimal ValorUnitario { get; set; }
+        public DateTime FechaCreacion { get; set; }
     }
 }

@@ -32,7 +32,7 @@ namespace belriVex.Transport
         public decimal MargenLista { get; set; }
         public string Modelo { get; set; }
         public string Moneda { get; set; }
-        public int MonedaId { get; set; }
+        public int? MonedaId { get; set; }
         public int MonedaVentaId { get; set; }
         public string Nombre { get; set; }
         public string NombreCorto { get; set; }
@@ -64,7 +64,7 @@ namespace belriVex.Transport
         public int TipoImpuestoId { get; set; }
         public string UnidadMedida { get; set; }
         public UnidadMedidaDTO UnidadMedidaDTO { get; set; }
-        public int UnidadMedidaId { get; set; }
+        public int? UnidadMedidaId { get; set; }
         public string Url { get; set; }
     }
 }

@@ -7,5 +7,6 @@ namespace belriVex.Transport
     {
         public string Codigo { get; set; }
         public string Descripcion { get; set; }
+        public int ConceptoTrasladoId { get; set; }
     }
 }

@@ -23,7 +23,7 @@ namespace belriVex.Transport
         public decimal PorcentajeDescuento { get; set; }
         public int TipoImpuestoId { get; set; }
         public UnidadMedidaDTO UnidadMedidaDTO { get; set; }
-        public int UnidadMedidaId { get; set; }
+        public int? UnidadMedidaId { get; set; }
         public decimal ValorDescuento { get; set; }
         public decimal ValorUnitario { get; set; }
     }

@@ -12,7 +12,7 @@ namespace belriVex.Transport
         public int ClienteId { get; set; }
         public string Codigo { get; set; }
         public int ContactoId { get; set; }
-        public string CotizacionReqItemList { get; set; }
+        public List<CotizacionRequerimientoBienDTO> CotizacionReqItemList { get; set; }
         public int CotizacionRequerimientoId { get; set; }
         public decimal Descuento { get; set; }
         public string Direccion { get; set; }
@@ -20,7 +20,7 @@ namespace belriVex.Transport
         public int DocumentoComercialId { get; set; }
         public string EditAction { get; set; }
         public DateTime FechaEmision { get; set; }
-        public DateTime FechaEntrega { get; set; }
+        public DateTime? FechaEntrega { get; set; }
         public string FlagImpuesto { get; set; }
         public FormaPagoDTO FormaPagoDTO { get; set; }
         public int FormaPagoId { get; set; }

@@ -7,5 +7,7 @@ namespace belriVex.Transport
     {
         public int DepartamentoId { get; set; }
         public string Nombre { get; set; }
+        public PaisDTO PaisDTO { get; set; }
+        public int? PaisId { get; set; }
     }
 }

@@ -41,5 +41,6 @@ namespace belriVex.Transport
         public string Urbanizacion { get; set; }
         public string Usuario { get; set; }
         public string UsuarioSol { get; set; }
+        public string UrlLogo { get; set; }
     }
 }

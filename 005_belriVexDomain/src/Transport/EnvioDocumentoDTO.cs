@@ -5,7 +5,7 @@ namespace belriVex.Transport
 {
     public class EnvioDocumentoDTO
     {
-        public string AlmacenDto { get; set; }
+        public AlmacenDTO AlmacenDto { get; set; }
         public int AlmacenId { get; set; }
         public string Codigo { get; set; }
         public string CodigoDocumento { get; set; }
@@ -13,5 +13,6 @@ namespace belriVex.Transport
         public int OrdenId { get; set; }
         public string UrlPdf { get; set; }
         public string UrlXml { get; set; }
+        public OrdenDTO OrdenDTO { get; set; }
     }
 }

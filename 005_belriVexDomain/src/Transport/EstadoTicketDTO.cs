@@ -6,5 +6,6 @@ namespace belriVex.Transport
     public class EstadoTicketDTO
     {
         public string Nombre { get; set; }
+        public int EstadoTicketId { get; set; }
     }
 }

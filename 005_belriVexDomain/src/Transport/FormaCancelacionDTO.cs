@@ -11,7 +11,7 @@ namespace belriVex.Transport
         public int FormaPagoId { get; set; }
         public FormaVentaDTO FormaVentaDTO { get; set; }
         public int FormaVentaId { get; set; }
-        public string LstFormaVenta { get; set; }
+        public List<System.Web.Mvc.SelectListItem> LstFormaVenta { get; set; }
         public decimal MontoPago { get; set; }
         public decimal MontoVuelto { get; set; }
         public decimal NumeroDias { get; set; }

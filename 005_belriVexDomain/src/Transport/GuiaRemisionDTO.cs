@@ -19,14 +19,14 @@ namespace belriVex.Transport
         public string Constancia { get; set; }
         public string Contacto { get; set; }
         public string Correo { get; set; }
-        public int DepartamentoDestId { get; set; }
-        public int DepartamentoId { get; set; }
+        public int? DepartamentoDestId { get; set; }
+        public int? DepartamentoId { get; set; }
         public string Direccion { get; set; }
         public string DireccionTransporte { get; set; }
         public DistritoDTO DistritoDTO { get; set; }
-        public string DistritoDTODest { get; set; }
-        public int DistritoDestId { get; set; }
-        public int DistritoId { get; set; }
+        public DistritoDTO DistritoDTODest { get; set; }
+        public int? DistritoDestId { get; set; }
+        public int? DistritoId { get; set; }
         public DocumentoComercialDTO DocumentoComercialDTO { get; set; }
         public int DocumentoComercialId { get; set; }
         public string EditAction { get; set; }
@@ -36,9 +36,9 @@ namespace belriVex.Transport
         public string EstadoTexto { get; set; }
         public DateTime FechaEmision { get; set; }
         public DateTime FechaEntrega { get; set; }
-        public DateTime FechaPartida { get; set; }
+        public DateTime? FechaPartida { get; set; }
         public string FlagImpuesto { get; set; }
-        public string GuiaItemList { get; set; }
+        public List<GuiaRemisionBienDTO> GuiaItemList { get; set; }
         public int GuiaRemisionId { get; set; }
         public int ImpuestoId { get; set; }
         public string LicenciaConducir { get; set; }
@@ -59,14 +59,14 @@ namespace belriVex.Transport
         public string OrdenCompra { get; set; }
         public int OrdenCompraId { get; set; }
         public int OrdenId { get; set; }
-        public int PaisDestId { get; set; }
-        public int PaisId { get; set; }
+        public int? PaisDestId { get; set; }
+        public int? PaisId { get; set; }
         public PeriodoEmpresaDTO PeriodoEmpresaDTO { get; set; }
         public int PeriodoEmpresaId { get; set; }
         public int PersonalId { get; set; }
         public decimal PesoBruto { get; set; }
-        public int ProvinciaDestId { get; set; }
-        public int ProvinciaId { get; set; }
+        public int? ProvinciaDestId { get; set; }
+        public int? ProvinciaId { get; set; }
         public string RequestId { get; set; }
         public int SerieId { get; set; }
         public decimal SubTotal { get; set; }

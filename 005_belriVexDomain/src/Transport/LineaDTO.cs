@@ -5,5 +5,7 @@ namespace belriVex.Transport
 {
     public class LineaDTO
     {
+        public int LineaId { get; set; }
+        public string Nombre { get; set; }
     }
 }

@@ -8,7 +8,7 @@ namespace belriVex.Transport
         public string Area { get; set; }
         public string EditAction { get; set; }
         public string Estado { get; set; }
-        public int MenuId { get; set; }
+        public int? MenuId { get; set; }
         public int? MenuPadreId { get; set; }
         public string Nombre { get; set; }
         public int Orden { get; set; }

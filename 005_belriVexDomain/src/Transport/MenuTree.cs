@@ -5,9 +5,9 @@ namespace belriVex.Transport
 {
     public class MenuTree
     {
-        public string children { get; set; }
+        public List<MenuTree> children { get; set; }
         public int id { get; set; }
-        public string order { get; set; }
+        public int order { get; set; }
         public string text { get; set; }
     }
 }

@@ -6,9 +6,9 @@ namespace belriVex.Transport
     public class MenuTreeNode
     {
         public string Icon { get; set; }
-        public int Id { get; set; }
-        public string Nodes { get; set; }
-        public string Order { get; set; }
+        public string Id { get; set; }
+        public List<MenuTreeNode> Nodes { get; set; }
+        public int Order { get; set; }
         public string Text { get; set; }
         public string Url { get; set; }
     }

@@ -11,5 +11,6 @@ namespace belriVex.Transport
         public int MetodoPagoId { get; set; }
         public string Nombre { get; set; }
         public int TipoMetodoId { get; set; }
+        public TipoMetodoDTO TipoMetodoDTO { get; set; }
     }
 }

@@ -8,7 +8,7 @@ namespace belriVex.Transport
         public string Imagen { get; set; }
         public int ModuloId { get; set; }
         public string Nombre { get; set; }
-        public string Orden { get; set; }
-        public string menuDTOs { get; set; }
+        public int Orden { get; set; }
+        public List<MenuDTO> menuDTOs { get; set; }
     }
 }

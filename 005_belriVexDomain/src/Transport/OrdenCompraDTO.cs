@@ -9,18 +9,18 @@ namespace belriVex.Transport
         public string AfectoAlmacen { get; set; }
         public int AlmacenId { get; set; }
         public string Aprobacion { get; set; }
-        public string BienControlDTOs { get; set; }
+        public List<BienControlDTO> BienControlDTOs { get; set; }
         public decimal Cantidad { get; set; }
         public string Cliente { get; set; }
         public ClienteDTO ClienteDTO { get; set; }
         public int ClienteId { get; set; }
         public string Codigo { get; set; }
-        public int ConceptoMovimientoId { get; set; }
+        public int? ConceptoMovimientoId { get; set; }
         public int CotizacionRequerimientoId { get; set; }
         public decimal Descuento { get; set; }
         public string Direccion { get; set; }
         public int DireccionId { get; set; }
-        public string DireccionProveedorDTO { get; set; }
+        public DireccionClienteDTO DireccionProveedorDTO { get; set; }
         public int DocumentoComercialId { get; set; }
         public string EditAction { get; set; }
         public string Estado { get; set; }
@@ -28,7 +28,7 @@ namespace belriVex.Transport
         public EstadoOperacionDTO EstadoOperacionDTO { get; set; }
         public int EstadoOperacionId { get; set; }
         public DateTime FechaEmision { get; set; }
-        public DateTime FechaEntrega { get; set; }
+        public DateTime? FechaEntrega { get; set; }
         public string FlagImpuesto { get; set; }
         public FormaPagoDTO FormaPagoDTO { get; set; }
         public int FormaPagoId { get; set; }
@@ -45,7 +45,7 @@ namespace belriVex.Transport
         public string NumeroOrdenCompra { get; set; }
         public string NumeroRuc { get; set; }
         public string Observacion { get; set; }
-        public string OrdenCompraBienServicioList { get; set; }
+        public List<OrdenCompraBienServicioDTO> OrdenCompraBienServicioList { get; set; }
         public int OrdenCompraId { get; set; }
         public string Pasarela { get; set; }
         public int PeriodoEmpresaId { get; set; }

@@ -9,7 +9,7 @@ namespace belriVex.Transport
         public string Anulado { get; set; }
         public int CajaChicaId { get; set; }
         public ClienteDTO ClienteDTO { get; set; }
-        public int ClienteId { get; set; }
+        public int? ClienteId { get; set; }
         public string Codigo { get; set; }
         public string Concepto { get; set; }
         public int CotizacionRequerimientoId { get; set; }
@@ -23,9 +23,9 @@ namespace belriVex.Transport
         public string Envio { get; set; }
         public string EstadoLetra { get; set; }
         public DateTime FechaEmision { get; set; }
-        public DateTime FechaEntrega { get; set; }
+        public DateTime? FechaEntrega { get; set; }
         public string FlagImpuesto { get; set; }
-        public string FormaCancelacionDTOs { get; set; }
+        public List<FormaCancelacionDTO> FormaCancelacionDTOs { get; set; }
         public FormaPagoDTO FormaPagoDTO { get; set; }
         public int FormaPagoId { get; set; }
         public int FormaVentaId { get; set; }
@@ -45,7 +45,7 @@ namespace belriVex.Transport
         public int OrdenCompraId { get; set; }
         public int OrdenId { get; set; }
         public int OrdenPadreId { get; set; }
-        public string OrderItemList { get; set; }
+        public List<OrdenItemDTO> OrderItemList { get; set; }
         public string Pasarela { get; set; }
         public PeriodoEmpresaDTO PeriodoEmpresaDTO { get; set; }
         public int PeriodoEmpresaId { get; set; }
@@ -65,5 +65,9 @@ namespace belriVex.Transport
         public decimal TotalImpuesto { get; set; }
         public decimal TotalInafecto { get; set; }
         public decimal TotalPedido { get; set; }
+        public string RequestId { get; set; }
+        public string EstadoTexto { get; set; }
+        public string Cliente { get; set; }
+        public decimal Cantidad { get; set; }
     }
 }

@@ -8,5 +8,7 @@ namespace belriVex.Transport
         public string Apellidos { get; set; }
         public string Nombres { get; set; }
         public int PersonalId { get; set; }
+        public string UserName { get; set; }
+        public string Password { get; set; }
     }
 }

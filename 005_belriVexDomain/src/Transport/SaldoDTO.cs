@@ -10,6 +10,6 @@ namespace belriVex.Transport
         public string Descripcion { get; set; }
         public DateTime FechaEmision { get; set; }
         public int SaldoId { get; set; }
-        public decimal saldoItemDTOs { get; set; }
+        public List<SaldoItemDTO> saldoItemDTOs { get; set; }
     }
 }

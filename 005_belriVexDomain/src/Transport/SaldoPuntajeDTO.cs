@@ -6,7 +6,7 @@ namespace belriVex.Transport
     public class SaldoPuntajeDTO
     {
         public int ClienteId { get; set; }
-        public string ProveedorDTO { get; set; }
+        public ClienteDTO ProveedorDTO { get; set; }
         public decimal SaldoAcumu { get; set; }
         public decimal SaldoFinal { get; set; }
         public int SaldoPuntajeId { get; set; }

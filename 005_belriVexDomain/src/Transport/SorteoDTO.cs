@@ -15,6 +15,6 @@ namespace belriVex.Transport
         public string Ganador { get; set; }
         public int Opciones { get; set; }
         public int SorteoId { get; set; }
-        public string sorteoItemDTOList { get; set; }
+        public List<SorteoItemDTO> sorteoItemDTOList { get; set; }
     }
 }

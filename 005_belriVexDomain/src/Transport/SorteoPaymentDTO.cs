@@ -11,9 +11,9 @@ namespace belriVex.Transport
         public decimal Costo { get; set; }
         public string Direccion { get; set; }
         public string NumeroRuc { get; set; }
-        public string Opcion { get; set; }
+        public int Opcion { get; set; }
         public string Opciones { get; set; }
-        public string ProveedorDTO { get; set; }
+        public ClienteDTO ProveedorDTO { get; set; }
         public SorteoDTO SorteoDTO { get; set; }
         public int SorteoId { get; set; }
         public int SorteoPaymentId { get; set; }

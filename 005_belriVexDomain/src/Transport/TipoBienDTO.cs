@@ -5,5 +5,7 @@ namespace belriVex.Transport
 {
     public class TipoBienDTO
     {
+        public int TipoBienId { get; set; }
+        public string Nombre { get; set; }
     }
 }

@@ -5,5 +5,7 @@ namespace belriVex.Transport
 {
     public class TipoExistenciaDTO
     {
+        public int TipoExistenciaId { get; set; }
+        public string Nombre { get; set; }
     }
 }

@@ -7,5 +7,6 @@ namespace belriVex.Transport
     {
         public string Nombre { get; set; }
         public int TipoMetodoId { get; set; }
+        public string TipoMetodoVar { get; set; }
     }
 }

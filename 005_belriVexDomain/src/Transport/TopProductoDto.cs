@@ -5,9 +5,9 @@ namespace belriVex.Transport
 {
     public class TopProductoDto
     {
-        public string AlmacenDto { get; set; }
+        public AlmacenDTO AlmacenDto { get; set; }
         public int AlmacenId { get; set; }
-        public string BienServicioDto { get; set; }
+        public BienServicioDTO BienServicioDto { get; set; }
         public int BienServicioId { get; set; }
         public string Estado { get; set; }
         public int TopProductoId { get; set; }

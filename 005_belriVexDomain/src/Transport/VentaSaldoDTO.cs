@@ -22,7 +22,7 @@ namespace belriVex.Transport
         public string Observacion { get; set; }
         public int PeriodoEmpresaId { get; set; }
         public int PersonalId { get; set; }
-        public string ProveedorDTO { get; set; }
+        public ClienteDTO ProveedorDTO { get; set; }
         public int SerieId { get; set; }
         public decimal SubTotal { get; set; }
         public decimal TotalPedido { get; set; }

@@ -58,6 +58,7 @@ namespace belriVex.Infra.Data
         public DbSet<Distrito> Distrito { get; set; }
         public DbSet<DocumentoComercial> DocumentoComercial { get; set; }
         public DbSet<DocumentoIdentidad> DocumentoIdentidad { get; set; }
+        public DbSet<Empresa> Empresa { get; set; }
         public DbSet<EnvioDocumento> EnvioDocumento { get; set; }
         public DbSet<EstadoCuenta> EstadoCuenta { get; set; }
         public DbSet<EstadoOperacion> EstadoOperacion { get; set; }
@@ -102,6 +103,7 @@ namespace belriVex.Infra.Data
         public DbSet<Prioridad> Prioridad { get; set; }
         public DbSet<Provincia> Provincia { get; set; }
         public DbSet<ResenaBienServicio> ResenaBienServicio { get; set; }
+        public DbSet<Rol> Rol { get; set; }
         public DbSet<RolMenu> RolMenu { get; set; }
         public DbSet<Saldo> Saldo { get; set; }
         public DbSet<SaldoItem> SaldoItem { get; set; }
@@ -125,7 +127,11 @@ namespace belriVex.Infra.Data
         public DbSet<TipoPersona> TipoPersona { get; set; }
         public DbSet<TipoPrecio> TipoPrecio { get; set; }
         public DbSet<TipoTicket> TipoTicket { get; set; }
+        public DbSet<TipoUsuario> TipoUsuario { get; set; }
         public DbSet<TopProducto> TopProducto { get; set; }
+        public DbSet<UnidadMedida> UnidadMedida { get; set; }
+        public DbSet<Usuario> Usuario { get; set; }
+        public DbSet<UsuarioRol> UsuarioRol { get; set; }
         public DbSet<Vehiculo> Vehiculo { get; set; }
         public DbSet<VentaSaldo> VentaSaldo { get; set; }
         public DbSet<VentaSaldoItem> VentaSaldoItem { get; set; }

@@ -20,7 +20,7 @@ namespace belriVex.Domain.StoreProcedure
         public string Existencia { get; set; }
         public int LineaId { get; set; }
         public string Marca { get; set; }
-        public int MarcaId { get; set; }
+        public int? MarcaId { get; set; }
         public decimal Margen { get; set; }
         public string Modelo { get; set; }
         public string MonedaCompra { get; set; }
@@ -44,5 +44,6 @@ namespace belriVex.Domain.StoreProcedure
         public string UnidadMedida { get; set; }
         public int UnidadMedidadId { get; set; }
         public int UsuarioCreacioId { get; set; }
+        public int? MesContableId { get; set; }
     }
 }

@@ -3,8 +3,10 @@ using System.Collections.Generic;
 
 namespace belriVex.Domain.StoreProcedure
 {
-    public class NotaDebitoStore
+    /// <summary>
+    /// A debit note carries the same header, references and lines as a credit note.
+    /// </summary>
+    public class NotaDebitoStore : NotaCreditoStore
     {
-        public string RequestId { get; set; }
     }
 }

@@ -17,15 +17,15 @@ namespace belriVex.Transport.ViewModel
         public string IncluyeImpuesto { get; set; }
         public int MarcaId { get; set; }
         public string NombreCorto { get; set; }
-        public string Online { get; set; }
+        public bool Online { get; set; }
         public decimal PorcentajeDescuento { get; set; }
         public string Simbolo { get; set; }
         public string TipoImpuesto { get; set; }
-        public int TipoImpuestoId { get; set; }
+        public int? TipoImpuestoId { get; set; }
         public decimal TotalExonerado { get; set; }
         public decimal TotalGratuita { get; set; }
         public decimal TotalInafecto { get; set; }
-        public int UnidadMedidaId { get; set; }
+        public int? UnidadMedidaId { get; set; }
         public string Url { get; set; }
         public decimal ValorDescuento { get; set; }
         public decimal ValorGravada { get; set; }

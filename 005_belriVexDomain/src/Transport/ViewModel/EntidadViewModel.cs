@@ -11,8 +11,8 @@ namespace belriVex.Transport.ViewModel
         public string DireccionTransportista { get; set; }
         public decimal Exoneradas { get; set; }
         public string FechaEmision { get; set; }
-        public DateTime FechaPartida { get; set; }
-        public DateTime FechaVencimiento { get; set; }
+        public string FechaPartida { get; set; }
+        public string FechaVencimiento { get; set; }
         public string FormaPago { get; set; }
         public string GuiaRemision { get; set; }
         public string IdDocumento { get; set; }
@@ -36,9 +36,9 @@ namespace belriVex.Transport.ViewModel
         public decimal SubTotal { get; set; }
         public string TipoDocumento { get; set; }
         public decimal TotalGratuitas { get; set; }
-        public decimal TotalTexto { get; set; }
-        public string clienteView { get; set; }
-        public string empresaView { get; set; }
-        public string listItem { get; set; }
+        public string TotalTexto { get; set; }
+        public ClienteViewModel clienteView { get; set; }
+        public ClienteViewModel empresaView { get; set; }
+        public List<belriVex.Transport.Reportes.DocumentoDetalleViewModel> listItem { get; set; }
     }
 }
