@@ -24,6 +24,13 @@ namespace belriVex.Infra.Ioc
         protected override void Load(ContainerBuilder builder)
         {
             #region Services
+            // Services over entities without a repository of their own (Personal, Usuario, Contacto,
+            // Sucursal, PeriodoEmpresa) take the generic repository.
+            builder.RegisterGeneric(typeof(belriVex.Infra.Factory.RepositoryBase<>)).As(typeof(belriVex.Infra.Factory.IRepositoryBase<>)).InstancePerLifetimeScope();
+            // OrdenService and OrdenItemService use the sales logic of these classes, which their
+            // (empty) interfaces do not expose.
+            builder.RegisterType<belriVex.Repositories.OrdenRepository>().AsSelf().InstancePerLifetimeScope();
+            builder.RegisterType<belriVex.Repositories.OrdenItemRepository>().AsSelf().InstancePerLifetimeScope();
             // TopProductoService and ITopProductoService are written without the
             // belriVex.Service prefix. They bind through the using directives: the class from
             // belriVex.Services and the interface from its Contratos sub-namespace.
@@ -36,7 +43,7 @@ namespace belriVex.Infra.Ioc
             builder.RegisterType<belriVex.Service.CategoriaService>().As<belriVex.Service.ICategoriaService>().InstancePerLifetimeScope();
             builder.RegisterType<belriVex.Service.ClienteService>().As<belriVex.Service.IClienteService>().InstancePerLifetimeScope();
             builder.RegisterType<belriVex.Service.TipoProveedorService>().As<belriVex.Service.ITipoProveedorService>().InstancePerLifetimeScope();
-            builder.RegisterType<belriVex.Service.DocumentoIdentidadService>().As<belriVex.Services.Contratos.IDocumentoIdentidadService>().InstancePerLifetimeScope();
+            builder.RegisterType<belriVex.Service.DocumentoIdentidadService>().As<belriVex.Services.IDocumentoIdentidadService>().InstancePerLifetimeScope();
             builder.RegisterType<belriVex.Service.DocumentoComercialService>().As<belriVex.Service.IDocumentoComercialService>().InstancePerLifetimeScope();
             builder.RegisterType<belriVex.Service.PaisService>().As<belriVex.Service.IPaisService>().InstancePerLifetimeScope();
             builder.RegisterType<belriVex.Service.DepartamentoService>().As<belriVex.Service.IDepartamentoService>().InstancePerLifetimeScope();
@@ -68,7 +75,7 @@ namespace belriVex.Infra.Ioc
             builder.RegisterType<belriVex.Service.SerieService>().As<belriVex.Services.Contratos.ISerieService>().InstancePerLifetimeScope();
             builder.RegisterType<belriVex.Service.ParametroSistemaService>().As<belriVex.Services.IParametroSistemaService>().InstancePerLifetimeScope();
             builder.RegisterType<belriVex.Service.FormaVentaService>().As<belriVex.Service.IFormaVentaService>().InstancePerLifetimeScope();
-            builder.RegisterType<belriVex.Service.DireccionService>().As<belriVex.Services.Contratos.IDireccionService>().InstancePerLifetimeScope();
+            builder.RegisterType<belriVex.Service.DireccionService>().As<belriVex.Services.IDireccionService>().InstancePerLifetimeScope();
             builder.RegisterType<belriVex.Service.ContactoService>().As<belriVex.Service.IContactoService>().InstancePerLifetimeScope();
             builder.RegisterType<belriVex.Service.ConceptoMovimientoService>().As<belriVex.Service.IConceptoMovimientoService>().InstancePerLifetimeScope();
             builder.RegisterType<belriVex.Service.SucursalUsuarioService>().As<belriVex.Service.ISucursalUsuarioService>().InstancePerLifetimeScope();
@@ -128,7 +135,7 @@ namespace belriVex.Infra.Ioc
             builder.RegisterType<belriVex.Services.SaldoItemService>().As<belriVex.Services.Contratos.ISaldoItemService>().InstancePerLifetimeScope();
             builder.RegisterType<belriVex.Services.AsientoService>().As<belriVex.Services.Contratos.IAsientoService>().InstancePerLifetimeScope();
             builder.RegisterType<belriVex.Services.AsientoItemService>().As<belriVex.Services.Contratos.IAsientoItemService>().InstancePerLifetimeScope();
-            builder.RegisterType<belriVex.Services.LibroService>().As<belriVex.Services.Contratos.ILibroService>().InstancePerLifetimeScope();
+            builder.RegisterType<belriVex.Services.LibroService>().As<belriVex.Services.ILibroService>().InstancePerLifetimeScope();
             builder.RegisterType<belriVex.Services.CaracteristicaService>().As<belriVex.Services.Contratos.ICaracteristicaService>().InstancePerLifetimeScope();
             builder.RegisterType<belriVex.Services.DetalleBienServicioService>().As<belriVex.Services.Contratos.IDetalleBienServicioService>().InstancePerLifetimeScope();
             builder.RegisterType<belriVex.Services.DetalleCategoriaService>().As<belriVex.Services.Contratos.IDetalleCategoriaService>().InstancePerLifetimeScope();
@@ -181,14 +188,15 @@ namespace belriVex.Infra.Ioc
             builder.RegisterType<belriVex.Services.TipoImpuestoService>().As<ITipoImpuestoService>();
             builder.RegisterType<belriVex.Services.AtributoService>().As<belriVex.Services.Contratos.IAtributoService>();
             builder.RegisterType<belriVex.Services.ResenaBienServicioService>().As<belriVex.Services.Contratos.IResenaBienServicioService>();
-            builder.RegisterType<belriVex.Services.MetodoPagoService>().As<belriVex.Services.Contratos.IMetodoPagoService>();
+            builder.RegisterType<belriVex.Services.MetodoPagoService>().As<belriVex.Services.IMetodoPagoService>();
             builder.RegisterType<belriVex.Services.TipoMetodoService>().As<belriVex.Services.Contratos.ITipoMetodoService>();
-            builder.RegisterType<belriVex.Services.EstadoTicketService>().As<belriVex.Services.Contratos.IEstadoTicketService>();
+            builder.RegisterType<belriVex.Services.EstadoTicketService>().As<belriVex.Services.IEstadoTicketService>();
             builder.RegisterType<belriVex.Services.TipoTicketService>().As<belriVex.Services.Contratos.ITipoTicketService>();
             builder.RegisterType<belriVex.Services.PrioridadService>().As<belriVex.Services.Contratos.IPrioridadService>();
             builder.RegisterType<belriVex.Services.TicketService>().As<belriVex.Services.Contratos.ITicketService>();
             builder.RegisterType<belriVex.Services.DeliveryService>().As<belriVex.Services.Contratos.IDeliveryService>();
-            builder.RegisterType<belriVex.Services.GrupoService>().As<belriVex.Services.Contratos.IGrupoService>();
+            builder.RegisterType<belriVex.Services.GrupoService>().As<belriVex.Services.IGrupoService>();
+            builder.RegisterType<belriVex.Services.OfertaService>().As<belriVex.Services.Contratos.IOfertaService>();
             #endregion
         }
     }

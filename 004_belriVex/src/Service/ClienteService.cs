@@ -23,7 +23,7 @@ namespace belriVex.Service
     /// Maps between ClienteDTO and Domain.Cliente through the static AutoMapper configuration and
     /// delegates all storage to the client repository; every method rethrows what it catches.
     /// </summary>
-    public class ClienteService : IEntityServiceBase<Transport.ClienteDTO>, IClienteService
+    public partial class ClienteService : IEntityServiceBase<Transport.ClienteDTO>, IClienteService
     {
         private readonly IClienteRepository proveedorRepository;
         private readonly IDocumentoIdentidadRepository documentoIdentidadRepository;

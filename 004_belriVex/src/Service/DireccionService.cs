@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using belriVex.Common;
-using belriVex.Common.Exception;
 using belriVex.Domain;
 using belriVex.Repositories;
 using belriVex.Services.Contratos;
@@ -13,7 +12,7 @@ namespace belriVex.Service
     /// Customer address service. New addresses go through Create, because both Insert overloads
     /// throw NotSupportedException, as do Delete and the single-result SearchFor.
     /// </summary>
-    public class DireccionService: IDireccionService
+    public class DireccionService: belriVex.Services.IDireccionService
     {
         private IDireccionRepository direccionRepository;
         public DireccionService(IDireccionRepository direccionRepository)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using belriVex.Common;
-using belriVex.Common.Exception;
 using belriVex.Domain;
 using belriVex.Infra.Factory;
 using belriVex.Repositories;

@@ -14,7 +14,7 @@ namespace belriVex.Service
     /// type, and leaves storage to the injected repository. The static AutoMapper configuration
     /// must be initialised before any method here is called.
     /// </summary>
-    public class DocumentoIdentidadService : IDocumentoIdentidadService
+    public class DocumentoIdentidadService : belriVex.Services.IDocumentoIdentidadService
     {
         private readonly IDocumentoIdentidadRepository docIdentidadRepository;
 

@@ -1,11 +1,6 @@
 using AutoMapper;
 using belriVex.Common;
-using belriVex.Common.CodeMasterDetails;
 using belriVex.Domain;
-using belriVex.Domain.Core;
-using belriVex.Domain.Dashboard;
-using belriVex.Domain.FiscalYear;
-using belriVex.Domain.Profile;
 using belriVex.Domain.TimeAndAttendance;
 
 namespace belriVex.Service

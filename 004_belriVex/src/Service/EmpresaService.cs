@@ -1,5 +1,4 @@
 using AutoMapper;
-using belriVex.Domain.Common;
 using belriVex.Repositories;
 using belriVex.Repositories.Contracts;
 using belriVex.Services;

@@ -1,9 +1,7 @@
 using AutoMapper;
 using belriVex.Domain;
-using belriVex.Repositories.Persistence;
 using belriVex.Transport;
 using belriVex.Transport.ViewModel;
-using belriVex.Transport.Enums;
 using NLog;
 using NPOI.SS.UserModel;
 using NPOI.SS.Util;
@@ -378,5 +376,8 @@ namespace belriVex.Service
                 throw ex;
             }
         }
+
+        public MovimientoAlmacenBienDTO GetById(int id) { throw new NotImplementedException(); }
+        public void Insert(MovimientoAlmacenBienDTO entity) { throw new NotImplementedException(); }
     }
 }

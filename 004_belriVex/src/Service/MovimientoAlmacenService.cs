@@ -1,10 +1,8 @@
 using belriVex.Domain;
-using belriVex.Domain.ReportModels;
 using belriVex.Domain.StoreProcedure;
 using belriVex.Infra.Factory;
 using belriVex.Repositories;
 using belriVex.Transport;
-using belriVex.Transport.ReportModels;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -709,5 +707,9 @@ namespace belriVex.Service
 
 		}
         #endregion
+
+        public void Delete(MovimientoAlmacenDTO entity) { throw new NotImplementedException(); }
+        public MovimientoAlmacenDTO GetById(int id) { throw new NotImplementedException(); }
+        public void Insert(List<MovimientoAlmacenDTO> entity) { throw new NotImplementedException(); }
     }
 }

@@ -528,5 +528,11 @@ namespace belriVex.Service
                 throw ex;
             }
         }
+
+        public void Create(OrdenCompraDTO entity) { throw new NotImplementedException(); }
+        public void Delete(OrdenCompraDTO entity) { throw new NotImplementedException(); }
+        public OrdenCompraDTO GetById(int id) { throw new NotImplementedException(); }
+        public void Insert(List<OrdenCompraDTO> entity) { throw new NotImplementedException(); }
+        public void Update(OrdenCompraDTO entity) { throw new NotImplementedException(); }
     }
 }

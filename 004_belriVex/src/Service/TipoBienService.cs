@@ -75,5 +75,9 @@ namespace belriVex.Service
                 throw ex;
             }
         }
+
+        public void Delete(TipoBienDTO entity) { throw new NotImplementedException(); }
+        public TipoBienDTO GetById(int id) { throw new NotImplementedException(); }
+        public void Insert(List<TipoBienDTO> entity) { throw new NotImplementedException(); }
     }
 }

@@ -102,5 +102,7 @@ namespace belriVex.Service
                 throw ex;
             }
         }
+
+        public void Insert(List<TipoExistenciaDTO> entity) { throw new NotImplementedException(); }
     }
 }

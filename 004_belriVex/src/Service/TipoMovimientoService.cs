@@ -81,5 +81,9 @@ namespace belriVex.Service
                 throw ex;
             }
         }
+
+        public void Delete(TipoMovimientoDTO entity) { throw new NotImplementedException(); }
+        public TipoMovimientoDTO GetById(int id) { throw new NotImplementedException(); }
+        public void Insert(List<TipoMovimientoDTO> entity) { throw new NotImplementedException(); }
     }
 }

@@ -70,5 +70,10 @@ namespace belriVex.Service
                 throw ex;
             }
         }
+
+        public void Delete(TipoOperacionDTO entity) { throw new NotImplementedException(); }
+        public TipoOperacionDTO GetById(int id) { throw new NotImplementedException(); }
+        public void Insert(List<TipoOperacionDTO> entity) { throw new NotImplementedException(); }
+        public void Update(TipoOperacionDTO entity) { throw new NotImplementedException(); }
     }
 }

@@ -86,5 +86,9 @@ namespace belriVex.Service
                 throw ex;
             }
         }
+
+        public void Delete(TipoPrecioDTO entity) { throw new NotImplementedException(); }
+        public TipoPrecioDTO GetById(int id) { throw new NotImplementedException(); }
+        public void Insert(List<TipoPrecioDTO> entity) { throw new NotImplementedException(); }
     }
 }

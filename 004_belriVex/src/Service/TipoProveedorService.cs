@@ -88,5 +88,9 @@ namespace belriVex.Service
                 throw ex;
             }
         }
+
+        public void Delete(TipoPersonaDTO entity) { throw new NotImplementedException(); }
+        public TipoPersonaDTO GetById(int id) { throw new NotImplementedException(); }
+        public void Insert(List<TipoPersonaDTO> entity) { throw new NotImplementedException(); }
     }
 }

@@ -39,5 +39,11 @@ namespace belriVex.Service
                 throw ex;
             }
         }
+
+        public void Create(TipoUsuarioDTO entity) { throw new NotImplementedException(); }
+        public void Delete(TipoUsuarioDTO entity) { throw new NotImplementedException(); }
+        public TipoUsuarioDTO GetById(int id) { throw new NotImplementedException(); }
+        public void Insert(List<TipoUsuarioDTO> entity) { throw new NotImplementedException(); }
+        public void Update(TipoUsuarioDTO entity) { throw new NotImplementedException(); }
     }
 }

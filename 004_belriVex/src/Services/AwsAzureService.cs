@@ -12,7 +12,6 @@ using belriVex.Domain;
 using belriVex.Repositories.Contracts;
 using belriVex.Services.Interfaces;
 using belriVex.Services.Contratos;
-using belriVex.Infra.Factory.Common;
 using Azure.Storage.Blobs;
 using belriVex.Transport;
 using RestSharp;

@@ -1,5 +1,4 @@
 using AutoMapper;
-using belriVex.Common.ExceptionHandling;
 using belriVex.Domain;
 using belriVex.Infra.Factory;
 using belriVex.Repositories.Contracts;
@@ -83,5 +82,9 @@ namespace belriVex.Services
         }
 
         private static Logger logger = LogManager.GetCurrentClassLogger();
+
+        public void Delete(BancoDTO entity) { throw new NotImplementedException(); }
+        public void Insert(List<BancoDTO> entity) { throw new NotImplementedException(); }
+        public List<BancoDTO> SearchFor(Dictionary<string, object> parameterList, string orderBy = null) { throw new NotImplementedException(); }
     }
 }

@@ -1,8 +1,6 @@
 using AutoMapper;
 using belriVex.Common;
-using belriVex.Common.EquivalenciaLiteral;
 using belriVex.Domain;
-using belriVex.Domain.Criterion;
 using belriVex.Domain.StoreProcedure;
 using belriVex.Infra.Factory;
 using belriVex.Repositories;

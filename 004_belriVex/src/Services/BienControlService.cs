@@ -278,11 +278,10 @@ namespace belriVex.Services
             }
         }
 
-
-
-
-
-
+        public BienControlDTO GetById(int id) { throw new NotImplementedException(); }
+        public void Insert(BienControlDTO entity) { throw new NotImplementedException(); }
+        public List<BienControlDTO> SearchFor(Dictionary<string, object> parameterList, string orderBy = null) { throw new NotImplementedException(); }
+        public void Update(BienControlDTO entity) { throw new NotImplementedException(); }
     }
 
 

@@ -229,5 +229,12 @@ namespace belriVex.Services
                 throw x;
             }
         }
+
+        public void Create(CajaChicaMovimientoDTO entity) { throw new NotImplementedException(); }
+        public void Delete(CajaChicaMovimientoDTO entity) { throw new NotImplementedException(); }
+        public CajaChicaMovimientoDTO GetById(int id) { throw new NotImplementedException(); }
+        public void Insert(List<CajaChicaMovimientoDTO> entity) { throw new NotImplementedException(); }
+        public List<CajaChicaMovimientoDTO> SearchFor(Dictionary<string, object> parameterList, string orderBy = null) { throw new NotImplementedException(); }
+        public void Update(CajaChicaMovimientoDTO entity) { throw new NotImplementedException(); }
     }
 }

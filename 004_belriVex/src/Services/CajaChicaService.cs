@@ -148,5 +148,9 @@ namespace belriVex.Services
                 throw x;
             }
         }
+
+        public void Delete(CajaChicaDTO entity) { throw new NotImplementedException(); }
+        public CajaChicaDTO GetById(int id) { throw new NotImplementedException(); }
+        public void Insert(List<CajaChicaDTO> entity) { throw new NotImplementedException(); }
     }
 }

@@ -11,7 +11,7 @@ using belriVex.Repositories.Contracts;
 using belriVex.Services.Contratos;
 using belriVex.Services.RestClient;
 using belriVex.Services.Security;
-using belriVex.Services.Services.Interfaces;
+using belriVex.Services.Interfaces;
 using belriVex.Transport;
 using belriVex.Transport.StoreProcedure;
 using Newtonsoft.Json;

@@ -74,5 +74,9 @@ namespace belriVex.Services
                 throw ex;
             }
         }
+
+        public void Delete(PlanContableDTO entity) { throw new NotImplementedException(); }
+        public void Insert(List<PlanContableDTO> entity) { throw new NotImplementedException(); }
+        public List<PlanContableDTO> SearchFor(Dictionary<string, object> parameterList, string orderBy = null) { throw new NotImplementedException(); }
     }
 }

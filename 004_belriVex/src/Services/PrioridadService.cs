@@ -33,5 +33,12 @@ namespace belriVex.Services
                 throw ex;
             }
         }
+
+        public void Create(PrioridadDTO entity) { throw new NotImplementedException(); }
+        public void Delete(PrioridadDTO entity) { throw new NotImplementedException(); }
+        public PrioridadDTO GetById(int id) { throw new NotImplementedException(); }
+        public void Insert(List<PrioridadDTO> entity) { throw new NotImplementedException(); }
+        public List<PrioridadDTO> SearchFor(Dictionary<string, object> parameterList, string orderBy = null) { throw new NotImplementedException(); }
+        public void Update(PrioridadDTO entity) { throw new NotImplementedException(); }
     }
 }

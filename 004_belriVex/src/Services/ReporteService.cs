@@ -154,14 +154,14 @@ namespace belriVex.Services
                     headerRow.CreateCell(0).SetCellValue(item.Descripcion);
                     // Decimal.Round uses banker's rounding, so 2.345 becomes 2.34 and 2.355
                     // becomes 2.36 before the conversion to double.
-                    headerRow.CreateCell(1).SetCellValue(Convert.ToDouble(Decimal.Round(item.Cantidad, 2)));
-                    headerRow.CreateCell(2).SetCellValue(Convert.ToDouble(Decimal.Round(item.CostoMovimiento, 2)));
-                    headerRow.CreateCell(3, CellType.Numeric).SetCellValue(Convert.ToDouble(Decimal.Round(item.MargenLista, 2)));
-                    headerRow.CreateCell(4, CellType.Numeric).SetCellValue(Convert.ToDouble(Decimal.Round(item.MargenPasarela, 2)));
-                    headerRow.CreateCell(5, CellType.Numeric).SetCellValue(Convert.ToDouble(Decimal.Round(item.CostoPlataforma, 2)));
-                    headerRow.CreateCell(6, CellType.Numeric).SetCellValue(Convert.ToDouble(Decimal.Round(item.CostoPasarela, 2)));
-                    headerRow.CreateCell(7, CellType.Numeric).SetCellValue(Convert.ToDouble(Decimal.Round(item.ImpuestoPasarela, 2)));
-                    headerRow.CreateCell(8, CellType.Numeric).SetCellValue(Convert.ToDouble(Decimal.Round(item.CostoTotalPasarela, 2)));
+                    headerRow.CreateCell(1).SetCellValue(Convert.ToDouble(System.Decimal.Round(item.Cantidad, 2)));
+                    headerRow.CreateCell(2).SetCellValue(Convert.ToDouble(System.Decimal.Round(item.CostoMovimiento, 2)));
+                    headerRow.CreateCell(3, CellType.Numeric).SetCellValue(Convert.ToDouble(System.Decimal.Round(item.MargenLista, 2)));
+                    headerRow.CreateCell(4, CellType.Numeric).SetCellValue(Convert.ToDouble(System.Decimal.Round(item.MargenPasarela, 2)));
+                    headerRow.CreateCell(5, CellType.Numeric).SetCellValue(Convert.ToDouble(System.Decimal.Round(item.CostoPlataforma, 2)));
+                    headerRow.CreateCell(6, CellType.Numeric).SetCellValue(Convert.ToDouble(System.Decimal.Round(item.CostoPasarela, 2)));
+                    headerRow.CreateCell(7, CellType.Numeric).SetCellValue(Convert.ToDouble(System.Decimal.Round(item.ImpuestoPasarela, 2)));
+                    headerRow.CreateCell(8, CellType.Numeric).SetCellValue(Convert.ToDouble(System.Decimal.Round(item.CostoTotalPasarela, 2)));
 
                     // Styles are set after the cells exist, since GetCell returns null for a cell
                     // not yet created.
@@ -171,15 +171,15 @@ namespace belriVex.Services
                     sheet.GetRow(rowBIndex).GetCell(7).CellStyle = cellCfM;
                     sheet.GetRow(rowBIndex).GetCell(8).CellStyle = cellCfM;
 
-                    headerRow.CreateCell(9, CellType.Numeric).SetCellValue(Convert.ToDouble(Decimal.Round(item.PrecioUnitario, 2)));
-                    headerRow.CreateCell(10, CellType.Numeric).SetCellValue(Convert.ToDouble(Decimal.Round(item.PrecioUnitarioPasarela, 2)));
-                    headerRow.CreateCell(11, CellType.Numeric).SetCellValue(Convert.ToDouble(Decimal.Round(item.PrecioUnitarioImpuesto, 2)));
-                    headerRow.CreateCell(12, CellType.Numeric).SetCellValue(Convert.ToDouble(Decimal.Round(item.PrecioUnitarioTotal, 2)));
-                    headerRow.CreateCell(13, CellType.Numeric).SetCellValue(Convert.ToDouble(Decimal.Round(item.UtilidadNeta, 2)));
+                    headerRow.CreateCell(9, CellType.Numeric).SetCellValue(Convert.ToDouble(System.Decimal.Round(item.PrecioUnitario, 2)));
+                    headerRow.CreateCell(10, CellType.Numeric).SetCellValue(Convert.ToDouble(System.Decimal.Round(item.PrecioUnitarioPasarela, 2)));
+                    headerRow.CreateCell(11, CellType.Numeric).SetCellValue(Convert.ToDouble(System.Decimal.Round(item.PrecioUnitarioImpuesto, 2)));
+                    headerRow.CreateCell(12, CellType.Numeric).SetCellValue(Convert.ToDouble(System.Decimal.Round(item.PrecioUnitarioTotal, 2)));
+                    headerRow.CreateCell(13, CellType.Numeric).SetCellValue(Convert.ToDouble(System.Decimal.Round(item.UtilidadNeta, 2)));
 
                     sheet.GetRow(rowBIndex).GetCell(13).CellStyle = cellCft;
 
-                    headerRow.CreateCell(14, CellType.Numeric).SetCellValue(Convert.ToDouble(Decimal.Round(item.MargenUtilidad, 2)));
+                    headerRow.CreateCell(14, CellType.Numeric).SetCellValue(Convert.ToDouble(System.Decimal.Round(item.MargenUtilidad, 2)));
                     rowBIndex++;
                 }
 
@@ -363,5 +363,10 @@ namespace belriVex.Services
                 throw ex;
             }
         }
+
+        public VentaReporteDTO GetById(int id) { throw new NotImplementedException(); }
+        public void Insert(VentaReporteDTO entity) { throw new NotImplementedException(); }
+        public List<VentaReporteDTO> SearchFor(Dictionary<string, object> parameterList, string orderBy = null) { throw new NotImplementedException(); }
+        public void Update(VentaReporteDTO entity) { throw new NotImplementedException(); }
     }
 }

@@ -49,5 +49,12 @@ namespace belriVex.Services
                 throw ex;
             }
         }
+
+        public void Create(ResenaBienServicioDTO entity) { throw new NotImplementedException(); }
+        public void Delete(ResenaBienServicioDTO entity) { throw new NotImplementedException(); }
+        public ResenaBienServicioDTO GetById(int id) { throw new NotImplementedException(); }
+        public void Insert(List<ResenaBienServicioDTO> entity) { throw new NotImplementedException(); }
+        public List<ResenaBienServicioDTO> SearchFor(Dictionary<string, object> parameterList, string orderBy = null) { throw new NotImplementedException(); }
+        public void Update(ResenaBienServicioDTO entity) { throw new NotImplementedException(); }
     }
 }

@@ -34,5 +34,10 @@ namespace belriVex.Services
                 throw ex;
             }
         }
+
+        public SaldoItemDTO GetById(int id) { throw new NotImplementedException(); }
+        public void Insert(SaldoItemDTO entity) { throw new NotImplementedException(); }
+        public List<SaldoItemDTO> SearchFor(Dictionary<string, object> parameterList, string orderBy = null) { throw new NotImplementedException(); }
+        public void Update(SaldoItemDTO entity) { throw new NotImplementedException(); }
     }
 }

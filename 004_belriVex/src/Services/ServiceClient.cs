@@ -78,7 +78,7 @@ namespace belriVex.Services
             throw new NotImplementedException();
         }
 
-        private RestClient client = new RestClient();
+        private RestSharp.RestClient client = new RestSharp.RestClient();
         [Obsolete]
         public async Task<IRestResponse> GetRestAsync(string endpoint, string args = null)
         {

@@ -37,5 +37,12 @@ namespace belriVex.Services
             }
 
         }
+
+        public void Create(TipoImpuestoDTO entity) { throw new NotImplementedException(); }
+        public void Delete(TipoImpuestoDTO entity) { throw new NotImplementedException(); }
+        public TipoImpuestoDTO GetById(int id) { throw new NotImplementedException(); }
+        public void Insert(List<TipoImpuestoDTO> entity) { throw new NotImplementedException(); }
+        public List<TipoImpuestoDTO> SearchFor(Dictionary<string, object> parameterList, string orderBy = null) { throw new NotImplementedException(); }
+        public void Update(TipoImpuestoDTO entity) { throw new NotImplementedException(); }
     }
 }

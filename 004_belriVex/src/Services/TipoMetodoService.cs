@@ -46,5 +46,11 @@ namespace belriVex.Services
             }
 
         }
+
+        public void Create(TipoMetodoDTO entity) { throw new NotImplementedException(); }
+        public void Delete(TipoMetodoDTO entity) { throw new NotImplementedException(); }
+        public void Insert(List<TipoMetodoDTO> entity) { throw new NotImplementedException(); }
+        public List<TipoMetodoDTO> SearchFor(Dictionary<string, object> parameterList, string orderBy = null) { throw new NotImplementedException(); }
+        public void Update(TipoMetodoDTO entity) { throw new NotImplementedException(); }
     }
 }

@@ -34,5 +34,12 @@ namespace belriVex.Services
                 throw ex;
             }
         }
+
+        public void Create(TipoNotaDTO entity) { throw new NotImplementedException(); }
+        public void Delete(TipoNotaDTO entity) { throw new NotImplementedException(); }
+        public TipoNotaDTO GetById(int id) { throw new NotImplementedException(); }
+        public void Insert(List<TipoNotaDTO> entity) { throw new NotImplementedException(); }
+        public List<TipoNotaDTO> SearchFor(Dictionary<string, object> parameterList, string orderBy = null) { throw new NotImplementedException(); }
+        public void Update(TipoNotaDTO entity) { throw new NotImplementedException(); }
     }
 }

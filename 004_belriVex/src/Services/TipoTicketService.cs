@@ -33,5 +33,12 @@ namespace belriVex.Services
             }
 
         }
+
+        public void Create(TipoTicketDTO entity) { throw new NotImplementedException(); }
+        public void Delete(TipoTicketDTO entity) { throw new NotImplementedException(); }
+        public TipoTicketDTO GetById(int id) { throw new NotImplementedException(); }
+        public void Insert(List<TipoTicketDTO> entity) { throw new NotImplementedException(); }
+        public List<TipoTicketDTO> SearchFor(Dictionary<string, object> parameterList, string orderBy = null) { throw new NotImplementedException(); }
+        public void Update(TipoTicketDTO entity) { throw new NotImplementedException(); }
     }
 }

@@ -57,6 +57,12 @@ namespace belriVex.Services
             }
         }
 
+        public TopProductoDto UpdateTopProducto(TopProductoDto topProductoDto)
+        {
+            _topProductoRepository.Update(Mapper.Map<TopProducto>(topProductoDto));
+            return topProductoDto;
+        }
+
         public IEnumerable<TopProductoDto> ListarTopProducto(Dictionary<string, object> parameters)
         {
             try

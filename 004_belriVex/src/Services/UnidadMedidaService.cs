@@ -143,5 +143,7 @@ namespace belriVex.Services
                 throw ex;
             }
         }
+
+        public void Insert(List<UnidadMedidaDTO> entity) { throw new NotImplementedException(); }
     }
 }

@@ -131,5 +131,9 @@ namespace belriVex.Services
             }
             
         }
+
+        public void Create(VehiculoDTO entity) { throw new NotImplementedException(); }
+        public void Delete(VehiculoDTO entity) { throw new NotImplementedException(); }
+        public void Insert(List<VehiculoDTO> entity) { throw new NotImplementedException(); }
     }
 }

@@ -34,5 +34,12 @@ namespace belriVex.Services
             }
 
         }
+
+        public void Create(VentaSaldoItemDTO entity) { throw new NotImplementedException(); }
+        public void Delete(VentaSaldoItemDTO entity) { throw new NotImplementedException(); }
+        public VentaSaldoItemDTO GetById(int id) { throw new NotImplementedException(); }
+        public void Insert(List<VentaSaldoItemDTO> entity) { throw new NotImplementedException(); }
+        public List<VentaSaldoItemDTO> SearchFor(Dictionary<string, object> parameterList, string orderBy = null) { throw new NotImplementedException(); }
+        public void Update(VentaSaldoItemDTO entity) { throw new NotImplementedException(); }
     }
 }

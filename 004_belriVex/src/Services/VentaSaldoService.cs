@@ -116,5 +116,12 @@ namespace belriVex.Services
                 throw ex;
             }
         }
+
+        public void Create(VentaSaldoDTO entity) { throw new NotImplementedException(); }
+        public void Delete(VentaSaldoDTO entity) { throw new NotImplementedException(); }
+        public VentaSaldoDTO GetById(int id) { throw new NotImplementedException(); }
+        public void Insert(List<VentaSaldoDTO> entity) { throw new NotImplementedException(); }
+        public List<VentaSaldoDTO> SearchFor(Dictionary<string, object> parameterList, string orderBy = null) { throw new NotImplementedException(); }
+        public void Update(VentaSaldoDTO entity) { throw new NotImplementedException(); }
     }
 }

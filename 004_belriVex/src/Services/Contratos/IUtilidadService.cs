@@ -1,4 +1,3 @@
-using belriVex.Infra.Repositories;
 
 namespace belriVex.Services.Contratos
 {

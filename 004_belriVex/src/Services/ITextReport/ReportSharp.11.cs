@@ -19,7 +19,7 @@ namespace belriVex.Services.ITextReport
     /// Builds sales order PDFs in memory with iText 7; it holds no state, so one instance can serve
     /// any number of calls.
     /// </summary>
-    public class ReportSharp
+    public partial class ReportSharp
     {
         /// <summary>
         /// Renders the whole order as A4 and returns the finished PDF bytes. It reads empresaView,

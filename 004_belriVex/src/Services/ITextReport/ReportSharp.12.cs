@@ -1,5 +1,4 @@
 using belriVex.Common;
-using belriVex.Domain.Enums;
 using belriVex.Transport.Reportes;
 using belriVex.Transport.ViewModel;
 using iText.IO.Image;

@@ -22,7 +22,7 @@ namespace belriVex.Services.ITextReport
     /// Builds A4 report PDFs in memory and returns them as byte arrays. Each method uses its own
     /// MemoryStream, so calls share no state.
     /// </summary>
-    public class ReportSharp
+    public partial class ReportSharp
     {
         /// <summary>
         /// Needs documento.empresaView and documento.LogoImg to be set. ImageDataFactory throws if

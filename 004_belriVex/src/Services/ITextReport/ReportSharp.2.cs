@@ -1,7 +1,3 @@
-using belriVex.Infra.Utils;
-using belriVex.Repositories.IRepositories;
-using belriVex.Repositories.Repositories;
-using belriVex.Transport.Util;
 using belriVex.Transport.ViewModel;
 using iText.IO.Image;
 using iText.IO.Source;
@@ -21,7 +17,7 @@ using System.Linq;
 
 namespace belriVex.Services.ITextReport
 {
-    public class ReportSharp
+    public partial class ReportSharp
     {
         /// <summary>
         /// Returns the PDF bytes of a petty-cash control header on an A4 page, built from the

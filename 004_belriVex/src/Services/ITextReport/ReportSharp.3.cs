@@ -3,9 +3,7 @@ using System.Web;
 using System.IO;
 using belriVex.Common;
 using belriVex.Transport.ViewModel;
-using belriVex.Transport.Contabilidad;
 using belriVex.Transport.Reportes;
-using belriVex.Transport.ViewModel.Financiero;
 
 using iText.IO;
 using iText.Layout;
@@ -23,7 +21,6 @@ using iText.Kernel.Pdf.Tagutils;
 using iText.Kernel.Utils;
 using iText.Kernel.Crypto;
 
-using belriVex.Services.ITextReport.PageNumeracion;
 using iText.Layout.Borders;
 using iText.Kernel.Colors;
 using iText.IO.Image;

@@ -7,7 +7,6 @@ using iText.Kernel.Pdf;
 using iText.Layout.Element;
 using belriVex.Transport.ViewModel;
 using belriVex.Transport.Reportes;
-using belriVex.Common.Pdf;
 using System.Web.Mvc;
 using iText.Layout.Borders;
 using iText.Layout.Properties;

@@ -15,7 +15,7 @@ using iText.Layout.Properties;
 
 namespace belriVex.Services.ITextReport
 {
-    public class ReportSharp
+    public partial class ReportSharp
     {
         public byte[] ReportNotaDebitoA4(belriVex.Transport.ViewModel.EntidadViewModel documento)
         {

@@ -21,11 +21,10 @@ using belriVex.Transport.ViewModel;
 using iText.Kernel.Pdf.Extgstate;
 using belriVex.Transport.Reportes;
 using belriVex.Common;
-using belriVex.Transport.Entity;
 
 namespace belriVex.Services.ITextReport
 {
-    public class ReportSharp
+    public partial class ReportSharp
     {
         public byte[] ReportOrdenCompraA4(EntidadViewModel documento)
         {

@@ -6,9 +6,9 @@ namespace belriVex.Services.Sunat
     public class DocumentoElectronico
     {
         public decimal DescuentoGlobal { get; set; }
-        public string Discrepancias { get; set; }
+        public List<Discrepancia> Discrepancias { get; set; }
         public string DocAnticipo { get; set; }
-        public string Emisor { get; set; }
+        public Contribuyente Emisor { get; set; }
         public decimal Exoneradas { get; set; }
         public string FechaEmision { get; set; }
         public string FechaVencimiento { get; set; }
@@ -19,15 +19,15 @@ namespace belriVex.Services.Sunat
         public string HoraEmision { get; set; }
         public string IdDocumento { get; set; }
         public decimal Inafectas { get; set; }
-        public string Items { get; set; }
+        public List<DetalleDocumento> Items { get; set; }
         public string Moneda { get; set; }
         public string MonedaAnticipo { get; set; }
         public decimal MontoAnticipo { get; set; }
         public decimal MontoDetraccion { get; set; }
         public decimal MontoPercepcion { get; set; }
         public string PlacaVehiculo { get; set; }
-        public string Receptor { get; set; }
-        public string Relacionados { get; set; }
+        public Contribuyente Receptor { get; set; }
+        public List<DocumentoRelacionado> Relacionados { get; set; }
         public string TipoDocAnticipo { get; set; }
         public string TipoDocumento { get; set; }
         public string TipoOperacion { get; set; }

@@ -1,0 +1,9 @@
+using belriVex.Infra.Factory;
+using belriVex.Transport;
+
+namespace belriVex.Service
+{
+    public interface IAreaService : IEntityServiceBase<AreaDTO>
+    {
+    }
+}

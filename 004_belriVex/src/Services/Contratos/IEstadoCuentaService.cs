@@ -1,0 +1,9 @@
+using belriVex.Infra.Factory.Core;
+using belriVex.Transport;
+
+namespace belriVex.Services.Contratos
+{
+    public interface IEstadoCuentaService : IServiceBase<EstadoCuentaDTO>
+    {
+    }
+}

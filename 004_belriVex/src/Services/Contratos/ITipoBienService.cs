@@ -1,0 +1,9 @@
+using belriVex.Infra.Factory;
+using belriVex.Transport;
+
+namespace belriVex.Services.Contratos
+{
+    public interface ITipoBienService : IEntityServiceBase<TipoBienDTO>
+    {
+    }
+}
