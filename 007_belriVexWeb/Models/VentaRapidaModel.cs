@@ -12,12 +12,12 @@ namespace belriVex.Web.Models
         public string Descripcion { get; set; }
         public decimal ImporteTotal { get; set; }
         public string Marca { get; set; }
-        public int MarcaId { get; set; }
+        public int? MarcaId { get; set; }
         public string Moneda { get; set; }
         public string NombreCorto { get; set; }
         public decimal TotalGravada { get; set; }
         public decimal TotalImpuesto { get; set; }
-        public int UnidadMedidaId { get; set; }
+        public int? UnidadMedidaId { get; set; }
         public decimal ValorUnitario { get; set; }
     }
 }

@@ -23,9 +23,9 @@ namespace belriVex.Web.Areas.AM.Controllers
     public class ClienteController : AppController
     {
         private readonly IClienteService _clienteService;
-        private readonly IDireccionService _direccionService;
+        private readonly belriVex.Services.IDireccionService _direccionService;
         private readonly IContactoService contactoService;
-        private readonly IDocumentoIdentidadService _docIdentidadService;        
+        private readonly belriVex.Services.IDocumentoIdentidadService _docIdentidadService;        
         private readonly IPaisService _paisService;
         private readonly IDepartamentoService _departamentoService;
         private readonly IProvinciaService _provinciaService;
@@ -36,9 +36,9 @@ namespace belriVex.Web.Areas.AM.Controllers
         private readonly IMonedaService _monedaService;
         private readonly ITipoPrecioService _tipoPrecioService;
         private readonly IAreaService areaService;        
-        private readonly IMetodoPagoService metodoPagoService;
+        private readonly belriVex.Services.IMetodoPagoService metodoPagoService;
         private readonly ITipoMetodoService tipoMetodoService;
-        private readonly IEstadoTicketService estadoTicketService;
+        private readonly belriVex.Services.IEstadoTicketService estadoTicketService;
         private readonly ITipoTicketService tipoTicketService;
         private readonly IPrioridadService prioridadService;
         private readonly ITicketService ticketService;
@@ -46,7 +46,7 @@ namespace belriVex.Web.Areas.AM.Controllers
 
         private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
 
-        public ClienteController(IClienteService clienteService,IDocumentoIdentidadService docIdentidadService, ITipoProveedorService tipoProveedorService, IPaisService paisService, IDepartamentoService departamentoService, IProvinciaService provinciaService, IDistritoService distritoService, IFormaVentaService formaVentaService, IContactoService contactoService, IDireccionService direccionService, IPersonalService personalService, IMonedaService monedaService,ITipoPrecioService tipoPrecioService, IAreaService areaService, IUsuarioService usuarioService, IMetodoPagoService metodoPagoService, ITipoMetodoService tipoMetodoService, IEstadoTicketService estadoTicketService, ITipoTicketService tipoTicketService, IPrioridadService prioridadService, ITicketService ticketService, IAwsAzureService awsAzureService) : base(usuarioService)
+        public ClienteController(IClienteService clienteService,belriVex.Services.IDocumentoIdentidadService docIdentidadService, ITipoProveedorService tipoProveedorService, IPaisService paisService, IDepartamentoService departamentoService, IProvinciaService provinciaService, IDistritoService distritoService, IFormaVentaService formaVentaService, IContactoService contactoService, belriVex.Services.IDireccionService direccionService, IPersonalService personalService, IMonedaService monedaService,ITipoPrecioService tipoPrecioService, IAreaService areaService, IUsuarioService usuarioService, belriVex.Services.IMetodoPagoService metodoPagoService, ITipoMetodoService tipoMetodoService, belriVex.Services.IEstadoTicketService estadoTicketService, ITipoTicketService tipoTicketService, IPrioridadService prioridadService, ITicketService ticketService, IAwsAzureService awsAzureService) : base(usuarioService)
         {
             _clienteService = clienteService;
             _docIdentidadService = docIdentidadService;

@@ -18,9 +18,9 @@ namespace belriVex.Web.Areas.AM.Controllers
     public class ProveedorController : AppController
     {
         private IClienteService _clienteService;
-        private IDireccionService _direccionService;
+        private belriVex.Services.IDireccionService _direccionService;
         private IContactoService contactoService;
-        private IDocumentoIdentidadService _docIdentidadService;
+        private belriVex.Services.IDocumentoIdentidadService _docIdentidadService;
         private IPaisService _paisService;
         private IDepartamentoService _departamentoService;
         private IProvinciaService _provinciaService;
@@ -32,10 +32,10 @@ namespace belriVex.Web.Areas.AM.Controllers
         private ITipoPrecioService _tipoPrecioService;
         private IAreaService areaService;
 
-        public ProveedorController(IClienteService clienteService, IDocumentoIdentidadService docIdentidadService,
+        public ProveedorController(IClienteService clienteService, belriVex.Services.IDocumentoIdentidadService docIdentidadService,
             ITipoProveedorService tipoProveedorService, IPaisService paisService, IDepartamentoService departamentoService,
             IProvinciaService provinciaService, IDistritoService distritoService, IFormaVentaService formaVentaService,
-            IContactoService contactoService, IDireccionService direccionService, IPersonalService personalService,
+            IContactoService contactoService, belriVex.Services.IDireccionService direccionService, IPersonalService personalService,
             IMonedaService monedaService, ITipoPrecioService tipoPrecioService, IAreaService areaService,
             IUsuarioService usuarioService) : base(usuarioService)
         {

@@ -8,7 +8,6 @@ using System.Web;
 using System.Web.Mvc;
 using belriVex.Common;
 using belriVex.Transport;
-using belriVex.Web.Areas.LO.Models;
 using belriVex.Web.Controllers;
 using belriVex.Web.Models;
 
@@ -20,9 +19,9 @@ namespace belriVex.Web.Areas.CT.Controllers
     /// </summary>
     public class LibroAuxiliarController : Controller
     {
-        private ILibroService libroService;
+        private belriVex.Services.ILibroService libroService;
 
-        public LibroAuxiliarController(ILibroService libroService)
+        public LibroAuxiliarController(belriVex.Services.ILibroService libroService)
         {
             this.libroService = libroService;
         }

@@ -8,10 +8,7 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Web.Mvc;
 using belriVex.Common;
-using belriVex.Hubs;
-using belriVex.Infra.Auth;
 using belriVex.Transport;
-using belriVex.Web.Areas.CT.Models;
 using belriVex.Web.Models;
 
 

@@ -18,9 +18,9 @@ namespace belriVex.Web.Areas.EC.Controllers
     public class GrupoController : Controller
     {
         private readonly IAwsAzureService _awsAzureService;
-        private readonly IGrupoService grupoService;
+        private readonly belriVex.Services.IGrupoService grupoService;
 
-        public GrupoController(IGrupoService grupoService, IAwsAzureService awsAzureService)
+        public GrupoController(belriVex.Services.IGrupoService grupoService, IAwsAzureService awsAzureService)
         {
             this.grupoService = grupoService;
             _awsAzureService = awsAzureService;

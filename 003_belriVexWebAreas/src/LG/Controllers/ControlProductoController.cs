@@ -1,6 +1,5 @@
 using belriVex.Service;
 using belriVex.Services.Contratos;
-using belriVex.Web.Helpers;
 using NLog;
 using NPOI.SS.UserModel;
 using System;

@@ -3,7 +3,6 @@ using belriVex.Service;
 using belriVex.Service.Contracts;
 using belriVex.Services.Contratos;
 using belriVex.Transport;
-using belriVex.Web.Helpers;
 using NLog;
 using System;
 using System.Collections.Generic;
@@ -24,7 +23,7 @@ namespace belriVex.Web.Areas.LG.Controllers
         private readonly ILineaService lineaService;
         private readonly IMarcaService marcaService;
         private readonly ICategoriaService categoriaService;
-        private readonly IGrupoService grupoService;
+        private readonly belriVex.Services.IGrupoService grupoService;
         private static Logger logger = LogManager.GetCurrentClassLogger();
 
         public ValorizadoController(
@@ -34,7 +33,7 @@ namespace belriVex.Web.Areas.LG.Controllers
                 ILineaService lineaService,
                 ICategoriaService categoriaService,
                 IMarcaService marcaService,
-                IGrupoService grupoService
+                belriVex.Services.IGrupoService grupoService
            ) : base(usuarioService)
         {
             this.almacenService = almacenService;

@@ -2,7 +2,6 @@ using belriVex.Common;
 using belriVex.Helpers;
 using belriVex.Services;
 using belriVex.Service;
-using belriVex.Service.Reportes;
 using belriVex.Services.Contratos;
 using belriVex.Transport;
 using belriVex.Web.Models;
@@ -18,7 +17,6 @@ using System.Web.Mvc;
 using System.IO;
 using System.Web.Configuration;
 using alteVia.Service.Contratos;
-using belriVex.Service.Helper;
 
 namespace belriVex.Web.Areas.OP.Controllers
 {
@@ -49,12 +47,12 @@ namespace belriVex.Web.Areas.OP.Controllers
         private readonly IParametroSistemaService parametroSistemaService;
 
         private readonly ICategoriaService categoriaService;
-        private readonly Services.Contratos.IDireccionService direccionService;
+        private readonly Services.IDireccionService direccionService;
 
         private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
         static string _tipoMoneda = WebConfigurationManager.AppSettings["TipoMoneda"];
 
-        public CotizacionController(ICotizacionRequerimientoService cotizacionRequerimientoService, ICotizacionRequerimientoBienService cotizacionRequerimientoBienService, IBienAlmacenService bienAlmacenService, IFormaPagoService formaPagoService, ITipoMovimientoService tipoMovimientoService, IMarcaService marcaService, IClienteService clienteService, IDocumentoComercialService docComercialService, ITipoOperacionService tipoOperacionService, IUsuarioService usuarioService, IImpuestoService impuestoService, IBienPrecioService bienPrecioService, Services.Contratos.IMonedaService monedaService, IOrdenCompraService ordenCompraService, ITipoPrecioService tipoPrecioService, IUnidadMedidaService unidadMedidaService, IAlmacenService almacenService, Services.Contratos.ISerieService serieService, ITipoImpuestoService tipoImpuestoService, IContactoService contactoService, IParametroSistemaService parametroSistemaService, IEstadoOperacionService estadoOperacionService, ICategoriaService categoriaService, Services.Contratos.IDireccionService direccionService) : base(usuarioService)
+        public CotizacionController(ICotizacionRequerimientoService cotizacionRequerimientoService, ICotizacionRequerimientoBienService cotizacionRequerimientoBienService, IBienAlmacenService bienAlmacenService, IFormaPagoService formaPagoService, ITipoMovimientoService tipoMovimientoService, IMarcaService marcaService, IClienteService clienteService, IDocumentoComercialService docComercialService, ITipoOperacionService tipoOperacionService, IUsuarioService usuarioService, IImpuestoService impuestoService, IBienPrecioService bienPrecioService, Services.Contratos.IMonedaService monedaService, IOrdenCompraService ordenCompraService, ITipoPrecioService tipoPrecioService, IUnidadMedidaService unidadMedidaService, IAlmacenService almacenService, Services.Contratos.ISerieService serieService, ITipoImpuestoService tipoImpuestoService, IContactoService contactoService, IParametroSistemaService parametroSistemaService, IEstadoOperacionService estadoOperacionService, ICategoriaService categoriaService, Services.IDireccionService direccionService) : base(usuarioService)
         {
             this.cotizacionRequerimientoService = cotizacionRequerimientoService;
             this.cotizacionRequerimientoBienService = cotizacionRequerimientoBienService;

@@ -38,7 +38,7 @@ namespace belriVex.Web.Areas.OP.Controllers
         private readonly Service.ITipoPrecioService tipoPrecioService;
         private readonly Services.IBienAlmacenService bienAlmacenService;
         private readonly Service.IBienPrecioService bienPrecioService;
-        private readonly Services.Contratos.IDireccionService direccionService;
+        private readonly Services.IDireccionService direccionService;
         private readonly Services.Contratos.ISerieService serieService;
         private readonly Services.IUnidadMedidaService unidadMedidaService;
         private readonly Service.ICotizacionRequerimientoService cotizacionRequerimientoService;
@@ -67,7 +67,7 @@ namespace belriVex.Web.Areas.OP.Controllers
             Services.Contratos.IMonedaService monedaService,
             Service.ITipoMovimientoService tipoMovimientoService,
             Services.IBienAlmacenService bienAlmacenService,
-            Services.Contratos.IDireccionService direccionService,
+            Services.IDireccionService direccionService,
             Service.IAlmacenService almacenService,
             Services.IServiceClient serviceClient,
             Services.IUnidadMedidaService unidadMedidaService,
@@ -919,7 +919,7 @@ namespace belriVex.Web.Areas.OP.Controllers
                 {
                     parameters.Add("codigo", codigo);
                 }
-                var result = _productoService.SearchFor(parameters);
+                var result = _productoService.SearchFor(parameters).FirstOrDefault();
                 if (result != null)
                 {
                     var productoTemp = new

@@ -4,7 +4,6 @@ using belriVex.Services;
 using belriVex.Services.Interfaces;
 using belriVex.Transport;
 using belriVex.Transport.ViewModel;
-using belriVex.Web.Areas.Security.Models;
 using belriVex.Web.Models;
 using System;
 using System.Collections.Generic;

@@ -8,7 +8,6 @@ using belriVex.Services.Interfaces;
 using belriVex.Services.ITextReport;
 using belriVex.Transport;
 using belriVex.Transport.ViewModel;
-using belriVex.Transport.ViewModel.PickingList;
 using belriVex.Web.Models;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web.Mvc;
-using belriVex.Services.Exceptions;
 using belriVex.Services.Contratos;
 using belriVex.Helpers;
 using belriVex.Transport;

@@ -2,7 +2,6 @@ using belriVex.Common;
 using belriVex.Helpers;
 using belriVex.Infra.Ioc;
 using belriVex.Service;
-using belriVex.Service.Contratos;
 using belriVex.Services.Contratos;
 using belriVex.Transport;
 using System;
@@ -27,10 +26,10 @@ namespace belriVex.Web.Areas.PD.Controllers
         private IFormaPagoService formaPagoService;
         private IClienteService proveedorService;
         private IDocumentoComercialService documentoComercialService;
-        private IDireccionService direccionService;
+        private belriVex.Services.IDireccionService direccionService;
         private ISerieService serieService;
 
-        public VentaSaldoController(IVentaSaldoService ventaSaldoService, IVentaSaldoItemService ventaSaldoItemService, IMonedaService monedaService, ISerieService serieService, IDireccionService direccionService,
+        public VentaSaldoController(IVentaSaldoService ventaSaldoService, IVentaSaldoItemService ventaSaldoItemService, IMonedaService monedaService, ISerieService serieService, belriVex.Services.IDireccionService direccionService,
 IDocumentoComercialService documentoComercialService, IClienteService proveedorService, IFormaPagoService formaPagoService,
             IUsuarioService usuarioService)
             : base(usuarioService)
