@@ -4,7 +4,7 @@
     var contenido = document.getElementById('contenido');
 
     function token() {
-        var campo = document.querySelector('#antiforgery input[name="__RequestVerificationToken"]');
+        var campo = document.querySelector('header input[name="__RequestVerificationToken"]');
         return campo ? campo.value : '';
     }
 

@@ -217,6 +217,7 @@ static class Traductor
                 var k = t[i];
                 switch (k.Tipo)
                 {
+                    case Tk.Ident when ddl && Tipos.ContainsKey(k.Texto) && At(i - 1)?.Tipo == Tk.Ident: i = Palabra(i, W); break;
                     case Tk.Ident: W(Id(k.Texto)); break;
                     case Tk.Cadena: W(Lit(k.Texto)); break;
                     case Tk.Binario: W($"'\\x{k.Texto}'::bytea"); break;

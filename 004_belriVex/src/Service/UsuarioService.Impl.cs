@@ -43,7 +43,24 @@ namespace belriVex.Service
                 var estado = filtros["estado"].ToString();
                 list = list.Where(x => x.Estado == estado);
             }
-            return Mapper.Map<IEnumerable<Usuario>, List<UsuarioDTO>>(list.ToList());
+            return list.ToList().Select(Sesion).ToList();
+        }
+
+        /// <summary>
+        /// The user with what a session works with: the warehouse's branch and company, the
+        /// branch's open period and the codes of the user's active roles.
+        /// </summary>
+        private static UsuarioDTO Sesion(Usuario usuario)
+        {
+            var dto = Mapper.Map<UsuarioDTO>(usuario);
+            var sucursal = usuario.Almacen?.Sucursal;
+            dto.AlmacenId = usuario.AlmacenId ?? 0;
+            dto.SucursalId = sucursal?.SucursalId ?? 0;
+            dto.EmpresaId = sucursal?.EmpresaId ?? 0;
+            dto.NumeroRuc = sucursal?.Empresa?.NumeroRuc;
+            dto.PeriodoEmpresaId = sucursal?.PeriodoEmpresa?.Where(p => p.Estado == "A").Select(p => p.PeriodoEmpresaId).FirstOrDefault() ?? 0;
+            dto.Roles = (usuario.UsuarioRol ?? new List<UsuarioRol>()).Where(r => r.Estado == "A").Select(r => r.Rol.Codigo).ToList();
+            return dto;
         }
 
         public bool ValidateUser(int usuarioId, string password)

@@ -5,7 +5,7 @@ namespace belriVex.Domain
 {
     public class BienImagen
     {
-        public int BienImagenId { get; set; }
+        [System.ComponentModel.DataAnnotations.Key]
         public int BienImageId { get; set; }
         public int BienServicioId { get; set; }
         public string Estado { get; set; }

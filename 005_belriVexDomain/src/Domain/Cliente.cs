@@ -15,14 +15,14 @@ namespace belriVex.Domain
         public string CorreoUno { get; set; }
         public virtual ICollection<DireccionCliente> Direccion { get; set; }
         public virtual Distrito Distrito { get; set; }
-        public int DistritoId { get; set; }
+        public int? DistritoId { get; set; }
         public virtual DocumentoIdentidad DocumentoIdentidad { get; set; }
         public int DocumentoIdentidadId { get; set; }
         public int EmpresaId { get; set; }
         public virtual FormaVenta FormaVenta { get; set; }
-        public int FormaVentaId { get; set; }
+        public int? FormaVentaId { get; set; }
         public string Interior { get; set; }
-        public int MonedaId { get; set; }
+        public int? MonedaId { get; set; }
         public string NombreComercial { get; set; }
         public string NombreVia { get; set; }
         public string Nombres { get; set; }
@@ -32,14 +32,14 @@ namespace belriVex.Domain
         public string Password { get; set; }
         public byte[] PasswordHash { get; set; }
         public virtual Personal Personal { get; set; }
-        public int PersonalId { get; set; }
+        public int? PersonalId { get; set; }
         public string RazonSocial { get; set; }
         public decimal SaldoPuntos { get; set; }
         public string Telefono { get; set; }
         public string TipoCliente { get; set; }
         public virtual TipoPersona TipoPersona { get; set; }
-        public int TipoPersonaId { get; set; }
-        public int TipoPrecioId { get; set; }
+        public int? TipoPersonaId { get; set; }
+        public int? TipoPrecioId { get; set; }
         public string UserName { get; set; }
         public DateTime FechaModificacion { get; set; }
     }

@@ -5,7 +5,6 @@ namespace belriVex.Domain
 {
     public class OrdenCompraBienServicio
     {
-        public int OrdenCompraBienServicioId { get; set; }
         public int BienServicioId { get; set; }
         public decimal Cantidad { get; set; }
         public string Descripcion { get; set; }
@@ -13,6 +12,7 @@ namespace belriVex.Domain
         public decimal ImporteDescuento { get; set; }
         public decimal ImporteTotal { get; set; }
         public virtual OrdenCompra OrdenCompra { get; set; }
+        [System.ComponentModel.DataAnnotations.Key]
         public int OrdenCompraBienId { get; set; }
         public int OrdenCompraId { get; set; }
         public decimal PorcentajeDescuento { get; set; }

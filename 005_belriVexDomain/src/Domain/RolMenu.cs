@@ -6,7 +6,8 @@ namespace belriVex.Domain
     public class RolMenu
     {
         public int RolMenuId { get; set; }
-        public string Menu { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.ForeignKey("MenuId")]
+        public virtual Menus Menu { get; set; }
         public int MenuId { get; set; }
         public virtual Rol Rol { get; set; }
         public int RolId { get; set; }

@@ -9,5 +9,6 @@ namespace belriVex.Domain
         public virtual Empresa Empresa { get; set; }
         public int EmpresaId { get; set; }
         public string Nombre { get; set; }
+        public virtual ICollection<PeriodoEmpresa> PeriodoEmpresa { get; set; }
     }
 }

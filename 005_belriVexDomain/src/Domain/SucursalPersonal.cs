@@ -9,5 +9,6 @@ namespace belriVex.Domain
         public virtual Personal Personal { get; set; }
         public int PersonalId { get; set; }
         public virtual Sucursal Sucursal { get; set; }
+        public int SucursalId { get; set; }
     }
 }

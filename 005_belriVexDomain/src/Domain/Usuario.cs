@@ -11,5 +11,8 @@ namespace belriVex.Domain
         public virtual Personal Personal { get; set; }
         public int PersonalId { get; set; }
         public string Estado { get; set; }
+        public int? AlmacenId { get; set; }
+        public virtual Almacen Almacen { get; set; }
+        public virtual ICollection<UsuarioRol> UsuarioRol { get; set; }
     }
 }

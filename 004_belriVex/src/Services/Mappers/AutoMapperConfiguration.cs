@@ -38,7 +38,9 @@ namespace belriVex.Services.Mappers
                         .ToDictionary(t => t.Name, t => t, StringComparer.OrdinalIgnoreCase);
                     foreach (var entidad in entidades)
                     {
-                        if (!dtos.TryGetValue(entidad.Name + "DTO", out Type dto))
+                        // Menus is the one entity whose DTO drops its plural: MenuDTO.
+                        var nombre = entidad.Name == "Menus" ? "Menu" : entidad.Name;
+                        if (!dtos.TryGetValue(nombre + "DTO", out Type dto))
                         {
                             continue;
                         }

@@ -1,0 +1,101 @@
+#!/bin/bash
+# belriVex local runs: ./run.sh build | db | start | test
+# start serves the application at http://127.0.0.1:8080/ (sign in as admin / admin).
+# SQL Server and the outside services are stood in for by the programs in stubs/ (see README).
+set -euo pipefail
+cd "$(dirname "$0")"
+ROOT=$(pwd)
+RUN="$ROOT/.run"
+PG="Host=127.0.0.1;Port=5432;Username=postgres;Password=postgres;Database=belrivex"
+SQLSTUB="stubs/SqlServerStub/bin/Release/net10.0/SqlServerStub.dll"
+SERVICES="stubs/ExternalServices/bin/Release/net10.0/ExternalServices.dll"
+export MONO_IOMAP=all
+mkdir -p "$RUN"
+
+build() {
+    dotnet build belriVex.sln -nologo -v q
+    dotnet build stubs/SqlServerStub -c Release -nologo -v q
+    dotnet build stubs/ExternalServices -c Release -nologo -v q
+}
+
+postgres() {
+    pg_ctlcluster 15 main start 2>/dev/null || true
+    for _ in $(seq 30); do pg_isready -q -h 127.0.0.1 && break; sleep 1; done
+    su postgres -c "psql -q -c \"ALTER USER postgres PASSWORD 'postgres'\"" >/dev/null
+}
+
+database() {
+    postgres
+    local scripts=(db/schema.sql db/seed.sql)
+    [ -f db/procedures.sql ] && scripts+=(db/procedures.sql)
+    dotnet "$SQLSTUB" --pg "$PG" --create --run "${scripts[@]}"
+}
+
+wait_port() {
+    for _ in $(seq 60); do (exec 3<>"/dev/tcp/127.0.0.1/$1") 2>/dev/null && return 0; sleep 1; done
+    echo "nothing answers on port $1" >&2; return 1
+}
+
+services() {
+    dotnet "$SQLSTUB" --port 14330 --pg "$PG" > "$RUN/sqlstub.log" 2>&1 &
+    echo $! > "$RUN/sqlstub.pid"
+    dotnet "$SERVICES" --urls http://127.0.0.1:5080 --data "$RUN/servicios" > "$RUN/servicios.log" 2>&1 &
+    echo $! > "$RUN/servicios.pid"
+    wait_port 14330; wait_port 5080
+}
+
+stop() {
+    for p in "$RUN"/*.pid; do [ -f "$p" ] && kill "$(cat "$p")" 2>/dev/null; rm -f "$p"; done
+    true
+}
+
+web() {
+    mkdir -p 007_belriVexWeb/App_Data/archivos
+    cat > "$RUN/nginx.conf" <<NGINX
+daemon off;
+pid $RUN/nginx.pid;
+error_log $RUN/nginx.log;
+events {}
+http {
+    include /etc/nginx/mime.types;
+    access_log off;
+    server {
+        listen 127.0.0.1:8080;
+        root $ROOT/007_belriVexWeb;
+        location ~ ^/(bin|obj|App_Data)/ { return 404; }
+        location ~ \.(cshtml|config|cs|dll|pdb)\$ { return 404; }
+        location ~ ^/(Content|Scripts)/ { try_files \$uri =404; }
+        location / {
+            include /etc/nginx/fastcgi_params;
+            fastcgi_param PATH_INFO "";
+            fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
+            fastcgi_pass 127.0.0.1:9000;
+        }
+    }
+}
+NGINX
+    fastcgi-mono-server4 /applications=/:"$ROOT/007_belriVexWeb" /socket=tcp:127.0.0.1:9000 > "$RUN/fastcgi.log" 2>&1 &
+    echo $! > "$RUN/fastcgi.pid"
+    wait_port 9000
+}
+
+case "${1:-}" in
+    build) build ;;
+    db) build; database ;;
+    start)
+        build; database; services; web
+        trap stop EXIT
+        echo "belriVex: http://127.0.0.1:8080/"
+        nginx -c "$RUN/nginx.conf"
+        ;;
+    test)
+        build; database; services; web
+        trap stop EXIT
+        nginx -c "$RUN/nginx.conf" &
+        wait_port 8080
+        dotnet build tests/belriVex.Tests -nologo -v q
+        mono "$(find ~/.nuget/packages/xunit.runner.console/2.9.3 -name xunit.console.exe | grep net472 | head -1)" \
+            tests/belriVex.Tests/bin/Debug/belriVex.Tests.dll -noshadow -parallel none | tee "$RUN/tests.log"
+        ;;
+    *) echo "usage: ./run.sh build|db|start|test" >&2; exit 2 ;;
+esac
