@@ -15,7 +15,7 @@ namespace belriVex.Tests
     /// </summary>
     public class SignInTests
     {
-        private const string Base = "http://127.0.0.1:8080/";
+        private static readonly string Base = Sesion.Base;
 
         private static HttpClient Cliente(CookieContainer cookies)
         {
