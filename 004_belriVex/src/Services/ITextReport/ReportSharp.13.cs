@@ -174,7 +174,7 @@ namespace belriVex.Services.ITextReport
 
 
 
-        private static string folderPathImg = "~/content/image/logo_default.png";
+        private static string folderPathImg = "~/Content/Image/logo_default.png";
         /// <summary>
         /// Compares the leading bytes against known signatures, and the first match wins. Input
         /// shorter than a signature never matches it, so very short arrays give unknown. A null
