@@ -1,21 +1,9 @@
-using System;
-using System.Collections.Generic;
-
 namespace belriVex.Services.Sunat
 {
-    public class Contribuyente
+    /// <summary>
+    /// The gateway's Contribuyente has the fields of the stored-procedure model.
+    /// </summary>
+    public class Contribuyente : belriVex.Domain.StoreProcedure.Contribuyente
     {
-        public string Departamento { get; set; }
-        public string Direccion { get; set; }
-        public string Distrito { get; set; }
-        public string NombreComercial { get; set; }
-        public string NombreLegal { get; set; }
-        public string NroDocumento { get; set; }
-        public string PaginaWeb { get; set; }
-        public string Provincia { get; set; }
-        public string Telefono { get; set; }
-        public string TipoDocumento { get; set; }
-        public string Ubigeo { get; set; }
-        public string Urbanizacion { get; set; }
     }
 }

@@ -1,15 +1,9 @@
-using System;
-using System.Collections.Generic;
-
 namespace belriVex.Services.Sunat
 {
-    public class DetalleGuia
+    /// <summary>
+    /// The gateway's DetalleGuia has the fields of the stored-procedure model.
+    /// </summary>
+    public class DetalleGuia : belriVex.Domain.StoreProcedure.DetalleGuia
     {
-        public decimal Cantidad { get; set; }
-        public string CodigoItem { get; set; }
-        public int Correlativo { get; set; }
-        public string Descripcion { get; set; }
-        public int LineaReferencia { get; set; }
-        public string UnidadMedida { get; set; }
     }
 }
