@@ -38,7 +38,7 @@ namespace belriVex.Repositories
                 string fechaInicio = parameters.ContainsKey("fechaInicio") ? Convert.ToString(parameters["fechaInicio"]): null;
                 string fechaFinal = parameters.ContainsKey("fechaFinal") ? Convert.ToString(parameters["fechaFinal"]) : null;
                 int personalId = parameters.ContainsKey("personalId") ? Convert.ToInt32(parameters["personalId"]) : 0;
-                int empresaId = parameters.ContainsKey("personalId") ? Convert.ToInt32(parameters["personalId"]) : 0;
+                int empresaId = parameters.ContainsKey("empresaId") ? Convert.ToInt32(parameters["empresaId"]) : 0;
                 int almacenId = parameters.ContainsKey("almacenId") ? Convert.ToInt32(parameters["almacenId"]) : 0;
 
                 // The connection is opened here and closed only after the loop, so every row is

@@ -54,6 +54,7 @@ static class Traductor
         for (int s = 0; s < ss.Count; s++)
         {
             var t = ss[s];
+            if (t.Count > 2 && t[0].Es("CREATE") && t[1].Es("PROCEDURE", "PROC")) { res.AddRange(new Proc(t).Traducir()); continue; }
             if (t[0].Es("SET"))
             {
                 if (t.Count > 3 && t[1].Es("IDENTITY_INSERT") && t[^1].Es("OFF")) res.Add(new Sentencia { Resync = new Emisor(t).Emitir(2, t.Count - 1) });
@@ -169,6 +170,7 @@ static class Traductor
         readonly Dictionary<int, string> antes = new(), despues = new();
         readonly bool ddl;
         public readonly List<string> Params = new();
+        public Dictionary<string, string> Vars;   // en un procedimiento: @x -> su nombre PL/pgSQL
 
         public Emisor(List<Tok> t)
         {
@@ -229,6 +231,8 @@ static class Traductor
                                 "@IDENTITY" => "lastval()", "@VERSION" => "version()", "@SPID" => "pg_backend_pid()", "@TRANCOUNT" => "0",
                                 _ => throw new NotSupportedException("@" + k.Texto + " is not supported"),
                             });
+                        else if (Vars != null)
+                            W(Vars.TryGetValue(k.Texto.ToLowerInvariant(), out var v) ? v : throw new ArgumentException($"Must declare the scalar variable \"@{k.Texto}\"."));
                         else
                         {
                             var nom = k.Texto.ToLowerInvariant();
@@ -244,7 +248,7 @@ static class Traductor
             return o.ToString();
         }
 
-        string Tipo(int a, int b) => Tipos.TryGetValue(t[a].Texto, out var tp) ? tp.Pg + (tp.Args ? Emitir(a + 1, b) : "") : Emitir(a, b);
+        internal string Tipo(int a, int b) => Tipos.TryGetValue(t[a].Texto, out var tp) ? tp.Pg + (tp.Args ? Emitir(a + 1, b) : "") : Emitir(a, b);
 
         int Palabra(int i, Action<string> W)
         {
@@ -299,6 +303,122 @@ static class Traductor
             }
             W(k.Texto);
             return i;
+        }
+    }
+
+    // CREATE PROCEDURE -> función PL/pgSQL con parámetros con nombre y DEFAULT (los que faltan toman el suyo o NULL), OUTPUT -> INOUT
+    // (se leen de la fila devuelta), cada SELECT que devuelve filas -> un refcursor del conjunto devuelto, en orden.
+    // Cuerpo admitido: DECLARE, SET @v =, SELECT @v = ..., SELECT, INSERT/UPDATE/DELETE, IF cond BEGIN ... END [ELSE ...];
+    // las sentencias simples terminan en ';' y los bloques en BEGIN ... END.
+    class Proc
+    {
+        readonly List<Tok> t;
+        readonly Dictionary<string, string> vars = new();
+        readonly StringBuilder decl = new();
+        int cursores;
+
+        public Proc(List<Tok> t) => this.t = t;
+
+        string Expr(int a, int b) => new Emisor(t.GetRange(a, b - a)) { Vars = vars }.Emitir(0, b - a);
+        string Tipo(int a, int b) => new Emisor(t.GetRange(a, b - a)).Tipo(0, b - a);
+
+        // Índice del primer token desde i que cumple 'fin' a nivel 0 de paréntesis.
+        int Hasta(int i, Func<Tok, bool> fin)
+        {
+            for (int n = 0; i < t.Count; i++)
+                if (t[i].Sim("(")) n++;
+                else if (t[i].Sim(")")) n--;
+                else if (n == 0 && fin(t[i])) break;
+            return i;
+        }
+
+        public List<Sentencia> Traducir()
+        {
+            int i = 2;
+            var partes = new List<string>();
+            for (; i < t.Count && !t[i].Es("AS") && t[i].Tipo != Tk.Var; i++) if (!t[i].Sim(".")) partes.Add(Id(t[i].Texto));
+            string fn = string.Join(".", partes), corto = partes[^1];
+            var pars = new List<string>();
+            bool salida = false;
+            while (t[i].Tipo == Tk.Var)
+            {
+                int f = Hasta(i + 1, k => k.Sim(",") || k.Es("AS")), d = Hasta(i + 1, k => k.Sim("=") || k.Es("OUTPUT", "OUT") || k.Sim(",") || k.Es("AS"));
+                bool sal = t.GetRange(i, f - i).Any(k => k.Es("OUTPUT", "OUT"));
+                int fd = sal ? Hasta(i + 1, k => k.Es("OUTPUT", "OUT")) : f;
+                string nom = t[i].Texto.ToLowerInvariant();
+                vars[nom] = corto + "." + Id(nom);
+                pars.Add($"{(sal ? "INOUT " : "")}{Id(nom)} {Tipo(i + 1, d)} DEFAULT {(t[d].Sim("=") ? Expr(d + 1, fd) : "NULL")}");
+                salida |= sal;
+                i = t[f].Sim(",") ? f + 1 : f;
+            }
+            i++;
+            string cuerpo = Bloque(ref i);
+            string ret = salida ? "" : cursores > 0 ? "RETURNS SETOF refcursor " : "RETURNS void ";
+            return new()
+            {
+                new Sentencia { Sql = $"DROP FUNCTION IF EXISTS {fn}" },
+                new Sentencia { Sql = $"CREATE FUNCTION {fn}({string.Join(", ", pars)}) {ret}LANGUAGE plpgsql AS $__$ #variable_conflict use_column\nDECLARE {decl}\nBEGIN\n{cuerpo}END $__$" },
+            };
+        }
+
+        // Sentencias hasta END (que consume) o hasta el final del lote.
+        string Bloque(ref int i)
+        {
+            var o = new StringBuilder();
+            while (i < t.Count && !t[i].Es("END")) o.Append(Sentencia(ref i));
+            i++;
+            return o.ToString();
+        }
+
+        string Sentencia(ref int i)
+        {
+            if (t[i].Es("BEGIN")) { i++; return Bloque(ref i); }
+            if (t[i].Es("IF"))
+            {
+                int b = Hasta(i + 1, k => k.Es("BEGIN"));
+                string s = $"IF {Expr(i + 1, b)} THEN\n";
+                i = b;
+                s += Sentencia(ref i);
+                if (i < t.Count && t[i].Es("ELSE")) { i++; s += "ELSE\n" + Sentencia(ref i); }
+                return s + "END IF;\n";
+            }
+            int a = i, f = Hasta(i, k => k.Sim(";"));
+            i = f + 1;
+            if (t[a].Es("SET") && t[a + 1].Tipo == Tk.Var) return $"{Expr(a + 1, a + 2)} := {Expr(a + 3, f)};\n";
+            if (t[a].Es("SET")) return "";
+            if (t[a].Es("DECLARE"))
+            {
+                var o = new StringBuilder();
+                for (int j = a + 1; j < f;)
+                {
+                    int fin = Hasta(j + 1, k => k.Sim(",")), d = Hasta(j + 1, k => k.Sim("=") || k.Sim(","));
+                    string nom = t[j].Texto.ToLowerInvariant();
+                    vars[nom] = Id("v_" + nom);
+                    decl.Append($"{vars[nom]} {Tipo(j + 1, Math.Min(d, f))};\n");
+                    if (d < fin && d < f) o.Append($"{vars[nom]} := {Expr(d + 1, Math.Min(fin, f))};\n");
+                    j = Math.Min(fin, f) + 1;
+                }
+                return o.ToString();
+            }
+            if (t[a].Es("SELECT") && t[a + 1].Tipo == Tk.Var && t[a + 2].Sim("="))
+            {
+                int desde = Hasta(a + 1, k => k.Es("FROM"));
+                var dst = new List<string>(); var exp = new List<string>();
+                for (int j = a + 1; j < Math.Min(desde, f);)
+                {
+                    int fin = Math.Min(Hasta(j, k => k.Sim(",")), Math.Min(desde, f));
+                    dst.Add(Expr(j, j + 1)); exp.Add(Expr(j + 2, fin));
+                    j = fin + 1;
+                }
+                return $"SELECT {string.Join(", ", exp)} INTO {string.Join(", ", dst)} {(desde < f ? Expr(desde, f) : "")};\n";
+            }
+            if (t[a].Es("SELECT"))
+            {
+                var c = Id("__c" + ++cursores);
+                decl.Append($"{c} refcursor;\n");
+                return $"OPEN {c} FOR {Expr(a, f)};\nRETURN NEXT {c};\n";
+            }
+            return Expr(a, f) + ";\n";
         }
     }
 }

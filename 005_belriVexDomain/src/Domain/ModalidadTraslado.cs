@@ -6,5 +6,7 @@ namespace belriVex.Domain
     public class ModalidadTraslado
     {
         public int ModalidadTrasladoId { get; set; }
+        public string Codigo { get; set; }
+        public string Descripcion { get; set; }
     }
 }

@@ -10,14 +10,14 @@ namespace belriVex.Domain
         public int AlmacenId { get; set; }
         public decimal Cantidad { get; set; }
         public virtual Cliente Cliente { get; set; }
-        public int ClienteId { get; set; }
+        public int? ClienteId { get; set; }
         public string Codigo { get; set; }
         public string Concepto { get; set; }
         public decimal Descuento { get; set; }
         public string Direccion { get; set; }
         public virtual DocumentoComercial DocumentoComercial { get; set; }
         public int DocumentoComercialId { get; set; }
-        public int EstadoOperacionId { get; set; }
+        public int? EstadoOperacionId { get; set; }
         public DateTime FechaCreacion { get; set; }
         public DateTime FechaEmision { get; set; }
         public DateTime FechaEntrega { get; set; }
@@ -40,7 +40,7 @@ namespace belriVex.Domain
         public decimal SubTotal { get; set; }
         public virtual TipoMovimiento TipoMovimiento { get; set; }
         public virtual TipoNota TipoNota { get; set; }
-        public int TipoNotaId { get; set; }
+        public int? TipoNotaId { get; set; }
         public virtual TipoOperacion TipoOperacion { get; set; }
         public int TipoOperacionId { get; set; }
         public virtual TipoPrecio TipoPrecio { get; set; }
@@ -55,5 +55,7 @@ namespace belriVex.Domain
         public virtual Impuesto Impuesto { get; set; }
         public int? PersonalId { get; set; }
         public virtual ICollection<FormaCancelacion> FormaCancelacion { get; set; }
+        public string Formato { get; set; }
+        public int? TipoMovimientoId { get; set; }
     }
 }

@@ -5,7 +5,7 @@ namespace belriVex.Domain.StoreProcedure
 {
     public class ComunicacionBajaStore
     {
-        public List<DocumentoBaja> Bajas { get; set; }
+        public List<DocumentoBaja> Bajas { get; set; } = new List<DocumentoBaja>();
         public Contribuyente Emisor { get; set; }
         public string FechaEmision { get; set; }
         public string FechaReferencia { get; set; }

@@ -5,7 +5,7 @@ namespace belriVex.Domain.StoreProcedure
 {
     public class GuiaRemisionStore
     {
-        public List<DetalleGuia> BienesATransportar { get; set; }
+        public List<DetalleGuia> BienesATransportar { get; set; } = new List<DetalleGuia>();
         public string CodigoMotivoTraslado { get; set; }
         public string CodigoPuerto { get; set; }
         public string DescripcionMotivo { get; set; }

@@ -17,7 +17,7 @@ namespace belriVex.Domain.StoreProcedure
         public string HoraEmision { get; set; }
         public string IdDocumento { get; set; }
         public decimal Inafectas { get; set; }
-        public List<DetalleDocumentoStore> Items { get; set; }
+        public List<DetalleDocumentoStore> Items { get; set; } = new List<DetalleDocumentoStore>();
         public string Moneda { get; set; }
         public string MonedaTexto { get; set; }
         public decimal MontoDetraccion { get; set; }

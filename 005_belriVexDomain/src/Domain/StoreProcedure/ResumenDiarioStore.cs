@@ -9,7 +9,7 @@ namespace belriVex.Domain.StoreProcedure
         public string FechaEmision { get; set; }
         public string FechaReferencia { get; set; }
         public string IdDocumento { get; set; }
-        public List<GrupoResumenNuevo> Resumenes { get; set; }
+        public List<GrupoResumenNuevo> Resumenes { get; set; } = new List<GrupoResumenNuevo>();
         public string TipoDocumento { get; set; }
     }
 }
