@@ -9,17 +9,23 @@ create table [dbo].[Almacen] (
 );
 create table [dbo].[Area] (
     [AreaId] [int] not null identity,
+    [Nombre] [nvarchar](max) null,
     primary key ([AreaId])
 );
 create table [dbo].[Asiento] (
     [AsientoId] [int] not null identity,
-    [Cliente_ClienteId] [int] null,
+    [ClienteId] [int] not null,
+    [FechaEmision] [datetime] not null,
+    [Descripcion] [nvarchar](max) null,
     primary key ([AsientoId])
 );
 create table [dbo].[AsientoItem] (
     [AsientoItemId] [int] not null identity,
     [AsientoId] [int] not null,
-    [PlanContable_PlanContableId] [int] null,
+    [PlanContableId] [int] not null,
+    [ValorDebito] [decimal](18, 2) not null,
+    [ValorCredito] [decimal](18, 2) not null,
+    [Estado] [nvarchar](max) null,
     primary key ([AsientoItemId])
 );
 create table [dbo].[Atributo] (
@@ -30,6 +36,8 @@ create table [dbo].[Atributo] (
 create table [dbo].[Banco] (
     [BancoId] [int] not null identity,
     [Nombre] [nvarchar](max) null,
+    [Descripcion] [nvarchar](max) null,
+    [Estado] [nvarchar](max) null,
     primary key ([BancoId])
 );
 create table [dbo].[BancoMovimiento] (
@@ -38,10 +46,11 @@ create table [dbo].[BancoMovimiento] (
     [Descripcion] [nvarchar](max) null,
     [Estado] [nvarchar](max) null,
     [FechaMovimiento] [datetime] not null,
-    [Moneda] [nvarchar](max) null,
     [Monto] [decimal](18, 2) not null,
     [TipoCambio] [decimal](18, 2) not null,
     [TipoMovimientoId] [int] not null,
+    [MonedaId] [int] not null,
+    [Observacion] [nvarchar](max) null,
     primary key ([BancoMovimientoId])
 );
 create table [dbo].[BienAlmacen] (
@@ -112,21 +121,21 @@ create table [dbo].[BienPrecio] (
 create table [dbo].[BienServicio] (
     [BienServicioId] [int] not null identity,
     [Busqueda] [nvarchar](max) null,
-    [CategoriaId] [int] not null,
+    [CategoriaId] [int] null,
     [ClienteId] [int] null,
     [Codigo] [nvarchar](max) null,
     [CodigoComercial] [nvarchar](max) null,
     [CodigoFabricante] [nvarchar](max) null,
     [Descripcion] [nvarchar](max) null,
-    [DetalleCategoriaId] [int] not null,
-    [EmpresaId] [int] not null,
+    [DetalleCategoriaId] [int] null,
+    [EmpresaId] [int] null,
     [Estado] [nvarchar](max) null,
     [Existencias] [decimal](18, 2) not null,
     [FechaCreacion] [datetime] not null,
     [FechaModificacion] [datetime] not null,
     [Garantia] [nvarchar](max) null,
-    [GrupoId] [int] not null,
-    [LineaId] [int] not null,
+    [GrupoId] [int] null,
+    [LineaId] [int] null,
     [MarcaId] [int] not null,
     [Modelo] [nvarchar](max) null,
     [MonedaId] [int] null,
@@ -141,9 +150,9 @@ create table [dbo].[BienServicio] (
     [Procedencia] [nvarchar](max) null,
     [StockMaximo] [decimal](18, 2) not null,
     [StockMinimo] [decimal](18, 2) not null,
-    [SubCategoriaId] [int] not null,
-    [TipoBienId] [int] not null,
-    [TipoExistenciaId] [int] not null,
+    [SubCategoriaId] [int] null,
+    [TipoBienId] [int] null,
+    [TipoExistenciaId] [int] null,
     [TipoImpuestoId] [int] null,
     [UnidadMedidaId] [int] null,
     [UsuarioCreacionId] [int] not null,
@@ -160,6 +169,8 @@ create table [dbo].[CajaChica] (
     [SucursalId] [int] not null,
     [MontoDolares] [decimal](18, 2) not null,
     [MontoSoles] [decimal](18, 2) not null,
+    [TipoCambio] [decimal](18, 2) not null,
+    [Estado] [nvarchar](max) null,
     primary key ([CajaChicaId])
 );
 create table [dbo].[CajaChicaMovimiento] (
@@ -172,11 +183,13 @@ create table [dbo].[CajaChicaMovimiento] (
     [OrdenId] [int] null,
     [FechaCreacion] [datetime] not null,
     [Concepto] [nvarchar](max) null,
-    [TipoMovimiento_TipoMovimientoId] [int] null,
+    [TipoMovimientoId] [int] not null,
     primary key ([CajaChicaMovimientoId])
 );
 create table [dbo].[Calificacion] (
     [CalificacionId] [int] not null identity,
+    [Inicio] [decimal](18, 2) not null,
+    [Final] [decimal](18, 2) not null,
     primary key ([CalificacionId])
 );
 create table [dbo].[Campana] (
@@ -213,9 +226,9 @@ create table [dbo].[CampanaSlide] (
 );
 create table [dbo].[Caracteristica] (
     [CaracteristicaId] [int] not null identity,
-    [AtributoId] [int] not null,
+    [AtributoId] [int] null,
     [BienServicioId] [int] not null,
-    [CaracteristicaPadreId] [int] not null,
+    [CaracteristicaPadreId] [int] null,
     [Descripcion] [nvarchar](max) null,
     [Nombre] [nvarchar](max) null,
     [Observacion] [nvarchar](max) null,
@@ -225,6 +238,7 @@ create table [dbo].[Categoria] (
     [CategoriaId] [int] not null identity,
     [Codigo] [nvarchar](max) null,
     [Nombre] [nvarchar](max) null,
+    [Estado] [nvarchar](max) null,
     primary key ([CategoriaId])
 );
 create table [dbo].[Cliente] (
@@ -262,6 +276,7 @@ create table [dbo].[Cliente] (
 );
 create table [dbo].[ConceptoMovimiento] (
     [ConceptoMovimientoId] [int] not null identity,
+    [Nombre] [nvarchar](max) null,
     primary key ([ConceptoMovimientoId])
 );
 create table [dbo].[ConceptoTraslado] (
@@ -273,6 +288,12 @@ create table [dbo].[ConceptoTraslado] (
 create table [dbo].[Conductor] (
     [ConductorId] [int] not null identity,
     [NumeroLicencia] [nvarchar](max) null,
+    [Nombre] [nvarchar](max) null,
+    [NumeroDocumento] [nvarchar](max) null,
+    [Telefono] [nvarchar](max) null,
+    [Estado] [nvarchar](max) null,
+    [UsuarioCreacionId] [int] not null,
+    [FechaCreacion] [datetime] not null,
     primary key ([ConductorId])
 );
 create table [dbo].[Contacto] (
@@ -333,8 +354,12 @@ create table [dbo].[CotizacionRequerimientoBien] (
 );
 create table [dbo].[Credito] (
     [CreditoId] [int] not null identity,
-    [Cliente_ClienteId] [int] null,
-    [Empresa_EmpresaId] [int] null,
+    [EmpresaId] [int] not null,
+    [ClienteId] [int] not null,
+    [ValorSoles] [decimal](18, 2) not null,
+    [ValordDolares] [decimal](18, 2) not null,
+    [LineaCredito] [decimal](18, 2) not null,
+    [CreditoDispo] [decimal](18, 2) not null,
     primary key ([CreditoId])
 );
 create table [dbo].[CuentaBanco] (
@@ -349,27 +374,37 @@ create table [dbo].[CuentaBanco] (
     [SaldoInicial] [decimal](18, 2) not null,
     [Telefono] [nvarchar](max) null,
     [TotalCheque] [decimal](18, 2) not null,
-    [Empresa_EmpresaId] [int] null,
+    [EmpresaId] [int] not null,
     primary key ([CuentaBancoId])
 );
 create table [dbo].[Cuentas] (
     [CuentasId] [int] not null identity,
+    [CreditoId] [int] not null,
+    [BancoId] [int] not null,
+    [Comision] [nvarchar](max) null,
+    [Concepto] [nvarchar](max) null,
     primary key ([CuentasId])
 );
 create table [dbo].[Delivery] (
     [DeliveryId] [int] not null identity,
     [CostoEnvio] [decimal](18, 2) not null,
-    [DiaFinal] [nvarchar](max) null,
-    [DiaInicio] [nvarchar](max) null,
+    [DiaFinal] [int] not null,
+    [DiaInicio] [int] not null,
     [Nombre] [nvarchar](max) null,
     [Principal] [nvarchar](max) null,
-    [Empresa_EmpresaId] [int] null,
+    [EmpresaId] [int] not null,
+    [Estado] [nvarchar](max) null,
+    [FechaCreacion] [datetime] not null,
+    [FechaEnvio] [datetime] not null,
     primary key ([DeliveryId])
 );
 create table [dbo].[DeliveryDetalle] (
     [DeliveryDetalleId] [int] not null identity,
-    [Delivery_DeliveryId] [int] null,
-    [Distrito_DistritoId] [int] null,
+    [DeliveryId] [int] not null,
+    [DistritoId] [int] not null,
+    [CostoEnvio] [decimal](18, 2) not null,
+    [Estado] [nvarchar](max) null,
+    [FechaCreacion] [datetime] not null,
     primary key ([DeliveryDetalleId])
 );
 create table [dbo].[Departamento] (
@@ -382,11 +417,16 @@ create table [dbo].[Departamento] (
 create table [dbo].[DetalleBienServicio] (
     [DetalleBienServicioId] [int] not null identity,
     [BienServicioId] [int] not null,
+    [Nombre] [nvarchar](max) null,
+    [Descripcion] [nvarchar](max) null,
+    [Observacion] [nvarchar](max) null,
     primary key ([DetalleBienServicioId])
 );
 create table [dbo].[DetalleCategoria] (
     [DetalleCategoriaId] [int] not null identity,
     [SubCategoriaId] [int] not null,
+    [Nombre] [nvarchar](max) null,
+    [Estado] [nvarchar](max) null,
     primary key ([DetalleCategoriaId])
 );
 create table [dbo].[DireccionCliente] (
@@ -418,6 +458,7 @@ create table [dbo].[DocumentoIdentidad] (
     [Codigo] [nvarchar](max) null,
     [Estado] [nvarchar](max) null,
     [Nombre] [nvarchar](max) null,
+    [NombreCorto] [nvarchar](max) null,
     primary key ([DocumentoIdentidadId])
 );
 create table [dbo].[Empresa] (
@@ -454,10 +495,10 @@ create table [dbo].[Empresa] (
 );
 create table [dbo].[EnvioDocumento] (
     [EnvioDocumentoId] [int] not null identity,
-    [AlmacenId] [int] not null,
+    [AlmacenId] [int] null,
     [Codigo] [nvarchar](max) null,
     [Descripcion] [nvarchar](max) null,
-    [DocumentoComercialId] [int] not null,
+    [DocumentoComercialId] [int] null,
     [EstadoEnvio] [nvarchar](max) null,
     [FechaCreacion] [datetime] not null,
     [FechaEmision] [datetime] not null,
@@ -485,6 +526,7 @@ create table [dbo].[EstadoOperacion] (
 );
 create table [dbo].[EstadoTicket] (
     [EstadoTicketId] [int] not null identity,
+    [Nombre] [nvarchar](max) null,
     primary key ([EstadoTicketId])
 );
 create table [dbo].[FormaCancelacion] (
@@ -508,6 +550,7 @@ create table [dbo].[FormaPago] (
     [Periodo] [int] not null,
     [Tipo] [nvarchar](max) null,
     [TipoPeriodo] [nvarchar](max) null,
+    [Descripcion] [nvarchar](max) null,
     primary key ([FormaPagoId])
 );
 create table [dbo].[FormaVenta] (
@@ -597,15 +640,22 @@ create table [dbo].[GuiaRemisionBien] (
 create table [dbo].[Impuesto] (
     [ImpuestoId] [int] not null identity,
     [Codigo] [nvarchar](max) null,
+    [Nombre] [nvarchar](max) null,
     primary key ([ImpuestoId])
 );
 create table [dbo].[Libro] (
     [LibroId] [int] not null identity,
-    [PlanContable_PlanContableId] [int] null,
+    [PlanContableId] [int] not null,
+    [FechaEmision] [datetime] not null,
+    [ValorDebe] [decimal](18, 2) not null,
+    [ValorHabe] [decimal](18, 2) not null,
+    [ValorDebeSi] [decimal](18, 2) not null,
+    [ValorHabeSi] [decimal](18, 2) not null,
     primary key ([LibroId])
 );
 create table [dbo].[Linea] (
     [LineaId] [int] not null identity,
+    [Nombre] [nvarchar](max) null,
     primary key ([LineaId])
 );
 create table [dbo].[Marca] (
@@ -644,10 +694,13 @@ create table [dbo].[MetodoPago] (
     [FechaModificacion] [datetime] not null,
     [Nombre] [nvarchar](max) null,
     [TipoMetodoId] [int] not null,
+    [FechaExpira] [datetime] not null,
     primary key ([MetodoPagoId])
 );
 create table [dbo].[ModalidadTraslado] (
     [ModalidadTrasladoId] [int] not null identity,
+    [Codigo] [nvarchar](max) null,
+    [Descripcion] [nvarchar](max) null,
     primary key ([ModalidadTrasladoId])
 );
 create table [dbo].[Modulo] (
@@ -745,6 +798,9 @@ create table [dbo].[MovimientoHistorico] (
 create table [dbo].[NivelCalifica] (
     [NivelCalificaId] [int] not null identity,
     [BienServicioId] [int] not null,
+    [CalificacionId] [int] not null,
+    [Orden] [int] not null,
+    [Contador] [int] not null,
     primary key ([NivelCalificaId])
 );
 create table [dbo].[Oferta] (
@@ -758,19 +814,20 @@ create table [dbo].[Opciones] (
 create table [dbo].[Operacion] (
     [OperacionId] [int] not null identity,
     [Nombre] [nvarchar](max) null,
+    [ModuloId] [int] not null,
     primary key ([OperacionId])
 );
 create table [dbo].[Orden] (
     [OrdenId] [int] not null identity,
     [AlmacenId] [int] not null,
     [Cantidad] [decimal](18, 2) not null,
-    [ClienteId] [int] not null,
+    [ClienteId] [int] null,
     [Codigo] [nvarchar](max) null,
     [Concepto] [nvarchar](max) null,
     [Descuento] [decimal](18, 2) not null,
     [Direccion] [nvarchar](max) null,
     [DocumentoComercialId] [int] not null,
-    [EstadoOperacionId] [int] not null,
+    [EstadoOperacionId] [int] null,
     [FechaCreacion] [datetime] not null,
     [FechaEmision] [datetime] not null,
     [FechaEntrega] [datetime] not null,
@@ -786,16 +843,17 @@ create table [dbo].[Orden] (
     [OrdenPadreId] [int] not null,
     [PeriodoEmpresaId] [int] not null,
     [SubTotal] [decimal](18, 2) not null,
-    [TipoNotaId] [int] not null,
-    [TipoOperacionId] [int] not null,
-    [TipoPrecioId] [int] not null,
+    [TipoNotaId] [int] null,
+    [TipoOperacionId] [int] null,
+    [TipoPrecioId] [int] null,
     [TotalExonerado] [decimal](18, 2) not null,
     [TotalImpuesto] [decimal](18, 2) not null,
     [TotalInafecto] [decimal](18, 2) not null,
     [TotalPedido] [decimal](18, 2) not null,
     [UsuarioCreacionId] [int] not null,
     [PersonalId] [int] null,
-    [TipoMovimiento_TipoMovimientoId] [int] null,
+    [Formato] [nvarchar](max) null,
+    [TipoMovimientoId] [int] null,
     primary key ([OrdenId])
 );
 create table [dbo].[OrdenCompra] (
@@ -806,7 +864,6 @@ create table [dbo].[OrdenCompra] (
     [ClienteId] [int] not null,
     [Codigo] [nvarchar](max) null,
     [Descuento] [decimal](18, 2) not null,
-    [DireccionProveedor] [nvarchar](max) null,
     [DocumentoComercialId] [int] not null,
     [Estado] [nvarchar](max) null,
     [EstadoOperacionId] [int] not null,
@@ -832,6 +889,12 @@ create table [dbo].[OrdenCompra] (
     [TotalImpuesto] [decimal](18, 2) not null,
     [TotalInafecto] [decimal](18, 2) not null,
     [FechaCreacion] [datetime] not null,
+    [DireccionId] [int] null,
+    [VehiculoId] [int] null,
+    [PlacaVehiculo] [nvarchar](max) null,
+    [MarcaVehiculo] [nvarchar](max) null,
+    [TrabajoRealizado] [nvarchar](max) null,
+    [DireccionProveedor_DireccionClienteId] [int] null,
     primary key ([OrdenCompraId])
 );
 create table [dbo].[OrdenCompraBienServicio] (
@@ -860,7 +923,6 @@ create table [dbo].[OrdenItem] (
     [FechaCreacion] [datetime] not null,
     [ImporteDescuento] [decimal](18, 2) not null,
     [ImporteTotal] [decimal](18, 2) not null,
-    [Marca] [nvarchar](max) null,
     [MargenUtilidad] [decimal](18, 2) not null,
     [OrdenId] [int] not null,
     [PorcentajeDescuento] [decimal](18, 2) not null,
@@ -870,7 +932,8 @@ create table [dbo].[OrdenItem] (
     [ValorUnitMov] [decimal](18, 2) not null,
     [ValorUnitario] [decimal](18, 2) not null,
     [FechaModificacion] [datetime] not null,
-    [TipoImpuesto_TipoImpuestoId] [int] null,
+    [TipoImpuestoId] [int] null,
+    [MarcaId] [int] null,
     primary key ([OrdenItemId])
 );
 create table [dbo].[Pais] (
@@ -920,6 +983,7 @@ create table [dbo].[PlanContable] (
     [PlanContableId] [int] not null identity,
     [Nombre] [nvarchar](max) null,
     [Codigo] [nvarchar](max) null,
+    [Estado] [nvarchar](max) null,
     primary key ([PlanContableId])
 );
 create table [dbo].[Prioridad] (
@@ -937,6 +1001,9 @@ create table [dbo].[Provincia] (
 create table [dbo].[ResenaBienServicio] (
     [ResenaBienServicioId] [int] not null identity,
     [BienServicioId] [int] not null,
+    [Nombre] [nvarchar](max) null,
+    [Descripcion] [nvarchar](max) null,
+    [Observacion] [nvarchar](max) null,
     primary key ([ResenaBienServicioId])
 );
 create table [dbo].[Rol] (
@@ -950,23 +1017,32 @@ create table [dbo].[RolMenu] (
     [RolMenuId] [int] not null identity,
     [MenuId] [int] not null,
     [RolId] [int] not null,
+    [Lectura] [nvarchar](max) null,
+    [Escritura] [nvarchar](max) null,
     primary key ([RolMenuId])
 );
 create table [dbo].[Saldo] (
     [SaldoId] [int] not null identity,
     [FechaCreacion] [datetime] not null,
-    [Cliente_ClienteId] [int] null,
+    [ClienteId] [int] not null,
+    [FechaEmision] [datetime] not null,
+    [Descripcion] [nvarchar](max) null,
     primary key ([SaldoId])
 );
 create table [dbo].[SaldoItem] (
     [SaldoItemId] [int] not null identity,
     [SaldoId] [int] not null,
-    [PlanContable_PlanContableId] [int] null,
+    [PlanContableId] [int] not null,
+    [ValorDebito] [decimal](18, 2) not null,
+    [ValorCredito] [decimal](18, 2) not null,
+    [Estado] [nvarchar](max) null,
     primary key ([SaldoItemId])
 );
 create table [dbo].[SaldoPuntaje] (
     [SaldoPuntajeId] [int] not null identity,
     [ClienteId] [int] not null,
+    [SaldoAcumu] [decimal](18, 2) not null,
+    [SaldoFinal] [decimal](18, 2) not null,
     primary key ([SaldoPuntajeId])
 );
 create table [dbo].[Serie] (
@@ -979,7 +1055,7 @@ create table [dbo].[Serie] (
 );
 create table [dbo].[Sorteo] (
     [SorteoId] [int] not null identity,
-    [Alternativa] [nvarchar](max) null,
+    [Alternativa] [int] not null,
     [Costo] [decimal](18, 2) not null,
     [Descripcion] [nvarchar](max) null,
     [EstadoSorteo] [nvarchar](max) null,
@@ -987,7 +1063,7 @@ create table [dbo].[Sorteo] (
     [FechaFinal] [datetime] not null,
     [FechaInicio] [datetime] not null,
     [Ganador] [nvarchar](max) null,
-    [Opciones_OpcionesId] [int] null,
+    [Opciones] [int] not null,
     primary key ([SorteoId])
 );
 create table [dbo].[SorteoItem] (
@@ -1008,6 +1084,9 @@ create table [dbo].[SorteoPayment] (
 create table [dbo].[SubCategoria] (
     [SubCategoriaId] [int] not null identity,
     [CategoriaId] [int] not null,
+    [Nombre] [nvarchar](max) null,
+    [Estado] [nvarchar](max) null,
+    [Imagen] [nvarchar](max) null,
     primary key ([SubCategoriaId])
 );
 create table [dbo].[Sucursal] (
@@ -1037,23 +1116,30 @@ create table [dbo].[Ticket] (
     [FechaModificacion] [datetime] not null,
     [PrioridadId] [int] not null,
     [TipoTicketId] [int] not null,
+    [FechaEmision] [datetime] not null,
+    [Observacion] [nvarchar](max) null,
     primary key ([TicketId])
 );
 create table [dbo].[TipoBien] (
     [TipoBienId] [int] not null identity,
+    [Nombre] [nvarchar](max) null,
     primary key ([TipoBienId])
 );
 create table [dbo].[TipoExistencia] (
     [TipoExistenciaId] [int] not null identity,
+    [Nombre] [nvarchar](max) null,
     primary key ([TipoExistenciaId])
 );
 create table [dbo].[TipoImpuesto] (
     [TipoImpuestoId] [int] not null identity,
     [Codigo] [nvarchar](max) null,
+    [Nombre] [nvarchar](max) null,
     primary key ([TipoImpuestoId])
 );
 create table [dbo].[TipoMetodo] (
     [TipoMetodoId] [int] not null identity,
+    [Nombre] [nvarchar](max) null,
+    [TipoMetodoVar] [nvarchar](max) null,
     primary key ([TipoMetodoId])
 );
 create table [dbo].[TipoMovimiento] (
@@ -1065,11 +1151,14 @@ create table [dbo].[TipoMovimiento] (
 create table [dbo].[TipoNota] (
     [TipoNotaId] [int] not null identity,
     [Concepto] [nvarchar](max) null,
+    [Codigo] [nvarchar](max) null,
+    [Descripcion] [nvarchar](max) null,
     primary key ([TipoNotaId])
 );
 create table [dbo].[TipoOperacion] (
     [TipoOperacionId] [int] not null identity,
     [Codigo] [nvarchar](max) null,
+    [Nombre] [nvarchar](max) null,
     primary key ([TipoOperacionId])
 );
 create table [dbo].[TipoPersona] (
@@ -1141,26 +1230,33 @@ create table [dbo].[VentaSaldo] (
     [FechaCreacion] [datetime] not null,
     [FechaEmision] [datetime] not null,
     [FechaVecimiento] [datetime] not null,
-    [Moneda] [nvarchar](max) null,
     [Observacion] [nvarchar](max) null,
     [SubTotal] [decimal](18, 2) not null,
     [TotalImpuesto] [decimal](18, 2) not null,
     [TotalPedido] [decimal](18, 2) not null,
     [OrdenId] [int] null,
     [FechaEnvio] [datetime] null,
+    [MonedaId] [int] not null,
+    [SerieId] [int] not null,
+    [FormaPagoId] [int] not null,
+    [AlmacenId] [int] not null,
+    [PeriodoEmpresaId] [int] not null,
+    [PersonalId] [int] not null,
+    [Descuento] [decimal](18, 2) not null,
     primary key ([VentaSaldoId])
 );
 create table [dbo].[VentaSaldoItem] (
     [VentaSaldoItemId] [int] not null identity,
-    [UnidadMedida] [nvarchar](max) null,
     [VentaSaldoId] [int] not null,
+    [UnidadMedidaId] [int] not null,
     primary key ([VentaSaldoItemId])
 );
 alter table [dbo].[Almacen] add constraint [Almacen_Sucursal] foreign key ([SucursalId]) references [dbo].[Sucursal]([SucursalId]);
 alter table [dbo].[AsientoItem] add constraint [Asiento_AsientoItem] foreign key ([AsientoId]) references [dbo].[Asiento]([AsientoId]);
-alter table [dbo].[Asiento] add constraint [Asiento_Cliente] foreign key ([Cliente_ClienteId]) references [dbo].[Cliente]([ClienteId]);
-alter table [dbo].[AsientoItem] add constraint [AsientoItem_PlanContable] foreign key ([PlanContable_PlanContableId]) references [dbo].[PlanContable]([PlanContableId]);
+alter table [dbo].[Asiento] add constraint [Asiento_Cliente] foreign key ([ClienteId]) references [dbo].[Cliente]([ClienteId]);
+alter table [dbo].[AsientoItem] add constraint [AsientoItem_PlanContable] foreign key ([PlanContableId]) references [dbo].[PlanContable]([PlanContableId]);
 alter table [dbo].[BancoMovimiento] add constraint [BancoMovimiento_CuentaBanco] foreign key ([CuentaBancoId]) references [dbo].[CuentaBanco]([CuentaBancoId]);
+alter table [dbo].[BancoMovimiento] add constraint [BancoMovimiento_Moneda] foreign key ([MonedaId]) references [dbo].[Moneda]([MonedaId]);
 alter table [dbo].[BancoMovimiento] add constraint [BancoMovimiento_TipoMovimiento] foreign key ([TipoMovimientoId]) references [dbo].[TipoMovimiento]([TipoMovimientoId]);
 alter table [dbo].[BienAlmacen] add constraint [BienAlmacen_Almacen] foreign key ([AlmacenId]) references [dbo].[Almacen]([AlmacenId]);
 alter table [dbo].[BienAlmacen] add constraint [BienAlmacen_Moneda] foreign key ([MonedaId]) references [dbo].[Moneda]([MonedaId]);
@@ -1183,7 +1279,7 @@ alter table [dbo].[CajaChica] add constraint [CajaChica_Sucursal] foreign key ([
 alter table [dbo].[CajaChicaMovimiento] add constraint [CajaChicaMovimiento_CajaChica] foreign key ([CajaChicaId]) references [dbo].[CajaChica]([CajaChicaId]);
 alter table [dbo].[CajaChicaMovimiento] add constraint [CajaChicaMovimiento_Moneda] foreign key ([MonedaId]) references [dbo].[Moneda]([MonedaId]);
 alter table [dbo].[CajaChicaMovimiento] add constraint [CajaChicaMovimiento_Orden] foreign key ([OrdenId]) references [dbo].[Orden]([OrdenId]);
-alter table [dbo].[CajaChicaMovimiento] add constraint [CajaChicaMovimiento_TipoMovimiento] foreign key ([TipoMovimiento_TipoMovimientoId]) references [dbo].[TipoMovimiento]([TipoMovimientoId]);
+alter table [dbo].[CajaChicaMovimiento] add constraint [CajaChicaMovimiento_TipoMovimiento] foreign key ([TipoMovimientoId]) references [dbo].[TipoMovimiento]([TipoMovimientoId]);
 alter table [dbo].[Caracteristica] add constraint [Caracteristica_Atributo] foreign key ([AtributoId]) references [dbo].[Atributo]([AtributoId]);
 alter table [dbo].[Contacto] add constraint [Cliente_Contacto] foreign key ([ClienteId]) references [dbo].[Cliente]([ClienteId]);
 alter table [dbo].[DireccionCliente] add constraint [Cliente_Direccion] foreign key ([ClienteId]) references [dbo].[Cliente]([ClienteId]);
@@ -1204,14 +1300,14 @@ alter table [dbo].[CotizacionRequerimientoBien] add constraint [CotizacionRequer
 alter table [dbo].[CotizacionRequerimientoBien] add constraint [CotizacionRequerimientoBien_CotizacionRequerimiento] foreign key ([CotizacionRequerimientoId]) references [dbo].[CotizacionRequerimiento]([CotizacionRequerimientoId]);
 alter table [dbo].[CotizacionRequerimientoBien] add constraint [CotizacionRequerimientoBien_Marca] foreign key ([MarcaId]) references [dbo].[Marca]([MarcaId]);
 alter table [dbo].[CotizacionRequerimientoBien] add constraint [CotizacionRequerimientoBien_TipoImpuesto] foreign key ([TipoImpuestoId]) references [dbo].[TipoImpuesto]([TipoImpuestoId]);
-alter table [dbo].[Credito] add constraint [Credito_Cliente] foreign key ([Cliente_ClienteId]) references [dbo].[Cliente]([ClienteId]);
-alter table [dbo].[Credito] add constraint [Credito_Empresa] foreign key ([Empresa_EmpresaId]) references [dbo].[Empresa]([EmpresaId]);
+alter table [dbo].[Credito] add constraint [Credito_Cliente] foreign key ([ClienteId]) references [dbo].[Cliente]([ClienteId]);
+alter table [dbo].[Credito] add constraint [Credito_Empresa] foreign key ([EmpresaId]) references [dbo].[Empresa]([EmpresaId]);
 alter table [dbo].[CuentaBanco] add constraint [CuentaBanco_Banco] foreign key ([BancoId]) references [dbo].[Banco]([BancoId]);
-alter table [dbo].[CuentaBanco] add constraint [CuentaBanco_Empresa] foreign key ([Empresa_EmpresaId]) references [dbo].[Empresa]([EmpresaId]);
+alter table [dbo].[CuentaBanco] add constraint [CuentaBanco_Empresa] foreign key ([EmpresaId]) references [dbo].[Empresa]([EmpresaId]);
 alter table [dbo].[CuentaBanco] add constraint [CuentaBanco_Moneda] foreign key ([MonedaId]) references [dbo].[Moneda]([MonedaId]);
-alter table [dbo].[Delivery] add constraint [Delivery_Empresa] foreign key ([Empresa_EmpresaId]) references [dbo].[Empresa]([EmpresaId]);
-alter table [dbo].[DeliveryDetalle] add constraint [DeliveryDetalle_Delivery] foreign key ([Delivery_DeliveryId]) references [dbo].[Delivery]([DeliveryId]);
-alter table [dbo].[DeliveryDetalle] add constraint [DeliveryDetalle_Distrito] foreign key ([Distrito_DistritoId]) references [dbo].[Distrito]([DistritoId]);
+alter table [dbo].[Delivery] add constraint [Delivery_Empresa] foreign key ([EmpresaId]) references [dbo].[Empresa]([EmpresaId]);
+alter table [dbo].[DeliveryDetalle] add constraint [DeliveryDetalle_Delivery] foreign key ([DeliveryId]) references [dbo].[Delivery]([DeliveryId]);
+alter table [dbo].[DeliveryDetalle] add constraint [DeliveryDetalle_Distrito] foreign key ([DistritoId]) references [dbo].[Distrito]([DistritoId]);
 alter table [dbo].[Departamento] add constraint [Departamento_Pais] foreign key ([PaisId]) references [dbo].[Pais]([PaisId]);
 alter table [dbo].[DetalleBienServicio] add constraint [DetalleBienServicio_BienServicio] foreign key ([BienServicioId]) references [dbo].[BienServicio]([BienServicioId]);
 alter table [dbo].[DetalleCategoria] add constraint [DetalleCategoria_SubCategoria] foreign key ([SubCategoriaId]) references [dbo].[SubCategoria]([SubCategoriaId]);
@@ -1222,6 +1318,7 @@ alter table [dbo].[Empresa] add constraint [Empresa_DocumentoIdentidad] foreign 
 alter table [dbo].[EnvioDocumento] add constraint [EnvioDocumento_Almacen] foreign key ([AlmacenId]) references [dbo].[Almacen]([AlmacenId]);
 alter table [dbo].[EnvioDocumento] add constraint [EnvioDocumento_DocumentoComercial] foreign key ([DocumentoComercialId]) references [dbo].[DocumentoComercial]([DocumentoComercialId]);
 alter table [dbo].[EnvioDocumento] add constraint [EnvioDocumento_Orden] foreign key ([OrdenId]) references [dbo].[Orden]([OrdenId]);
+alter table [dbo].[FormaCancelacion] add constraint [FormaCancelacion_FormaVenta] foreign key ([FormaVentaId]) references [dbo].[FormaVenta]([FormaVentaId]);
 alter table [dbo].[FormaCancelacion] add constraint [FormaCancelacion_Orden] foreign key ([OrdenId]) references [dbo].[Orden]([OrdenId]);
 alter table [dbo].[GuiaRemision] add constraint [GuiaRemision_Cliente] foreign key ([ClienteId]) references [dbo].[Cliente]([ClienteId]);
 alter table [dbo].[GuiaRemision] add constraint [GuiaRemision_ConceptoTraslado] foreign key ([ConceptoTrasladoId]) references [dbo].[ConceptoTraslado]([ConceptoTrasladoId]);
@@ -1239,7 +1336,7 @@ alter table [dbo].[GuiaRemision] add constraint [GuiaRemision_Vehiculo] foreign 
 alter table [dbo].[GuiaRemisionBien] add constraint [GuiaRemisionBien_BienServicio] foreign key ([BienServicioId]) references [dbo].[BienServicio]([BienServicioId]);
 alter table [dbo].[GuiaRemisionBien] add constraint [GuiaRemisionBien_GuiaRemision] foreign key ([GuiaRemisionId]) references [dbo].[GuiaRemision]([GuiaRemisionId]);
 alter table [dbo].[GuiaRemisionBien] add constraint [GuiaRemisionBien_UnidadMedida] foreign key ([UnidadMedidaId]) references [dbo].[UnidadMedida]([UnidadMedidaId]);
-alter table [dbo].[Libro] add constraint [Libro_PlanContable] foreign key ([PlanContable_PlanContableId]) references [dbo].[PlanContable]([PlanContableId]);
+alter table [dbo].[Libro] add constraint [Libro_PlanContable] foreign key ([PlanContableId]) references [dbo].[PlanContable]([PlanContableId]);
 alter table [dbo].[MetodoPago] add constraint [MetodoPago_TipoMetodo] foreign key ([TipoMetodoId]) references [dbo].[TipoMetodo]([TipoMetodoId]);
 alter table [dbo].[MovimientoAlmacen] add constraint [MovimientoAlmacen_Almacen] foreign key ([Almacen_AlmacenId]) references [dbo].[Almacen]([AlmacenId]);
 alter table [dbo].[MovimientoAlmacen] add constraint [MovimientoAlmacen_AlmacenDest] foreign key ([AlmacenDestinoId]) references [dbo].[Almacen]([AlmacenId]);
@@ -1266,12 +1363,13 @@ alter table [dbo].[Orden] add constraint [Orden_Impuesto] foreign key ([Impuesto
 alter table [dbo].[Orden] add constraint [Orden_Moneda] foreign key ([MonedaId]) references [dbo].[Moneda]([MonedaId]);
 alter table [dbo].[Orden] add constraint [Orden_PeriodoEmpresa] foreign key ([PeriodoEmpresaId]) references [dbo].[PeriodoEmpresa]([PeriodoEmpresaId]);
 alter table [dbo].[Orden] add constraint [Orden_Personal] foreign key ([PersonalId]) references [dbo].[Personal]([PersonalId]);
-alter table [dbo].[Orden] add constraint [Orden_TipoMovimiento] foreign key ([TipoMovimiento_TipoMovimientoId]) references [dbo].[TipoMovimiento]([TipoMovimientoId]);
+alter table [dbo].[Orden] add constraint [Orden_TipoMovimiento] foreign key ([TipoMovimientoId]) references [dbo].[TipoMovimiento]([TipoMovimientoId]);
 alter table [dbo].[Orden] add constraint [Orden_TipoNota] foreign key ([TipoNotaId]) references [dbo].[TipoNota]([TipoNotaId]);
 alter table [dbo].[Orden] add constraint [Orden_TipoOperacion] foreign key ([TipoOperacionId]) references [dbo].[TipoOperacion]([TipoOperacionId]);
 alter table [dbo].[Orden] add constraint [Orden_TipoPrecio] foreign key ([TipoPrecioId]) references [dbo].[TipoPrecio]([TipoPrecioId]);
 alter table [dbo].[OrdenCompra] add constraint [OrdenCompra_Almacen] foreign key ([AlmacenId]) references [dbo].[Almacen]([AlmacenId]);
 alter table [dbo].[OrdenCompra] add constraint [OrdenCompra_Cliente] foreign key ([ClienteId]) references [dbo].[Cliente]([ClienteId]);
+alter table [dbo].[OrdenCompra] add constraint [OrdenCompra_DireccionProveedor] foreign key ([DireccionProveedor_DireccionClienteId]) references [dbo].[DireccionCliente]([DireccionClienteId]);
 alter table [dbo].[OrdenCompra] add constraint [OrdenCompra_EstadoOperacion] foreign key ([EstadoOperacionId]) references [dbo].[EstadoOperacion]([EstadoOperacionId]);
 alter table [dbo].[OrdenCompra] add constraint [OrdenCompra_FormaPago] foreign key ([FormaPagoId]) references [dbo].[FormaPago]([FormaPagoId]);
 alter table [dbo].[OrdenCompra] add constraint [OrdenCompra_Impuesto] foreign key ([ImpuestoId]) references [dbo].[Impuesto]([ImpuestoId]);
@@ -1284,8 +1382,9 @@ alter table [dbo].[OrdenCompraBienServicio] add constraint [OrdenCompraBienServi
 alter table [dbo].[OrdenCompraBienServicio] add constraint [OrdenCompraBienServicio_TipoImpuesto] foreign key ([TipoImpuestoId]) references [dbo].[TipoImpuesto]([TipoImpuestoId]);
 alter table [dbo].[OrdenCompraBienServicio] add constraint [OrdenCompraBienServicio_UnidadMedida] foreign key ([UnidadMedidaId]) references [dbo].[UnidadMedida]([UnidadMedidaId]);
 alter table [dbo].[OrdenItem] add constraint [OrdenItem_BienServicio] foreign key ([BienServicioId]) references [dbo].[BienServicio]([BienServicioId]);
+alter table [dbo].[OrdenItem] add constraint [OrdenItem_Marca] foreign key ([MarcaId]) references [dbo].[Marca]([MarcaId]);
 alter table [dbo].[OrdenItem] add constraint [OrdenItem_Orden] foreign key ([OrdenId]) references [dbo].[Orden]([OrdenId]);
-alter table [dbo].[OrdenItem] add constraint [OrdenItem_TipoImpuesto] foreign key ([TipoImpuesto_TipoImpuestoId]) references [dbo].[TipoImpuesto]([TipoImpuestoId]);
+alter table [dbo].[OrdenItem] add constraint [OrdenItem_TipoImpuesto] foreign key ([TipoImpuestoId]) references [dbo].[TipoImpuesto]([TipoImpuestoId]);
 alter table [dbo].[OrdenItem] add constraint [OrdenItem_UnidadMedida] foreign key ([UnidadMedidaId]) references [dbo].[UnidadMedida]([UnidadMedidaId]);
 alter table [dbo].[PeriodoCorrelativo] add constraint [PeriodoCorrelativo_PeriodoEmpresa] foreign key ([PeriodoEmpresaId]) references [dbo].[PeriodoEmpresa]([PeriodoEmpresaId]);
 alter table [dbo].[PeriodoCorrelativo] add constraint [PeriodoCorrelativo_Tabla] foreign key ([TablaId]) references [dbo].[Tabla]([TablaId]);
@@ -1293,13 +1392,12 @@ alter table [dbo].[PeriodoEmpresa] add constraint [PeriodoEmpresa_Sucursal] fore
 alter table [dbo].[Provincia] add constraint [Provincia_Departamento] foreign key ([DepartamentoId]) references [dbo].[Departamento]([DepartamentoId]);
 alter table [dbo].[RolMenu] add constraint [RolMenu_Menu] foreign key ([MenuId]) references [dbo].[Menus]([MenuId]);
 alter table [dbo].[RolMenu] add constraint [RolMenu_Rol] foreign key ([RolId]) references [dbo].[Rol]([RolId]);
-alter table [dbo].[Saldo] add constraint [Saldo_Cliente] foreign key ([Cliente_ClienteId]) references [dbo].[Cliente]([ClienteId]);
+alter table [dbo].[Saldo] add constraint [Saldo_Cliente] foreign key ([ClienteId]) references [dbo].[Cliente]([ClienteId]);
 alter table [dbo].[SaldoItem] add constraint [Saldo_SaldoItem] foreign key ([SaldoId]) references [dbo].[Saldo]([SaldoId]);
-alter table [dbo].[SaldoItem] add constraint [SaldoItem_PlanContable] foreign key ([PlanContable_PlanContableId]) references [dbo].[PlanContable]([PlanContableId]);
+alter table [dbo].[SaldoItem] add constraint [SaldoItem_PlanContable] foreign key ([PlanContableId]) references [dbo].[PlanContable]([PlanContableId]);
 alter table [dbo].[SaldoPuntaje] add constraint [SaldoPuntaje_Proveedor] foreign key ([ClienteId]) references [dbo].[Cliente]([ClienteId]);
 alter table [dbo].[Serie] add constraint [Serie_Almacen] foreign key ([AlmacenId]) references [dbo].[Almacen]([AlmacenId]);
 alter table [dbo].[Serie] add constraint [Serie_DocumentoComercial] foreign key ([DocumentoComercialId]) references [dbo].[DocumentoComercial]([DocumentoComercialId]);
-alter table [dbo].[Sorteo] add constraint [Sorteo_Opciones] foreign key ([Opciones_OpcionesId]) references [dbo].[Opciones]([OpcionesId]);
 alter table [dbo].[SorteoItem] add constraint [SorteoItem_Proveedor] foreign key ([ClienteId]) references [dbo].[Cliente]([ClienteId]);
 alter table [dbo].[SorteoItem] add constraint [SorteoItem_Sorteo] foreign key ([Sorteo_SorteoId]) references [dbo].[Sorteo]([SorteoId]);
 alter table [dbo].[SorteoPayment] add constraint [SorteoPayment_Proveedor] foreign key ([ClienteId]) references [dbo].[Cliente]([ClienteId]);
@@ -1319,5 +1417,7 @@ alter table [dbo].[Usuario] add constraint [Usuario_Personal] foreign key ([Pers
 alter table [dbo].[UsuarioRol] add constraint [UsuarioRol_Rol] foreign key ([RolId]) references [dbo].[Rol]([RolId]);
 alter table [dbo].[UsuarioRol] add constraint [UsuarioRol_Usuario] foreign key ([UsuarioId]) references [dbo].[Usuario]([UsuarioId]);
 alter table [dbo].[VentaSaldo] add constraint [VentaSaldo_DocumentoComercial] foreign key ([DocumentoComercialId]) references [dbo].[DocumentoComercial]([DocumentoComercialId]);
+alter table [dbo].[VentaSaldo] add constraint [VentaSaldo_Moneda] foreign key ([MonedaId]) references [dbo].[Moneda]([MonedaId]);
 alter table [dbo].[VentaSaldo] add constraint [VentaSaldo_Proveedor] foreign key ([ClienteId]) references [dbo].[Cliente]([ClienteId]);
+alter table [dbo].[VentaSaldoItem] add constraint [VentaSaldoItem_UnidadMedida] foreign key ([UnidadMedidaId]) references [dbo].[UnidadMedida]([UnidadMedidaId]);
 

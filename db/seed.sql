@@ -193,3 +193,273 @@ INSERT INTO [dbo].[Tabla] ([TablaId], [Codigo], [Nombre], [Formato]) VALUES
 SET IDENTITY_INSERT [dbo].[Tabla] OFF;
 INSERT INTO [dbo].[PeriodoCorrelativo] ([PeriodoEmpresaId], [TablaId], [Correlativo]) VALUES (1, 1, 0), (1, 2, 0), (1, 3, 0), (1, 4, 0), (1, 5, 0), (1, 6, 0), (1, 7, 0), (1, 8, 0);
 GO
+
+-- OP purchasing, sales orders and remission guides: the document types, series, payment term, tax flags,
+-- movement concept, transfer data and the counters their services number with (0011 purchase orders,
+-- 0019 sales orders; 0012 quotations, 0016 guides and 0020 purchases are above).
+SET IDENTITY_INSERT [dbo].[DocumentoComercial] ON;
+INSERT INTO [dbo].[DocumentoComercial] ([DocumentoComercialId], [Codigo], [Nombre]) VALUES
+(101, N'200', N'COTIZACIÓN'), (102, N'203', N'ORDEN DE COMPRA'), (103, N'205', N'ORDEN DE PEDIDO'), (104, N'206', N'REGISTRO DE COMPRA');
+SET IDENTITY_INSERT [dbo].[DocumentoComercial] OFF;
+INSERT INTO [dbo].[Serie] ([AlmacenId], [DocumentoComercialId], [NumeroSerie], [Estado]) VALUES
+(1, 101, N'CT01', N'A'), (1, 102, N'OC01', N'A'), (1, 103, N'OP01', N'A'), (1, 104, N'RC01', N'A');
+SET IDENTITY_INSERT [dbo].[FormaPago] ON;
+INSERT INTO [dbo].[FormaPago] ([FormaPagoId], [Codigo], [Nombre], [Tipo], [Periodo], [TipoPeriodo], [Estado]) VALUES
+(101, N'008', N'CONTADO CONTRA ENTREGA', N'C', 0, N'D', N'A');
+SET IDENTITY_INSERT [dbo].[FormaPago] OFF;
+SET IDENTITY_INSERT [dbo].[Impuesto] ON;
+INSERT INTO [dbo].[Impuesto] ([ImpuestoId], [Codigo], [Nombre]) VALUES (101, N'N', N'MÁS IGV'), (102, N'S', N'IGV INCLUIDO');
+SET IDENTITY_INSERT [dbo].[Impuesto] OFF;
+SET IDENTITY_INSERT [dbo].[ConceptoMovimiento] ON;
+INSERT INTO [dbo].[ConceptoMovimiento] ([ConceptoMovimientoId], [Nombre]) VALUES (101, N'COMPRA NACIONAL');
+SET IDENTITY_INSERT [dbo].[ConceptoMovimiento] OFF;
+SET IDENTITY_INSERT [dbo].[ConceptoTraslado] ON;
+INSERT INTO [dbo].[ConceptoTraslado] ([ConceptoTrasladoId], [Codigo], [Descripcion]) VALUES (101, N'01', N'VENTA'), (102, N'02', N'COMPRA');
+SET IDENTITY_INSERT [dbo].[ConceptoTraslado] OFF;
+SET IDENTITY_INSERT [dbo].[ModalidadTraslado] ON;
+INSERT INTO [dbo].[ModalidadTraslado] ([ModalidadTrasladoId], [Codigo], [Descripcion]) VALUES (101, N'01', N'TRANSPORTE PÚBLICO'), (102, N'02', N'TRANSPORTE PRIVADO');
+SET IDENTITY_INSERT [dbo].[ModalidadTraslado] OFF;
+SET IDENTITY_INSERT [dbo].[Conductor] ON;
+INSERT INTO [dbo].[Conductor] ([ConductorId], [NumeroLicencia], [Nombre], [NumeroDocumento], [Estado], [UsuarioCreacionId], [FechaCreacion]) VALUES
+(101, N'Q45678912', N'JUAN PÉREZ QUISPE', N'45678912', N'A', 1, GETDATE());
+SET IDENTITY_INSERT [dbo].[Conductor] OFF;
+SET IDENTITY_INSERT [dbo].[Vehiculo] ON;
+INSERT INTO [dbo].[Vehiculo] ([VehiculoId], [Constancia], [Descripcion], [Marca], [NumeroPlaca]) VALUES (101, N'15M21028', N'CAMIÓN', N'VOLVO', N'ABC-123');
+SET IDENTITY_INSERT [dbo].[Vehiculo] OFF;
+SET IDENTITY_INSERT [dbo].[Tabla] ON;
+INSERT INTO [dbo].[Tabla] ([TablaId], [Codigo], [Nombre], [Formato]) VALUES (101, N'0011', N'ÓRDENES DE COMPRA', N'00000000'), (102, N'0019', N'ÓRDENES DE PEDIDO', N'00000000');
+SET IDENTITY_INSERT [dbo].[Tabla] OFF;
+INSERT INTO [dbo].[PeriodoCorrelativo] ([PeriodoEmpresaId], [TablaId], [Correlativo]) VALUES (1, 101, 0), (1, 102, 0);
+GO
+
+-- Helper 9 (MG/SG/CG screens, menu by role): a seller user (vendedor/vendedor) with role VEN and the
+-- menus that role may open; names of the tax-affectation types; modules and operations to list.
+SET IDENTITY_INSERT [dbo].[Personal] ON;
+INSERT INTO [dbo].[Personal] ([PersonalId], [Nombres], [Apellidos]) VALUES (901, N'VENDEDOR', N'DE PRUEBA');
+SET IDENTITY_INSERT [dbo].[Personal] OFF;
+INSERT INTO [dbo].[SucursalPersonal] ([PersonalId], [SucursalId]) VALUES (901, 1);
+SET IDENTITY_INSERT [dbo].[Usuario] ON;
+INSERT INTO [dbo].[Usuario] ([UsuarioId], [UserName], [Password], [PersonalId], [AlmacenId], [Estado])
+VALUES (901, N'vendedor', N'6IJ/PAvMkFCbfWhB1EaxY6ZxysgHpfG/QSGGZ1Rs6As=', 901, 1, N'A');
+SET IDENTITY_INSERT [dbo].[Usuario] OFF;
+INSERT INTO [dbo].[UsuarioRol] ([UsuarioId], [RolId], [Estado]) VALUES (901, 3, N'A');
+INSERT INTO [dbo].[RolMenu] ([RolId], [MenuId], [Lectura], [Escritura]) VALUES
+(3, 1, N'1', N'1'), (3, 2, N'1', N'1'), (3, 14, N'1', N'1'), (3, 15, N'1', N'1'), (3, 16, N'1', N'1'),
+(3, 18, N'1', N'1'), (3, 27, N'1', N'1'), (3, 28, N'1', N'1');
+UPDATE [dbo].[TipoImpuesto] SET [Nombre] = N'GRAVADO - OPERACIÓN ONEROSA' WHERE [Codigo] = N'10';
+UPDATE [dbo].[TipoImpuesto] SET [Nombre] = N'EXONERADO - OPERACIÓN ONEROSA' WHERE [Codigo] = N'20';
+UPDATE [dbo].[TipoImpuesto] SET [Nombre] = N'INAFECTO - OPERACIÓN ONEROSA' WHERE [Codigo] = N'30';
+UPDATE [dbo].[Categoria] SET [Estado] = N'A' WHERE [Estado] IS NULL;
+SET IDENTITY_INSERT [dbo].[Modulo] ON;
+INSERT INTO [dbo].[Modulo] ([ModuloId], [Nombre], [Imagen]) VALUES (901, N'VENTAS', N'ventas.png'), (902, N'LOGÍSTICA', N'logistica.png');
+SET IDENTITY_INSERT [dbo].[Modulo] OFF;
+SET IDENTITY_INSERT [dbo].[Operacion] ON;
+INSERT INTO [dbo].[Operacion] ([OperacionId], [Nombre], [ModuloId]) VALUES (901, N'EMITIR COMPROBANTE', 901), (902, N'TRANSFERIR ENTRE ALMACENES', 902);
+SET IDENTITY_INSERT [dbo].[Operacion] OFF;
+GO
+
+-- Income tax rate read by dbo.spl_utilidad_producto (profit report).
+SET IDENTITY_INSERT [dbo].[ParametroSistema] ON;
+INSERT INTO [dbo].[ParametroSistema] ([ParametroSistemaId], [Codigo], [Nombre], [ValorNumerico], [ValorCadena]) VALUES (101, N'0011', N'IMPUESTO A LA RENTA (%)', 29.5, NULL);
+SET IDENTITY_INSERT [dbo].[ParametroSistema] OFF;
+GO
+
+-- Helper 12 (OP sales: boletas, facturas, notas de venta, punto de venta, notas de crédito y débito): the internal
+-- sales note (900) the POS and the sales-note screen issue, and its series, the default payment term/way (111) the sales forms preselect, the accounting
+-- months the sales post to, the credit (10) and debit (14) note reasons, the walk-in customer (11111111) and
+-- three products in warehouse 1: two with a stock balance and price, one without balance (refused on sale).
+SET IDENTITY_INSERT [dbo].[DocumentoComercial] ON;
+INSERT INTO [dbo].[DocumentoComercial] ([DocumentoComercialId], [Codigo], [Nombre]) VALUES (1201, N'900', N'NOTA DE VENTA INTERNA');
+SET IDENTITY_INSERT [dbo].[DocumentoComercial] OFF;
+INSERT INTO [dbo].[Serie] ([AlmacenId], [DocumentoComercialId], [NumeroSerie], [Estado]) VALUES (1, 1201, N'N001', N'A');
+SET IDENTITY_INSERT [dbo].[FormaPago] ON;
+INSERT INTO [dbo].[FormaPago] ([FormaPagoId], [Codigo], [Nombre], [Tipo], [Periodo], [TipoPeriodo], [Estado]) VALUES (1201, N'111', N'CONTADO EFECTIVO', N'C', 0, N'D', N'A');
+SET IDENTITY_INSERT [dbo].[FormaPago] OFF;
+SET IDENTITY_INSERT [dbo].[FormaVenta] ON;
+INSERT INTO [dbo].[FormaVenta] ([FormaVentaId], [Codigo], [Nombre], [Estado]) VALUES (1201, N'111', N'CONTADO EFECTIVO', N'A');
+SET IDENTITY_INSERT [dbo].[FormaVenta] OFF;
+SET IDENTITY_INSERT [dbo].[MesContable] ON;
+INSERT INTO [dbo].[MesContable] ([MesContableId], [Codigo], [Estado]) VALUES
+(1201, N'01', N'A'), (1202, N'02', N'A'), (1203, N'03', N'A'), (1204, N'04', N'A'), (1205, N'05', N'A'), (1206, N'06', N'A'),
+(1207, N'07', N'A'), (1208, N'08', N'A'), (1209, N'09', N'A'), (1210, N'10', N'A'), (1211, N'11', N'A'), (1212, N'12', N'A');
+SET IDENTITY_INSERT [dbo].[MesContable] OFF;
+SET IDENTITY_INSERT [dbo].[TipoNota] ON;
+INSERT INTO [dbo].[TipoNota] ([TipoNotaId], [Concepto], [Codigo], [Descripcion]) VALUES
+(1201, N'10', N'01', N'ANULACIÓN DE LA OPERACIÓN'), (1202, N'10', N'07', N'DEVOLUCIÓN POR ÍTEM'),
+(1203, N'14', N'01', N'INTERESES POR MORA'), (1204, N'14', N'02', N'AUMENTO EN EL VALOR');
+SET IDENTITY_INSERT [dbo].[TipoNota] OFF;
+SET IDENTITY_INSERT [dbo].[Cliente] ON;
+INSERT INTO [dbo].[Cliente] ([ClienteId], [NumeroDocumento], [RazonSocial], [Nombres], [NombreVia], [TipoCliente], [DocumentoIdentidadId], [TipoPersonaId], [EmpresaId], [SaldoPuntos], [FechaModificacion])
+VALUES (1201, N'11111111', N'CLIENTES VARIOS', N'CLIENTES VARIOS', N'-', N'C', 1, 1, 1, 0, GETDATE());
+SET IDENTITY_INSERT [dbo].[Cliente] OFF;
+SET IDENTITY_INSERT [dbo].[SubCategoria] ON;
+INSERT INTO [dbo].[SubCategoria] ([SubCategoriaId], [CategoriaId], [Nombre], [Estado]) VALUES (1201, 1, N'ABARROTES', N'A');
+SET IDENTITY_INSERT [dbo].[SubCategoria] OFF;
+SET IDENTITY_INSERT [dbo].[DetalleCategoria] ON;
+INSERT INTO [dbo].[DetalleCategoria] ([DetalleCategoriaId], [SubCategoriaId], [Nombre], [Estado]) VALUES (1201, 1201, N'VARIOS', N'A');
+SET IDENTITY_INSERT [dbo].[DetalleCategoria] OFF;
+SET IDENTITY_INSERT [dbo].[BienServicio] ON;
+INSERT INTO [dbo].[BienServicio] ([BienServicioId], [Codigo], [CodigoComercial], [Descripcion], [Nombre], [NombreCorto], [CategoriaId], [SubCategoriaId], [DetalleCategoriaId],
+  [MarcaId], [UnidadMedidaId], [TipoImpuestoId], [MonedaId], [EmpresaId], [Estado], [Existencias], [GrupoId], [LineaId], [TipoBienId], [TipoExistenciaId], [PesoBruto], [PesoNeto],
+  [PrecioUnitario], [PrecioVenta], [StockMaximo], [StockMinimo], [FechaCreacion], [FechaModificacion], [UsuarioCreacionId], [UsuarioModificacionId]) VALUES
+(1201, N'V00001', N'7750001000011', N'ARROZ EXTRA 5 KG', N'ARROZ EXTRA 5 KG', N'ARROZ 5KG', 1, 1201, 1201, 1, 1, 1, 1, 1, N'A', 100, 0, 0, 0, 0, 5, 5, 10, 20, 500, 5, GETDATE(), GETDATE(), 1, 1),
+(1202, N'V00002', N'7750001000028', N'ACEITE VEGETAL 1 L', N'ACEITE VEGETAL 1 L', N'ACEITE 1L', 1, 1201, 1201, 1, 1, 1, 1, 1, N'A', 50, 0, 0, 0, 0, 1, 1, 6, 9, 500, 5, GETDATE(), GETDATE(), 1, 1),
+(1203, N'V00003', N'7750001000035', N'AZÚCAR RUBIA 1 KG', N'AZÚCAR RUBIA 1 KG', N'AZÚCAR 1KG', 1, 1201, 1201, 1, 1, 1, 1, 1, N'A', 0, 0, 0, 0, 0, 1, 1, 3, 4, 500, 5, GETDATE(), GETDATE(), 1, 1);
+SET IDENTITY_INSERT [dbo].[BienServicio] OFF;
+SET IDENTITY_INSERT [dbo].[BienAlmacen] ON;
+INSERT INTO [dbo].[BienAlmacen] ([BienAlmacenId], [AlmacenId], [BienServicioId], [MonedaId], [MonedaVentaId], [CostoAdicionalDolar], [CostoAdicionalSoles], [CostoDelivery], [CostoDolar], [CostoDolarIgv],
+  [MargenLista], [PesoBruto], [PesoNeto], [PorcentajePasarela], [PrecioCompraInc], [PrecioCompraSn], [PrecioVentaInc], [PrecioVentaSn], [StockMaximo], [StockMinimo], [Pasarela], [Ecommerce],
+  [FechaCreacion], [FechaModificacion], [UsuarioCreacionId], [UsuarioModificacionId]) VALUES
+(1201, 1, 1201, 1, 1, 0, 0, 0, 0, 0, 100, 5, 5, 0, 11.80, 10, 23.60, 20, 500, 5, N'0', N'0', GETDATE(), GETDATE(), 1, 1),
+(1202, 1, 1202, 1, 1, 0, 0, 0, 0, 0, 50, 1, 1, 0, 7.08, 6, 10.62, 9, 500, 5, N'0', N'0', GETDATE(), GETDATE(), 1, 1),
+(1203, 1, 1203, 1, 1, 0, 0, 0, 0, 0, 33, 1, 1, 0, 3.54, 3, 4.72, 4, 500, 5, N'0', N'0', GETDATE(), GETDATE(), 1, 1);
+SET IDENTITY_INSERT [dbo].[BienAlmacen] OFF;
+INSERT INTO [dbo].[BienPrecio] ([BienAlmacenId], [TipoPrecioId], [Margen], [PrecioDolares], [PrecioNacional], [PrecioSinIgv]) VALUES
+(1201, 1, 100, 6.29, 23.60, 20), (1202, 1, 50, 2.83, 10.62, 9), (1203, 1, 33, 1.26, 4.72, 4);
+INSERT INTO [dbo].[MovimientoAlmacenSaldo] ([AlmacenId], [BienServicioId], [PeriodoEmpresaId], [MesContableId], [CantidadAnterior], [CantidadIngreso], [CantidadIngresoAnterior], [CantidadSaldo],
+  [CantidadSalida], [CantidadSalidaSaldo], [MontoSaldo], [MontoSalidaSaldo], [ValorIngreso], [ValorIngresoAnterior], [ValorSalida], [ValorUnitAnterior], [ValorUnitSaldo], [ValorUnitSalida],
+  [ValorUnitSalidaSaldo], [ValorUnitario], [FechaCreacion], [UsuarioCreacionId]) VALUES
+(1, 1201, 1, 1201, 0, 100, 0, 100, 0, 0, 1000, 0, 1000, 0, 0, 0, 10, 0, 0, 10, GETDATE(), 1),
+(1, 1202, 1, 1201, 0, 50, 0, 50, 0, 0, 300, 0, 300, 0, 0, 0, 6, 0, 0, 6, GETDATE(), 1);
+GO
+
+-- Helper 15 (EC/PD screens): the work-order document (204), its series and counter (table 0018), and a
+-- customer with points to join raffles.
+SET IDENTITY_INSERT [dbo].[DocumentoComercial] ON;
+INSERT INTO [dbo].[DocumentoComercial] ([DocumentoComercialId], [Codigo], [Nombre]) VALUES (1501, N'204', N'ORDEN DE TRABAJO');
+SET IDENTITY_INSERT [dbo].[DocumentoComercial] OFF;
+INSERT INTO [dbo].[Serie] ([AlmacenId], [DocumentoComercialId], [NumeroSerie], [Estado]) VALUES (1, 1501, N'OT01', N'A');
+SET IDENTITY_INSERT [dbo].[Tabla] ON;
+INSERT INTO [dbo].[Tabla] ([TablaId], [Codigo], [Nombre], [Formato]) VALUES (1501, N'0018', N'ÓRDENES DE TRABAJO', N'00000000');
+SET IDENTITY_INSERT [dbo].[Tabla] OFF;
+INSERT INTO [dbo].[PeriodoCorrelativo] ([PeriodoEmpresaId], [TablaId], [Correlativo]) VALUES (1, 1501, 0);
+SET IDENTITY_INSERT [dbo].[Cliente] ON;
+INSERT INTO [dbo].[Cliente] ([ClienteId], [NumeroDocumento], [RazonSocial], [Nombres], [NombreVia], [TipoCliente], [DocumentoIdentidadId], [TipoPersonaId], [EmpresaId], [SaldoPuntos], [FechaModificacion])
+VALUES (1501, N'20512345678', N'COMERCIAL SORTEOS S.A.C.', N'COMERCIAL SORTEOS S.A.C.', N'AV. AREQUIPA 1500', N'C', 2, 2, 1, 100, GETDATE());
+SET IDENTITY_INSERT [dbo].[Cliente] OFF;
+GO
+
+-- Helper 12: names of the sales operation types the sales forms list.
+UPDATE [dbo].[TipoOperacion] SET [Nombre] = N'VENTA INTERNA' WHERE [Codigo] = N'01';
+UPDATE [dbo].[TipoOperacion] SET [Nombre] = N'EXPORTACIÓN' WHERE [Codigo] = N'02';
+UPDATE [dbo].[TipoOperacion] SET [Nombre] = N'CONSIGNACIÓN' WHERE [Codigo] = N'11';
+GO
+
+-- Helper 11 (LG screens): the product form's lookups (goods and existence types, line, group, attributes,
+-- the rating scales 1-4 the reviews job branches on), the e-commerce parameters 0008/0009 it reads, and a
+-- product received in two lots (one expired) for the expiry control and the valued stock.
+SET IDENTITY_INSERT [dbo].[ParametroSistema] ON;
+INSERT INTO [dbo].[ParametroSistema] ([ParametroSistemaId], [Codigo], [Nombre], [ValorNumerico], [ValorCadena]) VALUES
+(1101, N'0008', N'COSTO ADICIONAL PASARELA (US$)', 0, NULL), (1102, N'0009', N'PORCENTAJE PASARELA (%)', 0, NULL);
+SET IDENTITY_INSERT [dbo].[ParametroSistema] OFF;
+SET IDENTITY_INSERT [dbo].[TipoBien] ON;
+INSERT INTO [dbo].[TipoBien] ([TipoBienId], [Nombre]) VALUES (1101, N'BIEN'), (1102, N'SERVICIO');
+SET IDENTITY_INSERT [dbo].[TipoBien] OFF;
+SET IDENTITY_INSERT [dbo].[TipoExistencia] ON;
+INSERT INTO [dbo].[TipoExistencia] ([TipoExistenciaId], [Nombre]) VALUES (1101, N'MERCADERÍAS'), (1102, N'SUMINISTROS DIVERSOS');
+SET IDENTITY_INSERT [dbo].[TipoExistencia] OFF;
+SET IDENTITY_INSERT [dbo].[Linea] ON;
+INSERT INTO [dbo].[Linea] ([LineaId], [Nombre]) VALUES (1101, N'CONSUMO MASIVO');
+SET IDENTITY_INSERT [dbo].[Linea] OFF;
+SET IDENTITY_INSERT [dbo].[Grupo] ON;
+INSERT INTO [dbo].[Grupo] ([GrupoId], [Nombre]) VALUES (1101, N'LÁCTEOS');
+SET IDENTITY_INSERT [dbo].[Grupo] OFF;
+SET IDENTITY_INSERT [dbo].[Atributo] ON;
+INSERT INTO [dbo].[Atributo] ([AtributoId], [Nombre]) VALUES (1101, N'COLOR'), (1102, N'TAMAÑO');
+SET IDENTITY_INSERT [dbo].[Atributo] OFF;
+SET IDENTITY_INSERT [dbo].[Calificacion] ON;
+INSERT INTO [dbo].[Calificacion] ([CalificacionId], [Inicio], [Final]) VALUES (1, 1, 5), (2, 1, 10), (3, 1, 15), (4, 1, 20);
+SET IDENTITY_INSERT [dbo].[Calificacion] OFF;
+SET IDENTITY_INSERT [dbo].[BienServicio] ON;
+INSERT INTO [dbo].[BienServicio] ([BienServicioId], [Codigo], [CodigoComercial], [Descripcion], [Nombre], [NombreCorto], [CategoriaId], [MarcaId], [UnidadMedidaId],
+  [TipoImpuestoId], [MonedaId], [EmpresaId], [Estado], [Existencias], [GrupoId], [LineaId], [TipoBienId], [TipoExistenciaId], [PesoBruto], [PesoNeto],
+  [PrecioUnitario], [PrecioVenta], [StockMaximo], [StockMinimo], [FechaCreacion], [FechaModificacion], [UsuarioCreacionId], [UsuarioModificacionId]) VALUES
+(1101, N'L00001', N'7750002000011', N'LECHE EVAPORADA 400 G', N'LECHE EVAPORADA 400 G', N'LECHE 400G', 1, 1, 1, 1, 1, 1, N'A', 30, 1101, 1101, 1101, 1101,
+  0.4, 0.4, 3, 3.54, 200, 10, GETDATE(), GETDATE(), 1, 1);
+SET IDENTITY_INSERT [dbo].[BienServicio] OFF;
+SET IDENTITY_INSERT [dbo].[BienAlmacen] ON;
+INSERT INTO [dbo].[BienAlmacen] ([BienAlmacenId], [AlmacenId], [BienServicioId], [MonedaId], [MonedaVentaId], [CostoAdicionalDolar], [CostoAdicionalSoles], [CostoDelivery], [CostoDolar], [CostoDolarIgv],
+  [MargenLista], [PesoBruto], [PesoNeto], [PorcentajePasarela], [PrecioCompraInc], [PrecioCompraSn], [PrecioVentaInc], [PrecioVentaSn], [StockMaximo], [StockMinimo], [Pasarela], [Ecommerce],
+  [FechaCreacion], [FechaModificacion], [UsuarioCreacionId], [UsuarioModificacionId]) VALUES
+(1101, 1, 1101, 1, 1, 0, 0, 0, 0, 0, 18, 0.4, 0.4, 0, 3.54, 3, 4.18, 3.54, 200, 10, N'0', N'0', GETDATE(), GETDATE(), 1, 1);
+SET IDENTITY_INSERT [dbo].[BienAlmacen] OFF;
+INSERT INTO [dbo].[BienPrecio] ([BienAlmacenId], [TipoPrecioId], [Margen], [PrecioDolares], [PrecioNacional], [PrecioSinIgv]) VALUES
+(1101, 1, 18, 1.11, 4.18, 3.54), (1101, 2, 10, 1.04, 3.89, 3.30);
+SET IDENTITY_INSERT [dbo].[MovimientoAlmacen] ON;
+INSERT INTO [dbo].[MovimientoAlmacen] ([MovimientoAlmacenId], [Codigo], [AlmacenId], [Cantidad], [Descuento], [EstadoOperacionId], [FechaMovimiento], [Impuesto], [MesContableId],
+  [MonedaId], [PeriodoEmpresaId], [PersonalId], [PrecioTotal], [SubTotal], [TipoMovimientoId], [TipoOperacionId], [FechaCreacion]) VALUES
+(1101, N'IG-00001101', 1, 30, 0, 1, DATEADD(day, -20, GETDATE()), 16.20, 1, 1, 1, 1, 106.20, 90, 1, 1, GETDATE());
+SET IDENTITY_INSERT [dbo].[MovimientoAlmacen] OFF;
+INSERT INTO [dbo].[BienControl] ([BienServicioId], [MovimientoAlmacenId], [NumeroLote], [NumeroSerie], [FechaIngreso], [FechaExpira], [FechaCreacion]) VALUES
+(1101, 1101, N'LT-2401', N'', DATEADD(day, -20, GETDATE()), DATEADD(day, 180, GETDATE()), GETDATE()),
+(1101, 1101, N'LT-2312', N'', DATEADD(day, -20, GETDATE()), DATEADD(day, -3, GETDATE()), GETDATE());
+INSERT INTO [dbo].[MovimientoAlmacenSaldo] ([AlmacenId], [BienServicioId], [PeriodoEmpresaId], [MesContableId], [CantidadAnterior], [CantidadIngreso], [CantidadIngresoAnterior], [CantidadSaldo],
+  [CantidadSalida], [CantidadSalidaSaldo], [MontoSaldo], [MontoSalidaSaldo], [ValorIngreso], [ValorIngresoAnterior], [ValorSalida], [ValorUnitAnterior], [ValorUnitSaldo], [ValorUnitSalida],
+  [ValorUnitSalidaSaldo], [ValorUnitario], [FechaCreacion], [UsuarioCreacionId]) VALUES
+(1, 1101, 1, 1, 0, 30, 0, 30, 0, 0, 90, 0, 90, 0, 0, 0, 3, 0, 0, 3, GETDATE(), 1);
+GO
+
+-- AM (customers, suppliers): person-type codes the screens look up ("001" natural, "002" legal entity)
+-- and the short names of the identity documents shown in their lists.
+UPDATE [dbo].[TipoPersona] SET [Codigo] = N'001' WHERE [TipoPersonaId] = 1;
+UPDATE [dbo].[TipoPersona] SET [Codigo] = N'002' WHERE [TipoPersonaId] = 2;
+UPDATE [dbo].[DocumentoIdentidad] SET [NombreCorto] = N'DNI' WHERE [Codigo] = N'1';
+UPDATE [dbo].[DocumentoIdentidad] SET [NombreCorto] = N'RUC' WHERE [Codigo] = N'6';
+UPDATE [dbo].[DocumentoIdentidad] SET [NombreCorto] = N'C.E.' WHERE [Codigo] = N'4';
+UPDATE [dbo].[DocumentoIdentidad] SET [NombreCorto] = N'S/D' WHERE [Codigo] = N'0';
+GO
+
+-- Helper 14 (CJA/CT screens): banks, a chart of accounts with a few accounts, one bank account, and
+-- one row each for the auxiliary ledger, a customer credit line and an account receivable.
+SET IDENTITY_INSERT [dbo].[Banco] ON;
+INSERT INTO [dbo].[Banco] ([BancoId], [Nombre], [Descripcion], [Estado]) VALUES
+(1401, N'BCP', N'BANCO DE CRÉDITO DEL PERÚ', N'A'), (1402, N'BBVA', N'BBVA PERÚ', N'A'), (1403, N'INTERBANK', N'BANCO INTERNACIONAL DEL PERÚ', N'A');
+SET IDENTITY_INSERT [dbo].[Banco] OFF;
+SET IDENTITY_INSERT [dbo].[PlanContable] ON;
+INSERT INTO [dbo].[PlanContable] ([PlanContableId], [Codigo], [Nombre], [Estado]) VALUES
+(1401, N'10', N'EFECTIVO Y EQUIVALENTES DE EFECTIVO', N'A'), (1402, N'1011', N'CAJA', N'A'), (1403, N'1041', N'CUENTAS CORRIENTES OPERATIVAS', N'A'),
+(1404, N'12', N'CUENTAS POR COBRAR COMERCIALES - TERCEROS', N'A'), (1405, N'1212', N'FACTURAS EMITIDAS EN CARTERA', N'A'),
+(1406, N'40', N'TRIBUTOS POR PAGAR', N'A'), (1407, N'42', N'CUENTAS POR PAGAR COMERCIALES - TERCEROS', N'A'),
+(1408, N'50', N'CAPITAL', N'A'), (1409, N'70', N'VENTAS', N'A');
+SET IDENTITY_INSERT [dbo].[PlanContable] OFF;
+SET IDENTITY_INSERT [dbo].[CuentaBanco] ON;
+INSERT INTO [dbo].[CuentaBanco] ([CuentaBancoId], [EmpresaId], [BancoId], [MonedaId], [NumeroCuenta], [NumeroCuentaCi], [SaldoInicial], [SaldoActual], [TotalCheque], [SaldoDisponible], [Asesor], [Telefono]) VALUES
+(1401, 1, 1401, 1, N'191-1234567-0-01', N'002-191-001234567001-55', 1000, 1000, 0, 1000, N'ANA TORRES', N'014567890');
+SET IDENTITY_INSERT [dbo].[CuentaBanco] OFF;
+INSERT INTO [dbo].[Libro] ([PlanContableId], [FechaEmision], [ValorDebe], [ValorHabe], [ValorDebeSi], [ValorHabeSi]) VALUES
+(1402, GETDATE(), 1500, 0, 1500, 0), (1409, GETDATE(), 0, 1500, 0, 1500);
+SET IDENTITY_INSERT [dbo].[Credito] ON;
+INSERT INTO [dbo].[Credito] ([CreditoId], [EmpresaId], [ClienteId], [ValorSoles], [ValordDolares], [LineaCredito], [CreditoDispo]) VALUES
+(1401, 1, 1201, 5000, 0, 5000, 3500);
+SET IDENTITY_INSERT [dbo].[Credito] OFF;
+INSERT INTO [dbo].[Cuentas] ([CreditoId], [BancoId], [Comision], [Concepto]) VALUES (1401, 1401, N'0.00', N'FACTURA F001-00000001 POR COBRAR');
+GO
+
+-- Helper 14: a cashier (cajero/cajero) of the main branch, whose petty cash the CJA tests open and close.
+SET IDENTITY_INSERT [dbo].[Personal] ON;
+INSERT INTO [dbo].[Personal] ([PersonalId], [Nombres], [Apellidos]) VALUES (1401, N'CAJERO', N'DE PRUEBA');
+SET IDENTITY_INSERT [dbo].[Personal] OFF;
+INSERT INTO [dbo].[SucursalPersonal] ([PersonalId], [SucursalId]) VALUES (1401, 1);
+SET IDENTITY_INSERT [dbo].[Usuario] ON;
+INSERT INTO [dbo].[Usuario] ([UsuarioId], [UserName], [Password], [PersonalId], [AlmacenId], [Estado])
+VALUES (1401, N'cajero', N'/qdAEB27cniGtpCOe8GWpVBUN0xoJ7QaYAgcJSWXW00=', 1401, 1, N'A');
+SET IDENTITY_INSERT [dbo].[Usuario] OFF;
+GO
+
+-- AM/Cliente: contact areas, payment-method kinds and the support-ticket lookups.
+SET IDENTITY_INSERT [dbo].[Area] ON;
+INSERT INTO [dbo].[Area] ([AreaId], [Nombre]) VALUES (101, N'VENTAS'), (102, N'COMPRAS'), (103, N'CONTABILIDAD'), (104, N'LOGÍSTICA');
+SET IDENTITY_INSERT [dbo].[Area] OFF;
+SET IDENTITY_INSERT [dbo].[TipoMetodo] ON;
+INSERT INTO [dbo].[TipoMetodo] ([TipoMetodoId], [TipoMetodoVar], [Nombre]) VALUES (101, N'TARJETA', N'VISA'), (102, N'TARJETA', N'MASTERCARD'), (103, N'BILLETERA', N'YAPE'), (104, N'CUENTA', N'TRANSFERENCIA BANCARIA');
+SET IDENTITY_INSERT [dbo].[TipoMetodo] OFF;
+SET IDENTITY_INSERT [dbo].[TipoTicket] ON;
+INSERT INTO [dbo].[TipoTicket] ([TipoTicketId], [Nombre]) VALUES (101, N'CONSULTA'), (102, N'RECLAMO'), (103, N'GARANTÍA');
+SET IDENTITY_INSERT [dbo].[TipoTicket] OFF;
+SET IDENTITY_INSERT [dbo].[Prioridad] ON;
+INSERT INTO [dbo].[Prioridad] ([PrioridadId], [Nombre]) VALUES (101, N'BAJA'), (102, N'MEDIA'), (103, N'ALTA');
+SET IDENTITY_INSERT [dbo].[Prioridad] OFF;
+SET IDENTITY_INSERT [dbo].[EstadoTicket] ON;
+INSERT INTO [dbo].[EstadoTicket] ([EstadoTicketId], [Nombre]) VALUES (101, N'ABIERTO'), (102, N'EN PROCESO'), (103, N'CERRADO');
+SET IDENTITY_INSERT [dbo].[EstadoTicket] OFF;
+GO

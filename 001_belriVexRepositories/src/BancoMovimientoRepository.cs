@@ -58,6 +58,7 @@ namespace belriVex.Repositories
                 {
                     // Saved before the balance update so the movement and the balance change share
                     // one transaction.
+                    bancoMovimiento.Estado = "A";
                     _applicationDbContext.BancoMovimiento.Add(bancoMovimiento);
                     _applicationDbContext.SaveChanges();
 

@@ -87,6 +87,7 @@ namespace belriVex.Repositories
                     && a.SucursalId == sucursalId).First();
 
                     cajaChicaMovimiento.CajaChicaId = _cajaChica.CajaChicaId;
+                    cajaChicaMovimiento.FechaCreacion = fechaInicio;
                     _applicationDbContext.CajaChicaMovimiento.Add(cajaChicaMovimiento);
                     await _applicationDbContext.SaveChangesAsync();
 

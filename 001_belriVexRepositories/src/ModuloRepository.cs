@@ -53,14 +53,12 @@ namespace belriVex.Repositories
                 var nombre = Convert.ToString(parameters["nombre"]);
                 expression = PredicateBuilder.And(expression, x => x.Nombre.Contains(nombre));
             }
-            // The filter built above is discarded, and callers always receive null.
-            return null;
+            return _DbSet.Where(expression).ToList();
         }
 
         public Modulo GetModulo(int moduloId)
         {
-            // Always returns null, whatever the id.
-            return null;
+            return _DbSet.Find(moduloId);
         }
 
         public IEnumerable<Modulo> ListarModulo(string query)

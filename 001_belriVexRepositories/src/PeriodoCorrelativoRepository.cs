@@ -35,10 +35,26 @@ namespace belriVex.Repositories
 
         /// <summary>
         /// Next number of the table for the period and branch; string.Empty when no counter is
-        /// configured, which the callers turn into their own error.
+        /// configured, which the callers turn into their own error. Sales documents give no table
+        /// but their series ("serieId"): they are numbered per series, e.g. "B001-00000013" after
+        /// the highest code of that series in Orden.
         /// </summary>
         public string ObtenerCorrelativo(Dictionary<string, object> parameters)
         {
+            int? serieId = Entero(parameters, "serieId");
+            if (!parameters.ContainsKey("tabla") && serieId.HasValue)
+            {
+                var serie = _applicationDbContext.Serie.Find(serieId.Value);
+                if (serie == null)
+                {
+                    return string.Empty;
+                }
+                string prefijo = serie.NumeroSerie.Trim() + "-";
+                string ultimo = _applicationDbContext.Orden.Where(x => x.Codigo.StartsWith(prefijo))
+                    .OrderByDescending(x => x.Codigo).Select(x => x.Codigo).FirstOrDefault();
+                int numero = ultimo == null ? 0 : Convert.ToInt32(ultimo.Substring(prefijo.Length));
+                return prefijo + (numero + 1).ToString("00000000");
+            }
             var correlativo = Incrementar(parameters);
             return correlativo == null ? string.Empty : Formatear(correlativo);
         }

@@ -2,6 +2,7 @@
 // the e-invoicing gateway (UrlApiRest), the RUC/DNI lookup (UrlApiRuc), the mail relay (UrlApiSupport),
 // the exchange-rate service (UrlTipoCambio) and the product image host (UrlPathImg).
 // Run: dotnet ExternalServices.dll --urls http://127.0.0.1:5080 --data <folder where it keeps documents, mails and files>
+//      [--archivos <the application's FileUpload folder>]  (images the application keeps on local disk are served too)
 using System.Globalization;
 using System.IO.Compression;
 using System.Text;
@@ -165,13 +166,15 @@ app.MapGet("tipo-cambio-sunat", (HttpRequest req) =>
 app.MapGet("api/exchange", (HttpRequest req) =>
     TasaDe(req.Query, out var error) is { } t ? Results.Text(t.Venta.ToString(inv)) : Results.Text(error, statusCode: 404));
 
-// ---- Product images (UrlPathImg = http://host/img/): from <data>/imagenes, or files kept by UploadFile ----
+// ---- Product images (UrlPathImg = http://host/img/): from <data>/imagenes, files kept by UploadFile,
+// or the application's local file store (--archivos) of companies that are not online ----
 var tiposMime = new FileExtensionContentTypeProvider();
+var almacenLocal = app.Configuration["archivos"] is { Length: > 0 } a ? Path.GetFullPath(a) : null;
 app.MapGet("img/{*nombre}", (string nombre) =>
 {
     var archivo = Path.GetFileName(nombre);
     if (!tiposMime.TryGetContentType(archivo, out var tipo) || !tipo.StartsWith("image/")) return Results.NotFound();
-    var ruta = new[] { Carpeta("imagenes"), Carpeta("archivos") }
+    var ruta = new[] { Carpeta("imagenes"), Carpeta("archivos"), almacenLocal }.Where(Directory.Exists)
         .SelectMany(c => Directory.EnumerateFiles(c, "*", SearchOption.AllDirectories)).FirstOrDefault(r => Path.GetFileName(r) == archivo);
     return ruta == null ? Results.NotFound() : Results.File(ruta, tipo);
 });

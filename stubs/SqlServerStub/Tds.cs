@@ -301,6 +301,16 @@ static class Tds
                 }
                 case 0xA5 or 0xAD:
                     return (bytes(u16() == 0xFFFF), NpgsqlDbType.Bytea);
+                case 0x63 or 0x23:
+                {
+                    // NTEXT/TEXT: SqlClient sends sp_executesql's @stmt this way when it is over 4000 characters.
+                    q += 9;
+                    long len = ent(4);
+                    if (len == 0xFFFFFFFF) return (null, NpgsqlDbType.Citext);
+                    q += (int)len;
+                    var b = d[(q - (int)len)..q];
+                    return (t == 0x63 ? Encoding.Unicode.GetString(b) : Encoding.Latin1.GetString(b), NpgsqlDbType.Citext);
+                }
                 default: throw new NotSupportedException($"TDS type 0x{t:X2} is not supported");
             }
         }

@@ -52,6 +52,8 @@ namespace belriVex.Service
             {
                 BienImagenDTO salida = new BienImagenDTO();
                 List<BienImagen> tEntity = Mapper.Map<List<BienImagenDTO>, List<BienImagen>>(bienImagens);
+                // New pictures are active ("A"), the status the product's picture list shows.
+                tEntity.ForEach(x => x.Estado = "A");
                 bienImagenRepository.CreateBienImagen(tEntity);
                 return salida;
             }

@@ -431,17 +431,16 @@ namespace belriVex.Service
                 });
                 int rowIndex = 3;
                 // Six cells are written per row, so the DISTRITO header column stays empty.
-                // ToString on a null field throws and aborts the whole export.
                 foreach (var item in response)
                 {
 
                     headerRow = excelSheet1.CreateRow(rowIndex);
-                    headerRow.CreateCell(0).SetCellValue(item.NumeroDocumento.ToString());
-                    headerRow.CreateCell(1).SetCellValue(item.RazonSocial.ToString());
-                    headerRow.CreateCell(2).SetCellValue(item.Nombres.ToString());
-                    headerRow.CreateCell(3).SetCellValue(item.ApellidoPaterno.ToString());
-                    headerRow.CreateCell(4).SetCellValue(item.ApellidoMaterno.ToString());
-                    headerRow.CreateCell(5).SetCellValue(item.NombreVia.ToString());
+                    headerRow.CreateCell(0).SetCellValue(item.NumeroDocumento);
+                    headerRow.CreateCell(1).SetCellValue(item.RazonSocial);
+                    headerRow.CreateCell(2).SetCellValue(item.Nombres);
+                    headerRow.CreateCell(3).SetCellValue(item.ApellidoPaterno);
+                    headerRow.CreateCell(4).SetCellValue(item.ApellidoMaterno);
+                    headerRow.CreateCell(5).SetCellValue(item.NombreVia);
                     ++rowIndex;
                 }
 
@@ -467,7 +466,7 @@ namespace belriVex.Service
             {
                 // Async flow is enabled so the ambient transaction follows the awaited import
                 // across threads. Without it, a scope used over await throws when disposed.
-                using (var scope = new TransactionScope(TransactionScopeAsyncFlowOption.Enabled))
+                using (var scope = new TransactionScope(belriVex.Common.FlujoTransaccion.Asincrono))
                 {
 
 
@@ -497,7 +496,7 @@ namespace belriVex.Service
         {
             try
             {
-                using (var scope = new TransactionScope(TransactionScopeAsyncFlowOption.Enabled))
+                using (var scope = new TransactionScope(belriVex.Common.FlujoTransaccion.Asincrono))
                 {
 
 

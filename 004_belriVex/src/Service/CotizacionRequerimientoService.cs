@@ -119,7 +119,7 @@ namespace belriVex.Service
 
                 // Async flow must be enabled. Without it, the ambient transaction would not follow
                 // the code past the await, and disposing the scope on another thread throws.
-                using (TransactionScope scope = new TransactionScope(TransactionScopeAsyncFlowOption.Enabled))
+                using (TransactionScope scope = new TransactionScope(FlujoTransaccion.Asincrono))
                 {
                     // These values are handed to OperacionFolio to select the folio series. The
                     // tabla code is passed exactly as written.

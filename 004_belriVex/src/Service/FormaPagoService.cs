@@ -28,7 +28,8 @@ namespace belriVex.Service
         public FormaPagoDTO HabiliarFormaPago(FormaPagoDTO formaPago)
         {
             FormaPago result = null;
-            Write(() => result = formaPagoRepository.HabiliarFormaPago(Mapper.Map<FormaPago>(formaPago)));
+            // The repository runs its own transaction: an ambient TransactionScope around it fails to enlist.
+            result = formaPagoRepository.HabiliarFormaPago(Mapper.Map<FormaPago>(formaPago));
             return Mapper.Map<FormaPagoDTO>(result);
         }
     }

@@ -20,14 +20,15 @@ namespace belriVex.Service
             return Mapper.Map<IEnumerable<Menus>, List<MenuDTO>>(menuRepository.ListarMenu(parameters));
         }
 
+        // The repository runs its own transaction (no ambient TransactionScope: it would fail to enlist).
         public void CreateMenu(MenuDTO menu)
         {
-            Write(() => menuRepository.CreateMenu(Mapper.Map<Menus>(menu)));
+            menuRepository.CreateMenu(Mapper.Map<Menus>(menu));
         }
 
         public void EditMenu(MenuDTO menu)
         {
-            Write(() => menuRepository.EditMenu(Mapper.Map<Menus>(menu)));
+            menuRepository.EditMenu(Mapper.Map<Menus>(menu));
         }
     }
 }

@@ -199,7 +199,7 @@ namespace belriVex.Service
 				// Async flow must stay enabled so the ambient transaction follows the awaited
 				// repository call. The sequence number and the insert then commit together, and if
 				// the insert throws, Complete is never reached and both roll back.
-				using (TransactionScope scope = new TransactionScope(TransactionScopeAsyncFlowOption.Enabled))
+				using (TransactionScope scope = new TransactionScope(belriVex.Common.FlujoTransaccion.Asincrono))
 				{
 					Dictionary<string, object> parameters = new Dictionary<string, object>
 					{
@@ -280,7 +280,7 @@ namespace belriVex.Service
 		{
 			try
 			{
-				using (TransactionScope scope = new TransactionScope(TransactionScopeAsyncFlowOption.Enabled))
+				using (TransactionScope scope = new TransactionScope(belriVex.Common.FlujoTransaccion.Asincrono))
 				{
 					Dictionary<string, object> parameters = new Dictionary<string, object>
 					{
@@ -311,7 +311,7 @@ namespace belriVex.Service
 		{
 			try
 			{
-				using (TransactionScope scope = new TransactionScope(TransactionScopeAsyncFlowOption.Enabled))
+				using (TransactionScope scope = new TransactionScope(belriVex.Common.FlujoTransaccion.Asincrono))
 				{
 					Dictionary<string, object> parameters = new Dictionary<string, object>
 					{
@@ -439,7 +439,7 @@ namespace belriVex.Service
 		{
 			try
 			{
-				using (TransactionScope scope = new TransactionScope(TransactionScopeAsyncFlowOption.Enabled))
+				using (TransactionScope scope = new TransactionScope(belriVex.Common.FlujoTransaccion.Asincrono))
 				{
 					Dictionary<string, object> parameters = new Dictionary<string, object>
 					{

@@ -196,7 +196,7 @@ namespace belriVex.Service
             {
                 // TransactionScopeAsyncFlowOption.Enabled is needed so the ambient transaction
                 // follows the awaits; without it the scope does not flow to the awaited insert.
-                using (var scope = new TransactionScope(TransactionScopeAsyncFlowOption.Enabled))
+                using (var scope = new TransactionScope(FlujoTransaccion.Asincrono))
                 {
                     Dictionary<string, object> parameters = new Dictionary<string, object>()
                     {
@@ -242,7 +242,7 @@ namespace belriVex.Service
         {
             try
             {
-                using (var scope = new TransactionScope(TransactionScopeAsyncFlowOption.Enabled))
+                using (var scope = new TransactionScope(FlujoTransaccion.Asincrono))
                 {
                     Dictionary<string, object> parameters = new Dictionary<string, object>()
                     {
@@ -278,7 +278,7 @@ namespace belriVex.Service
         {
             try
             {
-                using (var scope = new TransactionScope(TransactionScopeAsyncFlowOption.Enabled))
+                using (var scope = new TransactionScope(FlujoTransaccion.Asincrono))
                 {
                     Dictionary<string, object> parameters = new Dictionary<string, object>()
                     {

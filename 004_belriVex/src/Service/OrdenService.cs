@@ -28,12 +28,33 @@ namespace belriVex.Service
 
         public List<OrdenDTO> ListarPedido(Dictionary<string, object> parameters)
         {
-            return Mapper.Map<List<Orden>, List<OrdenDTO>>(ordenRepository.ListarPedidos(parameters));
+            return ordenRepository.ListarPedidos(parameters).Select(Presentar).ToList();
         }
 
         public async Task<OrdenDTO> BuscarFacturaId(int ordenId)
         {
-            return Mapper.Map<OrdenDTO>(await ordenRepository.BuscarFacturaId(ordenId));
+            return Presentar(await ordenRepository.BuscarFacturaId(ordenId));
+        }
+
+        /// <summary>
+        /// The document with what the screens show of it: the customer's name (Cliente) and the state
+        /// of its submission to the billing gateway (EstadoLetra P/A/F..., EstadoTexto, RequestId).
+        /// </summary>
+        private static OrdenDTO Presentar(Orden orden)
+        {
+            var dto = Mapper.Map<OrdenDTO>(orden);
+            if (orden == null)
+            {
+                return dto;
+            }
+            var cliente = orden.Cliente;
+            dto.Cliente = cliente == null ? string.Empty : !string.IsNullOrEmpty(cliente.RazonSocial) ? cliente.RazonSocial
+                : (cliente.Nombres + " " + cliente.ApellidoPaterno + " " + cliente.ApellidoMaterno).Trim();
+            var envio = orden.EnvioDocumento?.OrderByDescending(x => x.EnvioDocumentoId).FirstOrDefault();
+            dto.RequestId = envio?.RequestId;
+            dto.EstadoLetra = envio?.EstadoEnvio;
+            dto.EstadoTexto = envio == null ? string.Empty : envio.EstadoEnvio == "A" ? "ACEPTADO" : envio.EstadoEnvio == "P" ? "PENDIENTE" : "OBSERVADO";
+            return dto;
         }
 
         public async Task<OrdenDTO> NotaVentaId(int ordenId)

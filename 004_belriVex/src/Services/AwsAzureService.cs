@@ -61,10 +61,12 @@ namespace belriVex.Services
 
         private static string ObtenerRutaArchivo(string directorio, string ruta, string nombreArchivo)
         {
+            // The paths are built with Windows separators; a relative root hangs from the application folder.
+            directorio = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, directorio.Replace('\\', Path.DirectorySeparatorChar));
             string baseFullPath = Path.GetFullPath(directorio);
             if (!baseFullPath.EndsWith(Path.DirectorySeparatorChar.ToString()))
                 baseFullPath += Path.DirectorySeparatorChar;
-            string fullPath = Path.GetFullPath(directorio + "\\" + ruta + "\\" + nombreArchivo);
+            string fullPath = Path.GetFullPath((directorio + "\\" + ruta + "\\" + nombreArchivo).Replace('\\', Path.DirectorySeparatorChar));
             // The comparison ignores case, as Windows paths do.
             if (!fullPath.StartsWith(baseFullPath, StringComparison.OrdinalIgnoreCase))
                 throw new UnauthorizedAccessException("La ruta del archivo no es válida.");
@@ -205,7 +207,9 @@ namespace belriVex.Services
                         // containing ".." cannot leave dirName. The buffer size is the stream
                         // length; Convert.ToInt32 throws for lengths above int range, and
                         // File.Create rejects a size of zero, so an empty stream fails here.
-                        FileStream fs2 = File.Create(ObtenerRutaArchivo(dirName, upload.Ruta, upload.Filename), Convert.ToInt32(upload.Stream.Length));
+                        string destino = ObtenerRutaArchivo(dirName, upload.Ruta, upload.Filename);
+                        Directory.CreateDirectory(Path.GetDirectoryName(destino));
+                        FileStream fs2 = File.Create(destino, Convert.ToInt32(upload.Stream.Length));
                         byte[] bytes2 = new byte[upload.Stream.Length];
                         // Reads from the stream's current position into a buffer sized to the full
                         // length.
@@ -324,7 +328,9 @@ namespace belriVex.Services
                             }
 
                         }
-                        FileStream fs2 = File.Create(ObtenerRutaArchivo(dirName, upload.Ruta, upload.Filename), Convert.ToInt32(upload.Stream.Length));
+                        string destino = ObtenerRutaArchivo(dirName, upload.Ruta, upload.Filename);
+                        Directory.CreateDirectory(Path.GetDirectoryName(destino));
+                        FileStream fs2 = File.Create(destino, Convert.ToInt32(upload.Stream.Length));
                         byte[] bytes2 = new byte[upload.Stream.Length];
                         upload.Stream.Read(bytes2, 0, bytes2.Length);
                         fs2.Write(bytes2, 0, bytes2.Length);

@@ -101,6 +101,9 @@ namespace belriVex.Services
             try
             {
                 var r = Mapper.Map<BienAlmacenDTO>(await bienAlmacenRepository.GetBienAlmacen(parameters));
+                // The unit and brand of a warehouse product are its product's (BienAlmacen keeps none).
+                r.UnidadMedidaId = r.UnidadMedidaId ?? r.BienServicioDTO.UnidadMedidaId;
+                r.MarcaId = r.MarcaId ?? r.BienServicioDTO.MarcaId;
 
                 var impuesto = impuestoRepository.GetImpuesto(parameters);
                 // Parameter "0001" holds the tax rate as a whole percentage. Convert.ToInt32 drops
@@ -223,11 +226,10 @@ namespace belriVex.Services
                 if (temp != null)
                     throw new ApplicationException("El producto ingresado con el codigo comercial ya existe");
 
-                // Async flow is enabled so the ambient transaction follows the awaited repository
-                // call across threads. Without it, the scope would not cover the insert made after
-                // the await.
-                using (var ts = new System.Transactions.TransactionScope(
-                    System.Transactions.TransactionScopeAsyncFlowOption.Enabled))
+                // The scope covers the product correlative: a failed insert rolls it back. It has no
+                // async flow (Mono's TransactionScope with TransactionScopeAsyncFlowOption fails on
+                // Dispose), so the insert runs waited, outside it, each save committing on its own.
+                using (var ts = new System.Transactions.TransactionScope())
                 {
                     var parameters = new Dictionary<string, Object>
                     {
@@ -266,8 +268,8 @@ namespace belriVex.Services
                     };
                     // The warehouse record is added to the product so that one repository call
                     // saves both.
-                    bienServicio.BienAlmacen.Add(bienAlmacen);
-                    await bienAlmacenRepository.InsertarBienAlmacen(bienServicio);
+                    bienServicio.BienAlmacen = new List<BienAlmacen> { bienAlmacen };
+                    Task.Run(() => bienAlmacenRepository.InsertarBienAlmacen(bienServicio)).GetAwaiter().GetResult();
                     ts.Complete();
                 }
 
@@ -317,7 +319,7 @@ namespace belriVex.Services
                 bienAlmacen.Pagina = UrlEcommerce + bienServicio.Seo + "-" + bienServicio.BienServicioId;
                 bienAlmacen.Sku = bienServicio.Sku;
                 bienAlmacen.Tag = bienServicio.Tag;
-                entityService.BienAlmacen.Add(bienAlmacen);
+                entityService.BienAlmacen = new List<BienAlmacen> { bienAlmacen };
 
                 await bienAlmacenRepository.UpdateBienAlmacen(entityService, almacenId);
             }
@@ -565,7 +567,7 @@ namespace belriVex.Services
                 // Saving the items, the stock movement header and its details all happen in one
                 // async-flowing transaction. A failure in any of them rolls back the whole import.
                 using (var ts = new System.Transactions.TransactionScope(
-                    System.Transactions.TransactionScopeAsyncFlowOption.Enabled))
+                    belriVex.Common.FlujoTransaccion.Asincrono))
                 {
                     List<BienAlmacenStore> listModel = Mapper.Map<List<BienAlmacenStoreModel>, List<BienAlmacenStore>>(entidads);
 

@@ -6,5 +6,6 @@ namespace belriVex.Domain
     public class Area
     {
         public int AreaId { get; set; }
+        public string Nombre { get; set; }
     }
 }

@@ -8,5 +8,8 @@ namespace belriVex.Domain
         public int AsientoId { get; set; }
         public virtual ICollection<AsientoItem> AsientoItem { get; set; }
         public virtual Cliente Cliente { get; set; }
+        public int ClienteId { get; set; }
+        public DateTime FechaEmision { get; set; }
+        public string Descripcion { get; set; }
     }
 }

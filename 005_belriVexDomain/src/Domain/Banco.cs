@@ -7,5 +7,7 @@ namespace belriVex.Domain
     {
         public int BancoId { get; set; }
         public string Nombre { get; set; }
+        public string Descripcion { get; set; }
+        public string Estado { get; set; }
     }
 }

@@ -11,10 +11,12 @@ namespace belriVex.Domain
         public string Descripcion { get; set; }
         public string Estado { get; set; }
         public DateTime FechaMovimiento { get; set; }
-        public string Moneda { get; set; }
+        public virtual Moneda Moneda { get; set; }
         public decimal Monto { get; set; }
         public decimal TipoCambio { get; set; }
         public virtual TipoMovimiento TipoMovimiento { get; set; }
         public int TipoMovimientoId { get; set; }
+        public int MonedaId { get; set; }
+        public string Observacion { get; set; }
     }
 }

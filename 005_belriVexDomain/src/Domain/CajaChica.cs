@@ -17,5 +17,7 @@ namespace belriVex.Domain
         public int SucursalId { get; set; }
         public decimal MontoDolares { get; set; }
         public decimal MontoSoles { get; set; }
+        public decimal TipoCambio { get; set; }
+        public string Estado { get; set; }
     }
 }

@@ -18,5 +18,6 @@ namespace belriVex.Domain
         public int? OrdenId { get; set; }
         public DateTime FechaCreacion { get; set; }
         public string Concepto { get; set; }
+        public int TipoMovimientoId { get; set; }
     }
 }

@@ -6,5 +6,7 @@ namespace belriVex.Domain
     public class Calificacion
     {
         public int CalificacionId { get; set; }
+        public decimal Inicio { get; set; }
+        public decimal Final { get; set; }
     }
 }

@@ -8,5 +8,6 @@ namespace belriVex.Domain
         public int CategoriaId { get; set; }
         public string Codigo { get; set; }
         public string Nombre { get; set; }
+        public string Estado { get; set; }
     }
 }

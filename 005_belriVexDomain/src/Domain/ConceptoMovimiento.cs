@@ -6,5 +6,6 @@ namespace belriVex.Domain
     public class ConceptoMovimiento
     {
         public int ConceptoMovimientoId { get; set; }
+        public string Nombre { get; set; }
     }
 }

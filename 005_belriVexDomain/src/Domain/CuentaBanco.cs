@@ -19,5 +19,6 @@ namespace belriVex.Domain
         public decimal SaldoInicial { get; set; }
         public string Telefono { get; set; }
         public decimal TotalCheque { get; set; }
+        public int EmpresaId { get; set; }
     }
 }

@@ -8,5 +8,8 @@ namespace belriVex.Domain
         public int DetalleBienServicioId { get; set; }
         public int BienServicioId { get; set; }
         public virtual BienServicio BienServicio { get; set; }
+        public string Nombre { get; set; }
+        public string Descripcion { get; set; }
+        public string Observacion { get; set; }
     }
 }

@@ -8,5 +8,7 @@ namespace belriVex.Domain
         public int DetalleCategoriaId { get; set; }
         public virtual SubCategoria SubCategoria { get; set; }
         public int SubCategoriaId { get; set; }
+        public string Nombre { get; set; }
+        public string Estado { get; set; }
     }
 }

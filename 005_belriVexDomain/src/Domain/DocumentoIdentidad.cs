@@ -9,5 +9,6 @@ namespace belriVex.Domain
         public string Codigo { get; set; }
         public string Estado { get; set; }
         public string Nombre { get; set; }
+        public string NombreCorto { get; set; }
     }
 }

@@ -6,11 +6,11 @@ namespace belriVex.Domain
     public class EnvioDocumento
     {
         public int EnvioDocumentoId { get; set; }
-        public int AlmacenId { get; set; }
+        public int? AlmacenId { get; set; }
         public string Codigo { get; set; }
         public string Descripcion { get; set; }
         public virtual DocumentoComercial DocumentoComercial { get; set; }
-        public int DocumentoComercialId { get; set; }
+        public int? DocumentoComercialId { get; set; }
         public string EstadoEnvio { get; set; }
         public DateTime FechaCreacion { get; set; }
         public DateTime FechaEmision { get; set; }

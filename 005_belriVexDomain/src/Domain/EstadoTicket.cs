@@ -6,5 +6,6 @@ namespace belriVex.Domain
     public class EstadoTicket
     {
         public int EstadoTicketId { get; set; }
+        public string Nombre { get; set; }
     }
 }

@@ -16,5 +16,6 @@ namespace belriVex.Domain
         public decimal MontoPago { get; set; }
         public decimal MontoVuelto { get; set; }
         public decimal ValorTotal { get; set; }
+        public virtual FormaVenta FormaVenta { get; set; }
     }
 }

@@ -12,5 +12,6 @@ namespace belriVex.Domain
         public int Periodo { get; set; }
         public string Tipo { get; set; }
         public string TipoPeriodo { get; set; }
+        public string Descripcion { get; set; }
     }
 }

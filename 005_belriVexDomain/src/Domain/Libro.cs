@@ -7,5 +7,11 @@ namespace belriVex.Domain
     {
         public int LibroId { get; set; }
         public virtual PlanContable PlanContable { get; set; }
+        public int PlanContableId { get; set; }
+        public DateTime FechaEmision { get; set; }
+        public decimal ValorDebe { get; set; }
+        public decimal ValorHabe { get; set; }
+        public decimal ValorDebeSi { get; set; }
+        public decimal ValorHabeSi { get; set; }
     }
 }

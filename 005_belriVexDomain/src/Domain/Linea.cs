@@ -6,5 +6,6 @@ namespace belriVex.Domain
     public class Linea
     {
         public int LineaId { get; set; }
+        public string Nombre { get; set; }
     }
 }

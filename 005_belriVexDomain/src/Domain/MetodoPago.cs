@@ -13,5 +13,6 @@ namespace belriVex.Domain
         public string Nombre { get; set; }
         public virtual TipoMetodo TipoMetodo { get; set; }
         public int TipoMetodoId { get; set; }
+        public DateTime FechaExpira { get; set; }
     }
 }

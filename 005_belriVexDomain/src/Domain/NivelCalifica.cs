@@ -7,5 +7,8 @@ namespace belriVex.Domain
     {
         public int NivelCalificaId { get; set; }
         public int BienServicioId { get; set; }
+        public int CalificacionId { get; set; }
+        public int Orden { get; set; }
+        public int Contador { get; set; }
     }
 }

@@ -7,5 +7,6 @@ namespace belriVex.Domain
     {
         public int OperacionId { get; set; }
         public string Nombre { get; set; }
+        public int ModuloId { get; set; }
     }
 }

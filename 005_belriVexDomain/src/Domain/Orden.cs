@@ -42,9 +42,9 @@ namespace belriVex.Domain
         public virtual TipoNota TipoNota { get; set; }
         public int? TipoNotaId { get; set; }
         public virtual TipoOperacion TipoOperacion { get; set; }
-        public int TipoOperacionId { get; set; }
+        public int? TipoOperacionId { get; set; }
         public virtual TipoPrecio TipoPrecio { get; set; }
-        public int TipoPrecioId { get; set; }
+        public int? TipoPrecioId { get; set; }
         public decimal TotalExonerado { get; set; }
         public decimal TotalImpuesto { get; set; }
         public decimal TotalInafecto { get; set; }

@@ -14,7 +14,7 @@ namespace belriVex.Domain
         public int ClienteId { get; set; }
         public string Codigo { get; set; }
         public decimal Descuento { get; set; }
-        public string DireccionProveedor { get; set; }
+        public virtual DireccionCliente DireccionProveedor { get; set; }
         public int DocumentoComercialId { get; set; }
         public string Estado { get; set; }
         public virtual EstadoOperacion EstadoOperacion { get; set; }
@@ -49,5 +49,10 @@ namespace belriVex.Domain
         public decimal TotalInafecto { get; set; }
         public virtual Impuesto Impuesto { get; set; }
         public DateTime FechaCreacion { get; set; }
+        public int? DireccionId { get; set; }
+        public int? VehiculoId { get; set; }
+        public string PlacaVehiculo { get; set; }
+        public string MarcaVehiculo { get; set; }
+        public string TrabajoRealizado { get; set; }
     }
 }

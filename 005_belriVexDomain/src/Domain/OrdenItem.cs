@@ -14,7 +14,7 @@ namespace belriVex.Domain
         public DateTime FechaCreacion { get; set; }
         public decimal ImporteDescuento { get; set; }
         public decimal ImporteTotal { get; set; }
-        public string Marca { get; set; }
+        public virtual Marca Marca { get; set; }
         public decimal MargenUtilidad { get; set; }
         public virtual Orden Orden { get; set; }
         public int OrdenId { get; set; }
@@ -27,5 +27,7 @@ namespace belriVex.Domain
         public decimal ValorUnitMov { get; set; }
         public decimal ValorUnitario { get; set; }
         public DateTime FechaModificacion { get; set; }
+        public int? TipoImpuestoId { get; set; }
+        public int? MarcaId { get; set; }
     }
 }

@@ -8,5 +8,6 @@ namespace belriVex.Domain
         public int PlanContableId { get; set; }
         public string Nombre { get; set; }
         public string Codigo { get; set; }
+        public string Estado { get; set; }
     }
 }

@@ -7,5 +7,8 @@ namespace belriVex.Domain
     {
         public int ResenaBienServicioId { get; set; }
         public int BienServicioId { get; set; }
+        public string Nombre { get; set; }
+        public string Descripcion { get; set; }
+        public string Observacion { get; set; }
     }
 }

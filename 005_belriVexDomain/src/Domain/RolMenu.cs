@@ -11,5 +11,7 @@ namespace belriVex.Domain
         public int MenuId { get; set; }
         public virtual Rol Rol { get; set; }
         public int RolId { get; set; }
+        public string Lectura { get; set; }
+        public string Escritura { get; set; }
     }
 }

@@ -9,5 +9,8 @@ namespace belriVex.Domain
         public virtual Cliente Cliente { get; set; }
         public DateTime FechaCreacion { get; set; }
         public virtual ICollection<SaldoItem> SaldoItem { get; set; }
+        public int ClienteId { get; set; }
+        public DateTime FechaEmision { get; set; }
+        public string Descripcion { get; set; }
     }
 }

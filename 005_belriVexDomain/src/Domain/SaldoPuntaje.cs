@@ -8,5 +8,7 @@ namespace belriVex.Domain
         public int SaldoPuntajeId { get; set; }
         public virtual Cliente Proveedor { get; set; }
         public int ClienteId { get; set; }
+        public decimal SaldoAcumu { get; set; }
+        public decimal SaldoFinal { get; set; }
     }
 }

@@ -6,7 +6,7 @@ namespace belriVex.Domain
     public class Sorteo
     {
         public int SorteoId { get; set; }
-        public string Alternativa { get; set; }
+        public int Alternativa { get; set; }
         public decimal Costo { get; set; }
         public string Descripcion { get; set; }
         public string EstadoSorteo { get; set; }
@@ -14,7 +14,7 @@ namespace belriVex.Domain
         public DateTime FechaFinal { get; set; }
         public DateTime FechaInicio { get; set; }
         public string Ganador { get; set; }
-        public virtual Opciones Opciones { get; set; }
+        public int Opciones { get; set; }
         public virtual ICollection<SorteoItem> SorteoItem { get; set; }
     }
 }

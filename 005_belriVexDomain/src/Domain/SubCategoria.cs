@@ -8,5 +8,8 @@ namespace belriVex.Domain
         public int SubCategoriaId { get; set; }
         public virtual Categoria Categoria { get; set; }
         public int CategoriaId { get; set; }
+        public string Nombre { get; set; }
+        public string Estado { get; set; }
+        public string Imagen { get; set; }
     }
 }

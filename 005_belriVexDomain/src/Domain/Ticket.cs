@@ -16,5 +16,7 @@ namespace belriVex.Domain
         public int PrioridadId { get; set; }
         public virtual TipoTicket TipoTicket { get; set; }
         public int TipoTicketId { get; set; }
+        public DateTime FechaEmision { get; set; }
+        public string Observacion { get; set; }
     }
 }

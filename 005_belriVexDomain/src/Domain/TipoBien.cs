@@ -6,5 +6,6 @@ namespace belriVex.Domain
     public class TipoBien
     {
         public int TipoBienId { get; set; }
+        public string Nombre { get; set; }
     }
 }

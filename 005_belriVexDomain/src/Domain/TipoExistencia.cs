@@ -6,5 +6,6 @@ namespace belriVex.Domain
     public class TipoExistencia
     {
         public int TipoExistenciaId { get; set; }
+        public string Nombre { get; set; }
     }
 }

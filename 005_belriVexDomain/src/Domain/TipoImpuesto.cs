@@ -7,5 +7,6 @@ namespace belriVex.Domain
     {
         public int TipoImpuestoId { get; set; }
         public string Codigo { get; set; }
+        public string Nombre { get; set; }
     }
 }

@@ -7,5 +7,7 @@ namespace belriVex.Domain
     {
         public int TipoNotaId { get; set; }
         public string Concepto { get; set; }
+        public string Codigo { get; set; }
+        public string Descripcion { get; set; }
     }
 }

@@ -15,7 +15,7 @@ namespace belriVex.Domain
         public DateTime FechaCreacion { get; set; }
         public DateTime FechaEmision { get; set; }
         public DateTime FechaVecimiento { get; set; }
-        public string Moneda { get; set; }
+        public virtual Moneda Moneda { get; set; }
         public string Observacion { get; set; }
         public virtual Cliente Proveedor { get; set; }
         public decimal SubTotal { get; set; }
@@ -23,5 +23,12 @@ namespace belriVex.Domain
         public decimal TotalPedido { get; set; }
         public int? OrdenId { get; set; }
         public DateTime? FechaEnvio { get; set; }
+        public int MonedaId { get; set; }
+        public int SerieId { get; set; }
+        public int FormaPagoId { get; set; }
+        public int AlmacenId { get; set; }
+        public int PeriodoEmpresaId { get; set; }
+        public int PersonalId { get; set; }
+        public decimal Descuento { get; set; }
     }
 }

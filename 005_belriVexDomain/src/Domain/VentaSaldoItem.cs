@@ -6,7 +6,8 @@ namespace belriVex.Domain
     public class VentaSaldoItem
     {
         public int VentaSaldoItemId { get; set; }
-        public string UnidadMedida { get; set; }
+        public virtual UnidadMedida UnidadMedida { get; set; }
         public int VentaSaldoId { get; set; }
+        public int UnidadMedidaId { get; set; }
     }
 }

@@ -12,7 +12,7 @@ namespace belriVex.Transport
         public int BienServicioId { get; set; }
         public string Busqueda { get; set; }
         public int? CategoriaId { get; set; }
-        public int ClienteId { get; set; }
+        public int? ClienteId { get; set; }
         public string Codigo { get; set; }
         public string CodigoComercial { get; set; }
         public string CodigoFabricante { get; set; }
@@ -25,7 +25,7 @@ namespace belriVex.Transport
         public int? GrupoId { get; set; }
         public string ImagenFisico { get; set; }
         public decimal Impuesto { get; set; }
-        public int LineaId { get; set; }
+        public int? LineaId { get; set; }
         public int? MarcaId { get; set; }
         public decimal MargenLista { get; set; }
         public string Modelo { get; set; }
@@ -44,12 +44,25 @@ namespace belriVex.Transport
         public decimal StockMaximo { get; set; }
         public decimal StockSistema { get; set; }
         public int? SubCategoriaId { get; set; }
-        public int TipoBienId { get; set; }
+        public int? TipoBienId { get; set; }
         public decimal TipoCambio { get; set; }
-        public int TipoExistenciaId { get; set; }
+        public int? TipoExistenciaId { get; set; }
         public int? TipoImpuestoId { get; set; }
         public int? UnidadMedidaId { get; set; }
         public decimal ValorUnitario { get; set; }
         public MonedaDTO MonedaDTO { get; set; }
+        public string Sku { get; set; }
+        public string Tag { get; set; }
+        public string Url { get; set; }
+        public string Pagina { get; set; }
+        public string Observacion { get; set; }
+        public string Ecommerce { get; set; }
+        public decimal CostoDelivery { get; set; }
+        public decimal CostoDolar { get; set; }
+        public decimal CostoDolarIgv { get; set; }
+        public int? MonedaVentaId { get; set; }
+        public decimal StockMinimo { get; set; }
+        public decimal PesoNeto { get; set; }
+        public decimal PesoBruto { get; set; }
     }
 }

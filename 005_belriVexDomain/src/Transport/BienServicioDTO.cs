@@ -9,8 +9,8 @@ namespace belriVex.Transport
         public int BienServicioId { get; set; }
         public string Busqueda { get; set; }
         public CategoriaDTO CategoriaDTO { get; set; }
-        public int CategoriaId { get; set; }
-        public int ClienteId { get; set; }
+        public int? CategoriaId { get; set; }
+        public int? ClienteId { get; set; }
         public string Codigo { get; set; }
         public string CodigoComercial { get; set; }
         public string CodigoFabricante { get; set; }
@@ -20,13 +20,13 @@ namespace belriVex.Transport
         public decimal CostoDolar { get; set; }
         public decimal CostoDolarIgv { get; set; }
         public string Descripcion { get; set; }
-        public int DetalleCategoriaId { get; set; }
+        public int? DetalleCategoriaId { get; set; }
         public string Ecommerce { get; set; }
         public string EditAction { get; set; }
-        public int EmpresaId { get; set; }
+        public int? EmpresaId { get; set; }
         public string Garantia { get; set; }
-        public int GrupoId { get; set; }
-        public int LineaId { get; set; }
+        public int? GrupoId { get; set; }
+        public int? LineaId { get; set; }
         public MarcaDTO MarcaDTO { get; set; }
         public int MarcaId { get; set; }
         public decimal MargenLista { get; set; }
@@ -42,7 +42,7 @@ namespace belriVex.Transport
         public decimal PesoBruto { get; set; }
         public decimal PesoNeto { get; set; }
         public PlanContableDTO PlanContableDTO { get; set; }
-        public int PlanContableId { get; set; }
+        public int? PlanContableId { get; set; }
         public decimal PorcentajePasarela { get; set; }
         public decimal PrecioCompraInc { get; set; }
         public decimal PrecioCompraSn { get; set; }
@@ -55,13 +55,13 @@ namespace belriVex.Transport
         public string Sku { get; set; }
         public decimal StockMaximo { get; set; }
         public decimal StockMinimo { get; set; }
-        public int SubCategoriaId { get; set; }
+        public int? SubCategoriaId { get; set; }
         public string Tag { get; set; }
         public string TipoAfectacion { get; set; }
-        public int TipoBienId { get; set; }
-        public int TipoExistenciaId { get; set; }
+        public int? TipoBienId { get; set; }
+        public int? TipoExistenciaId { get; set; }
         public TipoImpuestoDTO TipoImpuestoDTO { get; set; }
-        public int TipoImpuestoId { get; set; }
+        public int? TipoImpuestoId { get; set; }
         public string UnidadMedida { get; set; }
         public UnidadMedidaDTO UnidadMedidaDTO { get; set; }
         public int? UnidadMedidaId { get; set; }

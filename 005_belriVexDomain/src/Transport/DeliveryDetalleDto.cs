@@ -8,10 +8,10 @@ namespace belriVex.Transport
         public decimal CostoEnvio { get; set; }
         public DeliveryDTO DeliveryDTO { get; set; }
         public int DeliveryId { get; set; }
-        public int DetalleDeliveryId { get; set; }
         public DistritoDTO DistritoDTO { get; set; }
         public int DistritoId { get; set; }
         public string Estado { get; set; }
         public DateTime FechaCreacion { get; set; }
+        public int DeliveryDetalleId { get; set; }
     }
 }

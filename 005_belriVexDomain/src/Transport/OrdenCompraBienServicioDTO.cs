@@ -20,7 +20,7 @@ namespace belriVex.Transport
         public decimal PesoNeto { get; set; }
         public decimal PorcentajeDescuento { get; set; }
         public TipoImpuestoDTO TipoImpuestoDTO { get; set; }
-        public int TipoImpuestoId { get; set; }
+        public int? TipoImpuestoId { get; set; }
         public UnidadMedidaDTO UnidadMedidaDTO { get; set; }
         public int? UnidadMedidaId { get; set; }
         public decimal ValorDescuento { get; set; }

@@ -55,7 +55,7 @@ namespace belriVex.Transport
         public decimal SubTotal { get; set; }
         public int SucursalId { get; set; }
         public decimal TipoCambio { get; set; }
-        public int TipoDocumentoId { get; set; }
+        public int? TipoDocumentoId { get; set; }
         public string TipoOperacion { get; set; }
         public int TipoPrecioId { get; set; }
         public decimal TotalExonerado { get; set; }

@@ -55,12 +55,12 @@ namespace belriVex.Transport
         public int SucursalId { get; set; }
         public string Tabla { get; set; }
         public decimal TipoCambio { get; set; }
-        public int TipoMovimientoId { get; set; }
+        public int? TipoMovimientoId { get; set; }
         public TipoNotaDTO TipoNotaDTO { get; set; }
-        public int TipoNotaId { get; set; }
+        public int? TipoNotaId { get; set; }
         public TipoOperacionDTO TipoOperacionDTO { get; set; }
-        public int TipoOperacionId { get; set; }
-        public int TipoPrecioId { get; set; }
+        public int? TipoOperacionId { get; set; }
+        public int? TipoPrecioId { get; set; }
         public decimal TotalExonerado { get; set; }
         public decimal TotalImpuesto { get; set; }
         public decimal TotalInafecto { get; set; }

@@ -6,7 +6,7 @@ namespace belriVex.Transport
     public class ParametroSistemaDTO
     {
         public string Codigo { get; set; }
-        public decimal ValorCadena { get; set; }
+        public string ValorCadena { get; set; }
         public decimal ValorNumerico { get; set; }
     }
 }

@@ -11,5 +11,6 @@ namespace belriVex.Transport
         public DateTime FechaEmision { get; set; }
         public int SaldoId { get; set; }
         public List<SaldoItemDTO> saldoItemDTOs { get; set; }
+        public DateTime FechaCreacion { get; set; }
     }
 }

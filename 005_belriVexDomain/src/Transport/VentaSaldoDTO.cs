@@ -28,5 +28,6 @@ namespace belriVex.Transport
         public decimal TotalPedido { get; set; }
         public decimal ValorImpuesto { get; set; }
         public int VentaSaldoId { get; set; }
+        public DateTime FechaCreacion { get; set; }
     }
 }

@@ -12,6 +12,7 @@ namespace belriVex.Infra.Data
         static ApplicationDbContext()
         {
             Database.SetInitializer<ApplicationDbContext>(null);
+            MonoSynchronousCommands.Register();
         }
 
         public ApplicationDbContext()

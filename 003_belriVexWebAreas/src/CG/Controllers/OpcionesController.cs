@@ -108,6 +108,10 @@ namespace belriVex.Web.Areas.CG.Controllers
             try
             {
                 var menu = new MenuDTO();
+                if (collection.EditAction == "2")
+                {
+                    menu.MenuId = Convert.ToInt32(coleccion["MenuId"]);
+                }
 
                 menu.Nombre = Convert.ToString(coleccion["Nombre"]);
                 menu.Area = Convert.ToString(coleccion["Area"]);

@@ -273,8 +273,7 @@ namespace belriVex.Web.Areas.CG.Controllers
             UsuarioRolDTO rolUsuarioDTO = new UsuarioRolDTO();
             try
             {
-                if (collection.EditAction == "2")
-                    rolUsuarioDTO.UsuarioId = Convert.ToInt32(dictionary["UsuarioId"]);
+                rolUsuarioDTO.UsuarioId = Convert.ToInt32(dictionary["UsuarioId"]);
                 rolUsuarioDTO.RolId = Convert.ToInt32(dictionary["RolId"]);
 
                 if (collection.EditAction == "1")

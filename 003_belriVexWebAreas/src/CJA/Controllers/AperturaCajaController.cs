@@ -116,6 +116,7 @@ namespace belriVex.Web.Areas.CJA.Controllers
                 dataModel.SucursalId = Convert.ToInt32(nameValueCollection["SucursalId"]);
                 dataModel.MontoSoles = Convert.ToDecimal(nameValueCollection["MontoSoles"]);
                 dataModel.MontoDolares = Convert.ToDecimal(nameValueCollection["MontoDolares"]);
+                dataModel.TipoCambio = Convert.ToDecimal(nameValueCollection["TipoCambio"]);
                 dataModel.EstadoCaja = "A";
                 dataModel.Estado = EstadoConstante.ACTIVO;
                 if (collection.EditAction == "1")

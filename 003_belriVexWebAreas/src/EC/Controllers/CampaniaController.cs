@@ -48,7 +48,6 @@ namespace belriVex.Web.Areas.EC.Controllers
                 var result = new
                 {
                     page = 1,
-                    rows = 1,
                     records = data.Count(),
                     data = data.AsEnumerable().Select(s => new
                     {
@@ -88,7 +87,6 @@ namespace belriVex.Web.Areas.EC.Controllers
                 var result = new
                 {
                     page = 1,
-                    rows = 1,
                     records = data.Count(),
                     data = data.AsEnumerable().Select(s => new
                     {
@@ -126,7 +124,6 @@ namespace belriVex.Web.Areas.EC.Controllers
                 var result = new
                 {
                     page = 1,
-                    rows = 1,
                     records = data.Count(),
                     data = data.AsEnumerable().Select(s => new
                     {

@@ -100,7 +100,7 @@ namespace belriVex.Web.Areas.EC.Controllers
                             {
                                 Id = index++,
                                 cell = new object[]{
-                        c.DetalleDeliveryId,c.DeliveryId,c.DeliveryDTO.Nombre,c.DistritoDTO.ProvinciaDTO.DepartamentoDTO.Nombre,c.DistritoDTO.ProvinciaDTO.Nombre,
+                        c.DeliveryDetalleId,c.DeliveryId,c.DeliveryDTO.Nombre,c.DistritoDTO.ProvinciaDTO.DepartamentoDTO.Nombre,c.DistritoDTO.ProvinciaDTO.Nombre,
                         c.DistritoDTO.Nombre,c.CostoEnvio
                     }
                             }).ToArray()
@@ -242,7 +242,7 @@ namespace belriVex.Web.Areas.EC.Controllers
                 entidad.DiaInicio = Convert.ToInt32(toDictionary["DiaInicio"]);
                 entidad.DiaFinal = Convert.ToInt32(toDictionary["DiaFinal"]);
                 entidad.CostoEnvio = Convert.ToDecimal(toDictionary["CostoEnvio"]);
-                if (toDictionary.ContainsKey("Principal")){
+                if (toDictionary.ContainsKey("Principal") && toDictionary["Principal"] != "0"){
                     entidad.Principal = "1";
                 }else{
                     entidad.Principal = "0";

@@ -37,7 +37,7 @@ namespace belriVex.Services.ITextReport
         /// Cells fill each table row by row, so the order of the AddCell calls decides where each
         /// value lands. Adding, removing or swapping a cell shifts every cell after it.
         /// </summary>
-        public byte[] ReportFacturaA4(EntidadViewModel documento)
+        public byte[] ReportFacturaA4(EntidadViewModel documento, iText.Kernel.Geom.PageSize tamanio = null)
         {
             // The QR payload is six fields joined with "|" in a fixed order: company document
             // number, Codigo, IdDocumento, tax amount, total and issue date. Whatever reads the QR
@@ -68,7 +68,7 @@ namespace belriVex.Services.ITextReport
                 // Tagging makes the PDF carry a logical structure tree alongside the drawn
                 // content.
                 pdf.SetTagged();
-                Document document = new Document(pdf, iText.Kernel.Geom.PageSize.A4);
+                Document document = new Document(pdf, tamanio ?? iText.Kernel.Geom.PageSize.A4);
                 // The margins are top 20, right 30, bottom 50 and left 30 points.
                 document.SetMargins(20, 30, 50, 30);
                 PdfWriter writer = new PdfWriter(pdfStream);

@@ -17,7 +17,7 @@ namespace belriVex.Services.ITextReport
     public partial class ReportSharp
     {
         #region Boleta 
-        public byte[] ReportBoletaA4(EntidadViewModel documento)
+        public byte[] ReportBoletaA4(EntidadViewModel documento, iText.Kernel.Geom.PageSize tamanio = null)
         {
             // The QR payload joins issuer RUC, Codigo, IdDocumento, tax, total and issue date with
             // "|" in that fixed order, so a reader of the code depends on the position of each
@@ -44,7 +44,7 @@ namespace belriVex.Services.ITextReport
 
                 // Margins are in points, in the order top 20, right 30, bottom 50, left 30. The
                 // larger bottom margin keeps the last table away from the page edge.
-                Document document = new Document(pdfDoc, PageSize.A4);
+                Document document = new Document(pdfDoc, tamanio ?? PageSize.A4);
                 document.SetMargins(20, 30, 50, 30);
                 PdfWriter writer = new PdfWriter(ms);
                 writer.SetCloseStream(false);

@@ -87,7 +87,7 @@ namespace belriVex.Services.ITextReport
                 table.SetWidth(new UnitValue(UnitValue.PERCENT, 100));
                 table.SetMarginBottom(8);
 
-                ImageData image = ImageDataFactory.Create(documento.LogoImg);
+                ImageData image = documento.LogoImg != null ? ImageDataFactory.Create(documento.LogoImg) : ImageDataFactory.Create(HttpContext.Current.Server.MapPath(folderPathImg));
                 Image pdfImage = new Image(image);
 
                 pdfImage.ScaleToFit(80, 80);

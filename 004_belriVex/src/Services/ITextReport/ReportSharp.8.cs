@@ -7,24 +7,11 @@ namespace belriVex.Services.ITextReport
   public partial class  ReportSharp
     {
         /// <summary>
-        /// Always returns a non-null byte array; documento is never read.
+        /// The boleta of ReportBoletaA4 laid out on an A5 page (420 x 595 points).
         /// </summary>
         public byte[] ReportBoletaA5(EntidadViewModel documento)
         {
-            var qrtag = new QRCodeTagHelper();
-            byte[] fileBytes = null;
-
-            using (MemoryStream memoryStream = new MemoryStream())
-            {
-            
-
-                // Nothing is written to the stream, so ToArray returns an empty array, not null.
-                fileBytes = memoryStream.ToArray();
-
-            }
-
-            return fileBytes;
-
+            return ReportBoletaA4(documento, new iText.Kernel.Geom.PageSize(new iText.Kernel.Geom.Rectangle(420, 595)));
         }
     }
 }

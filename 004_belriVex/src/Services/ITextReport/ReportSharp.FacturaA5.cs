@@ -7,20 +7,11 @@ namespace belriVex.Services.ITextReport
     public partial class ReportSharp
     {
         /// <summary>
-        /// A5 invoice, written like ReportBoletaA5: always returns a non-null byte array and
-        /// documento is never read.
+        /// The invoice of ReportFacturaA4 laid out on an A5 page (420 x 595 points).
         /// </summary>
         public byte[] ReportFacturaA5(EntidadViewModel documento)
         {
-            var qrtag = new QRCodeTagHelper();
-            byte[] fileBytes = null;
-
-            using (MemoryStream memoryStream = new MemoryStream())
-            {
-                fileBytes = memoryStream.ToArray();
-            }
-
-            return fileBytes;
+            return ReportFacturaA4(documento, new iText.Kernel.Geom.PageSize(new iText.Kernel.Geom.Rectangle(420, 595)));
         }
     }
 }

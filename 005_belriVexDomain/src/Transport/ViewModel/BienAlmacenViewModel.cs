@@ -12,6 +12,6 @@ namespace belriVex.Transport.ViewModel
         public decimal TotalExonerado { get; set; }
         public decimal TotalImpuesto { get; set; }
         public decimal TotalInafecto { get; set; }
-        public List<BienServicioViewModel> lista { get; set; }
+        public List<BienServicioViewModel> lista { get; set; } = new List<BienServicioViewModel>();
     }
 }

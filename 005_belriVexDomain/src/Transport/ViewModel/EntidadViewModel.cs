@@ -37,8 +37,8 @@ namespace belriVex.Transport.ViewModel
         public string TipoDocumento { get; set; }
         public decimal TotalGratuitas { get; set; }
         public string TotalTexto { get; set; }
-        public ClienteViewModel clienteView { get; set; }
-        public ClienteViewModel empresaView { get; set; }
+        public ClienteViewModel clienteView { get; set; } = new ClienteViewModel();
+        public ClienteViewModel empresaView { get; set; } = new ClienteViewModel();
         public List<belriVex.Transport.Reportes.DocumentoDetalleViewModel> listItem { get; set; }
     }
 }

@@ -1,0 +1,300 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Web.Mvc;
+using belriVex.Domain;
+using belriVex.Infra.Data;
+using belriVex.Helpers;
+using belriVex.Transport;
+using belriVex.Web.Areas.OP.Controllers;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace belriVex.Tests
+{
+    /// <summary>
+    /// OP screens of purchasing, quotations, sales orders and remission guides, through their controllers.
+    /// </summary>
+    public class ComprasTests
+    {
+        private readonly string marca = Guid.NewGuid().ToString("N").Substring(0, 8).ToUpperInvariant();
+        private readonly int clienteId;
+        private readonly int bienId;
+
+        public ComprasTests()
+        {
+            using (var contexto = new ApplicationDbContext())
+            {
+                var cliente = contexto.Cliente.Add(new Cliente { RazonSocial = "FERRETERÍA " + marca + " S.A.C.", NumeroDocumento = "20512345678", NombreVia = "AV. PERÚ 123", DocumentoIdentidadId = 2, EmpresaId = 1, TipoCliente = "P", FechaModificacion = DateTime.Now });
+                var bien = contexto.BienServicio.Add(new BienServicio { Codigo = marca.Substring(0, 6), Descripcion = "TORNILLO " + marca, MarcaId = 1, UnidadMedidaId = 1, TipoImpuestoId = 1, Estado = "A", FechaCreacion = DateTime.Now, FechaModificacion = DateTime.Now, UsuarioCreacionId = 1, UsuarioModificacionId = 1 });
+                contexto.SaveChanges();
+                clienteId = cliente.ClienteId;
+                bienId = bien.BienServicioId;
+            }
+        }
+
+        private static JToken Json(ActionResult resultado) { return Programa.Json(resultado); }
+
+        private static JToken Json(System.Threading.Tasks.Task<ActionResult> resultado) { return Programa.Json(resultado.Result); }
+
+        private static void Ok(JToken r) { Assert.True((bool)r["success"], (string)r["message"]); }
+
+        private static string J(object o) { return JsonConvert.SerializeObject(o); }
+
+        private const string Totales = "{\"SubTotal\":\"20\",\"Descuento\":\"0\",\"TotalExonerado\":\"0\",\"TotalInafecto\":\"0\",\"TotalImpuesto\":\"3.6\",\"MontoTotal\":\"23.6\",\"TotalPedido\":\"23.6\"}";
+
+        /// <summary>The header fields the document forms post (as the views send them).</summary>
+        private object Cabecera(int id = 0, string observacion = "PRUEBA", string cliente = null)
+        {
+            return new
+            {
+                CotizacionRequerimientoId = id, OrdenCompraId = id, Codigo = "", SerieId = 0, AlmacenId = 1, DocumentoComercialId = 0,
+                FechaEmision = "2026-12-14", FechaEntrega = "2026-12-20", ClienteId = cliente ?? clienteId.ToString(), ContactoId = "", DireccionId = "",
+                FormaPagoId = 101, MonedaId = 1, TipoPrecioId = 1, ImpuestoId = 101, TipoCambio = "3.75", Observacion = observacion,
+                NumeroCotizacion = "", NumeroOrdenCompra = "", NumeroDocReferencia = "F001-" + marca, Direccion = "AV. PERÚ 123", LugarEntregaId = "1",
+                ConceptoMovimientoId = 101, TipoDocumentoId = "1"
+            };
+        }
+
+        private string Lineas(decimal cantidad = 10, int lineaId = 0, string lotes = "")
+        {
+            return J(new[] { new { CotizacionRequerimientoBienId = lineaId, CotizacionRequerimientoId = 0, OrdenCompraBienId = lineaId, OrdenCompraId = 0, GuiaRemisionBienId = lineaId,
+                BienServicioId = bienId, UnidadMedidaId = 1, MarcaId = 1, TipoImpuestoId = 1, Descripcion = "TORNILLO " + marca, Cantidad = cantidad, ValorUnitario = 2,
+                PorcentajeDescuento = 0, ValorDescuento = 0, ImporteDescuento = 0, ImporteTotal = cantidad * 2, RowsLst = lotes } });
+        }
+
+        private JsonHeader Documento(string editAction, object cabecera, string lineas = null)
+        {
+            return new JsonHeader { EditAction = editAction, Header = J(cabecera), Detail = Totales, Form = Totales, Row = lineas ?? Lineas() };
+        }
+
+        private static string TextoPdf(ActionResult resultado)
+        {
+            var archivo = Path.GetTempFileName();
+            using (var salida = File.Create(archivo)) { ((FileStreamResult)resultado).FileStream.CopyTo(salida); }
+            var proceso = Process.Start(new ProcessStartInfo("pdftotext", "\"" + archivo + "\" -") { RedirectStandardOutput = true, UseShellExecute = false });
+            var texto = proceso.StandardOutput.ReadToEnd();
+            proceso.WaitForExit();
+            File.Delete(archivo);
+            return texto;
+        }
+
+        private JToken Fila(JToken listado) { return listado["rows"].Select(r => r["cell"]).Single(c => c.ToString().Contains(marca)); }
+
+        private int Id(JToken fila, string campo) { return (int)fila[campo]; }
+
+        private int Cotizacion(CotizacionController c)
+        {
+            Ok(Json(c.Create(Documento("1", Cabecera()))));
+            return Id(Fila(Json(c.ListarBandeja(null, null, marca, null))), "CotizacionRequerimientoId");
+        }
+
+        [Fact]
+        public void CotizacionSeRegistraNumeradaSeEditaYListaSusLineas()
+        {
+            var c = Programa.Controlador<CotizacionController>();
+            int id = Cotizacion(c);
+            var fila = Fila(Json(c.ListarBandeja(null, null, marca, null)));
+            Assert.StartsWith("CT01-", (string)fila["Codigo"]);
+            Assert.Equal(23.6m, (decimal)fila["Total"]);
+            var linea = Json(c.ListarItem(id.ToString()))["rows"].Single()["cell"];
+            var editada = Documento("2", Cabecera(id, "EDITADA"), Lineas(5, (int)linea["CotizacionRequerimientoBienId"]));
+            Ok(Json(c.Create(editada)));
+            Assert.Equal("EDITADA", ((CotizacionRequerimientoDTO)((PartialViewResult)Programa.Controlador<CotizacionController>().Create("2", id.ToString())).Model).Observacion);
+            Assert.Equal(5m, (decimal)Json(c.ListarDetalle(id.ToString()))["rows"].Single()["cell"]["Cantidad"]);
+        }
+
+        [Fact]
+        public void CotizacionSeConvierteEnFacturaYOrdenDePedidoPrellenadas()
+        {
+            var c = Programa.Controlador<CotizacionController>();
+            int id = Cotizacion(c);
+            var codigo = (string)Fila(Json(c.ListarBandeja(null, null, marca, null)))["Codigo"];
+            var factura = (OrdenDTO)((PartialViewResult)c.Facturar("1", id.ToString())).Model;
+            Assert.Equal(codigo, factura.NumeroCotizacion);
+            Assert.Equal(23.6m, factura.TotalPedido);
+            var pedido = (OrdenCompraDTO)((PartialViewResult)c.OrdenPedido("1", id.ToString())).Model;
+            Assert.Equal(codigo, pedido.NumeroCotizacion);
+            Assert.Equal(clienteId.ToString(), ((System.Collections.Generic.List<SelectListItem>)c.ViewBag.ListarCliente).Single().Value);
+        }
+
+        [Fact]
+        public void CotizacionSeImprimeEnPdfConNumeroClienteYTotal()
+        {
+            var c = Programa.Controlador<CotizacionController>();
+            int id = Cotizacion(c);
+            var texto = TextoPdf(c.Reporte(id.ToString()));
+            Assert.Contains((string)Fila(Json(c.ListarBandeja(null, null, marca, null)))["Codigo"], texto);
+            Assert.Contains(marca, texto);
+            Assert.Contains("23.60", texto);
+        }
+
+        [Fact]
+        public void DocumentoSinClienteNoSeGraba()
+        {
+            var c = Programa.Controlador<CotizacionController>();
+            var r = Json(c.Create(Documento("1", Cabecera(cliente: ""))));
+            Assert.False((bool)r["success"]);
+            Assert.Empty(Json(c.ListarBandeja(null, null, marca, null))["rows"]);
+        }
+
+        private int Pedido(OrdenPedidoController c, string numeroCotizacion = "")
+        {
+            var cab = JObject.FromObject(Cabecera()); cab["DocumentoComercialId"] = 103; cab["NumeroCotizacion"] = numeroCotizacion;
+            Ok(Json(c.Create(Documento("1", cab))));
+            return (int)Fila(Json(c.ListarBandeja(null, null, marca, null)))["ordenCompraId"];
+        }
+
+        [Fact]
+        public void OrdenDePedidoSeRegistraConSuContadorYSeEdita()
+        {
+            var c = Programa.Controlador<OrdenPedidoController>();
+            int id = Pedido(c);
+            var fila = Fila(Json(c.ListarBandeja(null, null, marca, null)));
+            Assert.StartsWith("OP01-", (string)fila["codigo"]);
+            var cab = JObject.FromObject(Cabecera(id, "EDITADA")); cab["DocumentoComercialId"] = 103;
+            var linea = Json(c.ListarItem(id.ToString()))["rows"].Single()["cell"];
+            Ok(Json(c.Create(Documento("2", cab, Lineas(4, (int)linea["OrdenCompraBienId"])))));
+            Assert.Equal(4m, (decimal)Json(c.ListarDetalle(id.ToString()))["rows"].Single()["cell"]["cantidad"]);
+        }
+
+        [Fact]
+        public void OrdenDePedidoDesdeCotizacionSeFacturaYSeImprime()
+        {
+            var cot = Programa.Controlador<CotizacionController>();
+            int cotId = Cotizacion(cot);
+            var codigo = (string)Fila(Json(cot.ListarBandeja(null, null, marca, null)))["Codigo"];
+            var c = Programa.Controlador<OrdenPedidoController>();
+            var origen = Json(c.GetCotizacion(cotId.ToString()))["data"];
+            Assert.Equal(clienteId, (int)origen["cab"]["clienteId"]);
+            Assert.Equal(bienId, (int)origen["det"].Single()["bienServicioId"]);
+            int id = Pedido(c, codigo);
+            var factura = (OrdenDTO)((PartialViewResult)c.Facturar("1", id.ToString())).Model;
+            Assert.Equal(23.6m, factura.TotalPedido);
+            Assert.Equal("03", ((OrdenDTO)((PartialViewResult)c.Boleta("1", id.ToString())).Model).DocumentoComercialId == 2 ? "03" : "?");
+            var texto = TextoPdf(c.Reporte(id.ToString()));
+            Assert.Contains((string)Fila(Json(c.ListarBandeja(null, null, marca, null)))["codigo"], texto);
+            Assert.Contains(marca, texto);
+        }
+
+        private int Solicitud(SolicitudCompraController c)
+        {
+            Ok(Json(c.Create(Documento("1", Cabecera()))));
+            return (int)Fila(Json(c.ListarBandeja(null, null, marca, null)))["OrdenCompraId"];
+        }
+
+        [Fact]
+        public void SolicitudDeCompraSeRegistraPendienteSeEditaYSeImprime()
+        {
+            var c = Programa.Controlador<SolicitudCompraController>();
+            int id = Solicitud(c);
+            var fila = Fila(Json(c.ListarBandeja(null, null, marca, null)));
+            Assert.StartsWith("OC01-", (string)fila["Codigo"]);
+            Assert.Equal("P", (string)fila["EstadoOperacion"]);
+            var linea = Json(c.ListarItem(id.ToString()))["rows"].Single()["cell"];
+            Ok(Json(c.Create(Documento("2", Cabecera(id, "EDITADA"), Lineas(3, (int)linea["OrdenCompraBienId"])))));
+            Assert.Equal(3m, (decimal)Json(c.ListarDetalle(id.ToString()))["rows"].Single()["cell"]["Cantidad"]);
+            var texto = TextoPdf(c.Reporte(id.ToString()));
+            Assert.Contains((string)fila["Codigo"], texto);
+            Assert.Contains(marca, texto);
+        }
+
+        [Fact]
+        public void SolicitudDeCompraTomaLasLineasDeUnaCotizacion()
+        {
+            int cotId = Cotizacion(Programa.Controlador<CotizacionController>());
+            var origen = Json(Programa.Controlador<SolicitudCompraController>().GetCotizacion(cotId.ToString()))["data"];
+            Assert.Contains(origen.SelectTokens("$..BienServicioId"), t => (int)t == bienId);
+        }
+
+        [Fact]
+        public void OrdenDeCompraSeApruebaYSeImprime()
+        {
+            int id = Solicitud(Programa.Controlador<SolicitudCompraController>());
+            var c = Programa.Controlador<OrdenCompraController>();
+            Assert.Equal(id, ((OrdenCompraDTO)((PartialViewResult)c.Create("2", id.ToString())).Model).OrdenCompraId);
+            var aprobacion = new JsonHeader { EditAction = "2", Header = J(new { OrdenCompraId = id, Codigo = "", EstadoAprobacion = "A", LugarEntregaId = "1", Observacion = "APROBADA" }) };
+            Ok(Json(c.Create(aprobacion)));
+            var fila = Programa.Json(c.ListarBandeja(null, null, marca, null))["data"].Single(f => f.ToString().Contains(marca));
+            Assert.Contains("APROBADO", fila.ToString());
+            Assert.Single(Json(c.ListarDetalle(id.ToString()))["rows"]);
+            Assert.Contains(marca, TextoPdf(c.Reporte(id.ToString())));
+        }
+
+        private int Compra(ComprasController c, string lotes = "")
+        {
+            var cab = JObject.FromObject(Cabecera()); cab["DocumentoComercialId"] = 104; cab["AfectoAlmacen"] = "1";
+            Ok(Json(c.Create(Documento("1", cab, Lineas(10, 0, lotes)))));
+            return (int)Fila(Json(c.ListarBandeja(null, null, marca, null)))["OrdenCompraId"];
+        }
+
+        [Fact]
+        public void CompraSeRegistraConLotesSeListaSeImprimeYSeExporta()
+        {
+            var c = Programa.Controlador<ComprasController>();
+            var lote = J(new[] { new { BienControlId = 0, BienServicioId = bienId, NumeroLote = "L-" + marca, NumeroSerie = "", Cantidad = 10, FechaIngreso = "2026-12-14", FechaExpira = "2027-12-14" } });
+            int id = Compra(c, lote);
+            var fila = Fila(Json(c.ListarBandeja(null, null, marca, null)));
+            Assert.StartsWith("RC01-", (string)fila["Codigo"]);
+            Assert.Single(Json(c.ListarDetalle(id.ToString()))["rows"]);
+            Assert.Contains(Json(c.LoteProducto(bienId.ToString()))["rows"], r => (string)r["cell"]["NumeroLote"] == "L-" + marca);
+            var texto = TextoPdf(c.Reporte(id.ToString()));
+            Assert.Contains((string)fila["Codigo"], texto);
+            Assert.Contains(marca, texto);
+            var excel = (FileContentResult)c.ExportCompras().Result;
+            Assert.True(excel.FileContents.Length > 0);
+        }
+
+        [Fact]
+        public void CompraTomaLaOrdenDeCompraOLaCotizacion()
+        {
+            int ordenId = Solicitud(Programa.Controlador<SolicitudCompraController>());
+            int cotId = Cotizacion(Programa.Controlador<CotizacionController>());
+            var c = Programa.Controlador<ComprasController>();
+            Assert.Contains(Json(c.GetOrdenCompra(ordenId.ToString()))["data"].SelectTokens("$..BienServicioId"), t => (int)t == bienId);
+            Assert.Contains(Json(c.GetCotizacion(cotId.ToString()))["data"].SelectTokens("$..BienServicioId"), t => (int)t == bienId);
+        }
+
+        private object Guia(int id = 0, string ordenCompraId = "")
+        {
+            return new
+            {
+                GuiaRemisionId = id, SerieId = 0, DocumentoComercialId = 5, Codigo = "", OrdenCompra = "", NroDocumento = "", FechaEmision = "2026-12-14",
+                FechaPartida = "2026-12-14", FechaEntrega = "2026-12-15", ClienteId = clienteId, AlmacenId = 1, ConductorId = 101, VehiculoId = 101,
+                ConceptoTrasladoId = 101, ModalidadTrasladoId = 102, Correo = "", EmpresaId = 1, DistritoId = 1, LugarPartida = "AV. LARCO 101",
+                DistritoDestId = 2, LugarLlegada = "AV. PERÚ 123", NumeroPlaca = "ABC-123", PesoBruto = "12.5", NumeroContenedor = "", NumeroPuerto = "",
+                AfectaStock = "1", OrdenCompraId = ordenCompraId, OrdenId = "", Observacion = "GUIA " + marca
+            };
+        }
+
+        [Fact]
+        public void GuiaDesdeOrdenDeCompraSeRegistraSeEditaYSeImprime()
+        {
+            int ordenId = Solicitud(Programa.Controlador<SolicitudCompraController>());
+            var c = Programa.Controlador<GuiaRemisionController>();
+            Assert.Contains(Json(c.GetOrdenCompra(ordenId.ToString()))["data"].SelectTokens("$..BienServicioId"), t => (int)t == bienId);
+            Ok(Json(c.Create(new JsonHeader { EditAction = "1", Header = J(Guia(0, ordenId.ToString())), Row = Lineas() })));
+            var fila = Fila(Json(c.ListarBandeja(null, null, marca, null)));
+            int id = (int)fila["GuiaRemisionId"];
+            Assert.StartsWith("T001-", (string)fila["Codigo"]);
+            var linea = Json(c.ListarItem(id.ToString()))["rows"].Single()["cell"];
+            Ok(Json(c.Create(new JsonHeader { EditAction = "2", Header = J(Guia(id)), Row = Lineas(7, (int)linea["GuiaRemisionBienId"]) })));
+            Assert.Equal(7m, (decimal)Json(c.ListarDetalle(id.ToString()))["rows"].Single()["cell"]["Cantidad"]);
+            var texto = TextoPdf(c.Reporte(id.ToString()));
+            Assert.Contains((string)fila["Codigo"], texto);
+            Assert.Contains(marca, texto);
+        }
+
+        [Fact]
+        public void GuiaSeEnviaASunat()
+        {
+            var c = Programa.Controlador<GuiaRemisionController>();
+            Ok(Json(c.Create(new JsonHeader { EditAction = "1", Header = J(Guia()), Row = Lineas() })));
+            var id = (string)Fila(Json(c.ListarBandeja(null, null, marca, null)))["GuiaRemisionId"];
+            var r = Json(c.EnviarSunatAsync(id).Result);
+            Assert.True((bool)r["success"], (string)r["message"]);
+        }
+    }
+}
