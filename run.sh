@@ -39,7 +39,7 @@ wait_port() {
 services() {
     dotnet "$SQLSTUB" --port 14330 --pg "$PG" > "$RUN/sqlstub.log" 2>&1 &
     echo $! > "$RUN/sqlstub.pid"
-    DOTNET_hostBuilder__reloadConfigOnChange=false dotnet "$SERVICES" --urls http://127.0.0.1:5080 --data "$RUN/servicios" > "$RUN/servicios.log" 2>&1 &
+    DOTNET_hostBuilder__reloadConfigOnChange=false dotnet "$SERVICES" --urls http://127.0.0.1:5080 --data "$RUN/servicios" --archivos 007_belriVexWeb/App_Data/archivos > "$RUN/servicios.log" 2>&1 &
     echo $! > "$RUN/servicios.pid"
     wait_port 14330; wait_port 5080
 }

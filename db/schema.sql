@@ -5,6 +5,7 @@ create table [dbo].[Almacen] (
     [AlmacenId] [int] not null identity,
     [Nombre] [nvarchar](max) null,
     [SucursalId] [int] not null,
+    [Direccion] [nvarchar](max) null,
     primary key ([AlmacenId])
 );
 create table [dbo].[Area] (
@@ -430,15 +431,14 @@ create table [dbo].[DetalleCategoria] (
     primary key ([DetalleCategoriaId])
 );
 create table [dbo].[DireccionCliente] (
-    [DireccionClienteId] [int] not null identity,
-    [DireccionId] [int] not null,
+    [DireccionId] [int] not null identity,
     [ClienteId] [int] not null,
     [Fiscal] [nvarchar](max) null,
     [NombreDireccion] [nvarchar](max) null,
     [DistritoId] [int] not null,
     [Referencia] [nvarchar](max) null,
     [Estado] [nvarchar](max) null,
-    primary key ([DireccionClienteId])
+    primary key ([DireccionId])
 );
 create table [dbo].[Distrito] (
     [DistritoId] [int] not null identity,
@@ -894,7 +894,6 @@ create table [dbo].[OrdenCompra] (
     [PlacaVehiculo] [nvarchar](max) null,
     [MarcaVehiculo] [nvarchar](max) null,
     [TrabajoRealizado] [nvarchar](max) null,
-    [DireccionProveedor_DireccionClienteId] [int] null,
     primary key ([OrdenCompraId])
 );
 create table [dbo].[OrdenCompraBienServicio] (
@@ -1300,6 +1299,7 @@ alter table [dbo].[CotizacionRequerimientoBien] add constraint [CotizacionRequer
 alter table [dbo].[CotizacionRequerimientoBien] add constraint [CotizacionRequerimientoBien_CotizacionRequerimiento] foreign key ([CotizacionRequerimientoId]) references [dbo].[CotizacionRequerimiento]([CotizacionRequerimientoId]);
 alter table [dbo].[CotizacionRequerimientoBien] add constraint [CotizacionRequerimientoBien_Marca] foreign key ([MarcaId]) references [dbo].[Marca]([MarcaId]);
 alter table [dbo].[CotizacionRequerimientoBien] add constraint [CotizacionRequerimientoBien_TipoImpuesto] foreign key ([TipoImpuestoId]) references [dbo].[TipoImpuesto]([TipoImpuestoId]);
+alter table [dbo].[CotizacionRequerimientoBien] add constraint [CotizacionRequerimientoBien_UnidadMedida] foreign key ([UnidadMedidaId]) references [dbo].[UnidadMedida]([UnidadMedidaId]);
 alter table [dbo].[Credito] add constraint [Credito_Cliente] foreign key ([ClienteId]) references [dbo].[Cliente]([ClienteId]);
 alter table [dbo].[Credito] add constraint [Credito_Empresa] foreign key ([EmpresaId]) references [dbo].[Empresa]([EmpresaId]);
 alter table [dbo].[CuentaBanco] add constraint [CuentaBanco_Banco] foreign key ([BancoId]) references [dbo].[Banco]([BancoId]);
@@ -1369,7 +1369,7 @@ alter table [dbo].[Orden] add constraint [Orden_TipoOperacion] foreign key ([Tip
 alter table [dbo].[Orden] add constraint [Orden_TipoPrecio] foreign key ([TipoPrecioId]) references [dbo].[TipoPrecio]([TipoPrecioId]);
 alter table [dbo].[OrdenCompra] add constraint [OrdenCompra_Almacen] foreign key ([AlmacenId]) references [dbo].[Almacen]([AlmacenId]);
 alter table [dbo].[OrdenCompra] add constraint [OrdenCompra_Cliente] foreign key ([ClienteId]) references [dbo].[Cliente]([ClienteId]);
-alter table [dbo].[OrdenCompra] add constraint [OrdenCompra_DireccionProveedor] foreign key ([DireccionProveedor_DireccionClienteId]) references [dbo].[DireccionCliente]([DireccionClienteId]);
+alter table [dbo].[OrdenCompra] add constraint [OrdenCompra_DireccionProveedor] foreign key ([DireccionId]) references [dbo].[DireccionCliente]([DireccionId]);
 alter table [dbo].[OrdenCompra] add constraint [OrdenCompra_EstadoOperacion] foreign key ([EstadoOperacionId]) references [dbo].[EstadoOperacion]([EstadoOperacionId]);
 alter table [dbo].[OrdenCompra] add constraint [OrdenCompra_FormaPago] foreign key ([FormaPagoId]) references [dbo].[FormaPago]([FormaPagoId]);
 alter table [dbo].[OrdenCompra] add constraint [OrdenCompra_Impuesto] foreign key ([ImpuestoId]) references [dbo].[Impuesto]([ImpuestoId]);

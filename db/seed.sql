@@ -463,3 +463,11 @@ SET IDENTITY_INSERT [dbo].[EstadoTicket] ON;
 INSERT INTO [dbo].[EstadoTicket] ([EstadoTicketId], [Nombre]) VALUES (101, N'ABIERTO'), (102, N'EN PROCESO'), (103, N'CERRADO');
 SET IDENTITY_INSERT [dbo].[EstadoTicket] OFF;
 GO
+
+-- OP purchasing/sales orders: the state a sales order takes once a Factura/Boleta is made from it; the
+-- warehouse address offered as delivery place of purchase requests and purchases.
+SET IDENTITY_INSERT [dbo].[EstadoOperacion] ON;
+INSERT INTO [dbo].[EstadoOperacion] ([EstadoOperacionId], [Codigo], [Nombre]) VALUES (101, N'T', N'ATENDIDO');
+SET IDENTITY_INSERT [dbo].[EstadoOperacion] OFF;
+UPDATE [dbo].[Almacen] SET [Direccion] = N'AV. LARCO 101, MIRAFLORES' WHERE [AlmacenId] = 1;
+GO

@@ -42,7 +42,7 @@ namespace belriVex.Repositories
 
         public IEnumerable<DireccionCliente> ListarDireccion(Dictionary<string, object> parameters)
         {
-            return ExecuteSearch(IncludeEntity(), BuildWhere(parameters), "DireccionClienteId");
+            return ExecuteSearch(IncludeEntity(), BuildWhere(parameters), "DireccionId");
         }
     }
 }

@@ -7,6 +7,7 @@
 //   <a data-abrir="#editor" href="..." [data-post]> loads a partial into a container (POST with data-post)
 //   <a data-accion href="..." [data-confirmar="..."]> POSTs and shows the JsonResultMessage
 //   <form data-filtros id="f"> + <table data-grid="url" data-filtros="#f" data-acciones="html with {0}..">
+//     (a row is its cell array, or the object itself, or the object in its property named by data-celda)
 //   <form data-json action="..." data-edit="1|2">  fields -> Header; rows of <table data-detalle> -> Detail
 //   <select data-cargar="url" data-destino="#otro"> refills #otro from JsonResultMessage.data
 (function () {
@@ -57,8 +58,9 @@
                 var cuerpo = tabla.tBodies[0] || tabla.appendChild(document.createElement('tbody'));
                 cuerpo.innerHTML = '';
                 var acciones = tabla.getAttribute('data-acciones');
-                (json.rows || json.aaData || json.data || []).forEach(function (fila) {
-                    var celdas = fila.cell || fila;
+                var campo = tabla.getAttribute('data-celda');
+                (Array.isArray(json.rows) ? json.rows : (json.aaData || json.data || [])).forEach(function (fila) {
+                    var celdas = fila.cell || (campo ? fila[campo] : fila);
                     celdas = Array.isArray(celdas) ? celdas : Object.keys(celdas).map(function (k) { return celdas[k]; });
                     var tr = cuerpo.insertRow();
                     celdas.forEach(function (valor) { tr.insertCell().textContent = valor == null ? '' : valor; });

@@ -45,7 +45,7 @@ namespace belriVex.Tests
 
         private static JToken Fila(JToken lista, string campo, string valor)
         {
-            return (lista["rows"] ?? lista["data"] ?? lista["aaData"]).Select(f => f["cell"]).FirstOrDefault(c => (string)c[campo] == valor);
+            return ((lista["rows"] as JArray) ?? lista["data"] ?? lista["aaData"]).Select(f => f["cell"]).FirstOrDefault(c => (string)c[campo] == valor);
         }
 
         private decimal Puntos() { using (var contexto = new ApplicationDbContext()) { return contexto.Cliente.Find(clienteId).SaldoPuntos; } }
@@ -190,7 +190,7 @@ namespace belriVex.Tests
             Assert.Equal(5m, Puntos());
             var lista = Json(c.ListarBandeja(sorteoId, null, null, null));
             Assert.Single(lista["aaData"]);
-            Assert.Equal("SORTEOS " + marca + " S.A.C.", (string)lista["aaData"][0]["cell"]["RazonSocial"]);
+            Assert.Equal("SORTEOS " + marca + " S.A.C.", (string)lista["aaData"][0]["SorteoPayment"]["RazonSocial"]);
         }
 
         [Fact]

@@ -56,6 +56,7 @@ namespace belriVex.Tests
         private class Contexto : HttpContextBase
         {
             private readonly Solicitud solicitud = new Solicitud();
+            private readonly Respuesta respuesta = new Respuesta();
             private readonly Sesion sesion = new Sesion();
             private readonly IDictionary items = new Hashtable();
 
@@ -66,6 +67,7 @@ namespace belriVex.Tests
 
             public override IPrincipal User { get; set; }
             public override HttpRequestBase Request { get { return solicitud; } }
+            public override HttpResponseBase Response { get { return respuesta; } }
             public override HttpSessionStateBase Session { get { return sesion; } }
             public override IDictionary Items { get { return items; } }
         }
@@ -81,6 +83,11 @@ namespace belriVex.Tests
             public override string PathInfo { get { return string.Empty; } }
             public override bool IsAuthenticated { get { return true; } }
             public override NameValueCollection ServerVariables { get { return new NameValueCollection(); } }
+        }
+
+        private class Respuesta : HttpResponseBase
+        {
+            public override string ApplyAppPathModifier(string virtualPath) { return virtualPath; }
         }
 
         private class Sesion : HttpSessionStateBase

@@ -134,7 +134,7 @@ namespace belriVex.Tests
             var notas = Emitidos();
             Assert.Equal(2, notas.Count);
             Assert.Equal(Numero(notas[0].Codigo) + 1, Numero(notas[1].Codigo));
-            Assert.Equal(2, Json(c.ListarBandeja(null, null, null, null))["data"].Count(x => notas.Any(n => n.Codigo == (string)x["cell"]["Codigo"])));
+            Assert.Equal(2, Json(c.ListarBandeja(null, null, null, null))["rows"].Count(x => notas.Any(n => n.Codigo == (string)x["cell"]["Codigo"])));
         }
 
         [Fact]
@@ -174,15 +174,16 @@ namespace belriVex.Tests
         [Fact]
         public void PuntoDeVentaLlevaElCarritoEnSesionYCobra()
         {
+            var catalogo = Sesion.Ingresar().Result.Json("OP/VentaRapida/ListarBienPrecio", new Dictionary<string, string> { { "query", "ACEITE" }, { "impuestoId", "102" } }).Result;
+            Assert.Contains(catalogo["data"], p => (int)p["BienServicioId"] == 1202 && ((string)p["Imagen"]).Contains("RouteImagen"));
             var c = Programa.Controlador<VentaRapidaController>();
             Assert.IsType<PartialViewResult>(c.Bandeja());
-            Assert.Contains(Json(c.ListarBienPrecio("ACEITE", null, null, "102", null, null))["data"], p => (int)p["BienServicioId"] == 1202);
             Json(c.VenderProducto(1202, 0, "102"));
             Json(c.VenderProducto(1201, 0, "102"));
             Json(c.VenderProducto(1202, 3, "102"));
-            Json(c.RemoveItem(1201));
-            var item = Json(c.PrecioProducto(1202, "10"))["data"].Single();
+            var item = Json(c.RemoveItem(1201))["data"].Single();
             Assert.Equal(3, (int)item["Cantidad"]);
+            Assert.Equal(10m, (decimal)Json(c.PrecioProducto(1202, "10"))["data"].Single()["ValorUnitario"]);
             var pago = Json(c.JsonPayment("102"))["data"];
             Assert.Equal(30m, (decimal)pago["ImporteTotal"]);
             Assert.Equal(25.42m, (decimal)pago["TotalGravada"]);

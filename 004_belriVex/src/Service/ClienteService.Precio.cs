@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Web;
+using belriVex.Repositories;
+using belriVex.Repositories.Contracts;
 using belriVex.Transport;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
@@ -14,6 +16,18 @@ namespace belriVex.Service
         /// One ClienteDTO per filled row after the header: column A NumeroDocumento, column B
         /// RazonSocial; EmpresaId is the given company.
         /// </summary>
+        private readonly ITipoProveedorRepository tipoProveedorRepository;
+
+        /// <summary>
+        /// The container builds the service with the person types as well, which the supplier import needs.
+        /// </summary>
+        public ClienteService(IClienteRepository proveedorRepository, IDocumentoIdentidadRepository documentoIdentidadRepository,
+            ITipoProveedorRepository tipoProveedorRepository)
+            : this(proveedorRepository, documentoIdentidadRepository)
+        {
+            this.tipoProveedorRepository = tipoProveedorRepository;
+        }
+
         public Task<List<ClienteDTO>> ProcesoExcel(HttpPostedFileBase fileBase, int empresaId)
         {
             var clientes = new List<ClienteDTO>();
@@ -31,7 +45,14 @@ namespace belriVex.Service
                 {
                     NumeroDocumento = numeroDocumento,
                     RazonSocial = formatter.FormatCellValue(row.GetCell(1))?.Trim(),
-                    EmpresaId = empresaId
+                    EmpresaId = empresaId,
+                    // Suppliers, as ProveedorController saves them: an 11-digit number is a company's RUC
+                    // (document code 6, person type 002), any other a person's DNI (code 1, type 001).
+                    TipoCliente = "P",
+                    DocumentoIdentidadId = documentoIdentidadRepository.GetDocumentoIdentidad(
+                        new Dictionary<string, object> { { "codigo", numeroDocumento.Length == 11 ? "6" : "1" } }).DocumentoIdentidadId,
+                    TipoPersonaId = tipoProveedorRepository.GetTipoProveedor(
+                        new Dictionary<string, object> { { "codigo", numeroDocumento.Length == 11 ? "002" : "001" } }).TipoPersonaId
                 });
             }
             return Task.FromResult(clientes);

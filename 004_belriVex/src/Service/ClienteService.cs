@@ -31,6 +31,7 @@ namespace belriVex.Service
         public ClienteService(IClienteRepository proveedorRepository, IDocumentoIdentidadRepository documentoIdentidadRepository)
         {
             this.proveedorRepository = proveedorRepository;
+            this.documentoIdentidadRepository = documentoIdentidadRepository;
         }
 
         /// <summary>

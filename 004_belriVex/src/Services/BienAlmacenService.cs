@@ -226,10 +226,10 @@ namespace belriVex.Services
                 if (temp != null)
                     throw new ApplicationException("El producto ingresado con el codigo comercial ya existe");
 
-                // The scope covers the product correlative: a failed insert rolls it back. It has no
-                // async flow (Mono's TransactionScope with TransactionScopeAsyncFlowOption fails on
-                // Dispose), so the insert runs waited, outside it, each save committing on its own.
-                using (var ts = new System.Transactions.TransactionScope())
+                // Async flow is enabled so the ambient transaction follows the awaited repository
+                // call across threads. Without it, the scope would not cover the insert made after
+                // the await.
+                using (var ts = new System.Transactions.TransactionScope(FlujoTransaccion.Asincrono))
                 {
                     var parameters = new Dictionary<string, Object>
                     {
@@ -269,7 +269,7 @@ namespace belriVex.Services
                     // The warehouse record is added to the product so that one repository call
                     // saves both.
                     bienServicio.BienAlmacen = new List<BienAlmacen> { bienAlmacen };
-                    Task.Run(() => bienAlmacenRepository.InsertarBienAlmacen(bienServicio)).GetAwaiter().GetResult();
+                    await bienAlmacenRepository.InsertarBienAlmacen(bienServicio);
                     ts.Complete();
                 }
 

@@ -9,5 +9,6 @@ namespace belriVex.Domain
         public string Nombre { get; set; }
         public virtual Sucursal Sucursal { get; set; }
         public int SucursalId { get; set; }
+        public string Direccion { get; set; }
     }
 }

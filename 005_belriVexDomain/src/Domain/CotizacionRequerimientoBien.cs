@@ -22,5 +22,6 @@ namespace belriVex.Domain
         public decimal ValorUnitario { get; set; }
         public virtual Marca Marca { get; set; }
         public virtual TipoImpuesto TipoImpuesto { get; set; }
+        public virtual UnidadMedida UnidadMedida { get; set; }
     }
 }

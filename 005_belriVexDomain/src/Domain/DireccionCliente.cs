@@ -5,7 +5,7 @@ namespace belriVex.Domain
 {
     public class DireccionCliente
     {
-        public int DireccionClienteId { get; set; }
+        [System.ComponentModel.DataAnnotations.Key]
         public int DireccionId { get; set; }
         public int ClienteId { get; set; }
         public string Fiscal { get; set; }

@@ -15,7 +15,7 @@ namespace belriVex.Transport
         public string CorreoUno { get; set; }
         public string Denominacion { get; set; }
         public int? DepartamentoId { get; set; }
-        public DireccionClienteDTO DireccionClienteDTO { get; set; }
+        public DireccionClienteDTO DireccionClienteDTO { get; set; } = new DireccionClienteDTO();
         public DireccionClienteDTO DireccionDTO { get; set; }
         public List<DireccionClienteDTO> DireccionDTOList { get; set; }
         public DistritoDTO DistritoDTO { get; set; }
@@ -39,13 +39,13 @@ namespace belriVex.Transport
         public string PaginaWeb { get; set; }
         public int? PaisId { get; set; }
         public string Password { get; set; }
-        public int PersonalId { get; set; }
+        public int? PersonalId { get; set; }
         public int? ProvinciaId { get; set; }
         public string RazonSocial { get; set; }
         public string Telefono { get; set; }
         public string TipoCliente { get; set; }
         public TipoPersonaDTO TipoPersonaDTO { get; set; }
-        public int TipoPersonaId { get; set; }
+        public int? TipoPersonaId { get; set; }
         public int? TipoPrecioId { get; set; }
         public string UserName { get; set; }
     }

@@ -19,7 +19,7 @@ namespace belriVex.Transport
         public int CotizacionRequerimientoId { get; set; }
         public decimal Descuento { get; set; }
         public string Direccion { get; set; }
-        public int DireccionId { get; set; }
+        public int? DireccionId { get; set; }
         public DireccionClienteDTO DireccionProveedorDTO { get; set; }
         public int DocumentoComercialId { get; set; }
         public string EditAction { get; set; }

@@ -48,6 +48,7 @@ namespace belriVex.Web.Areas.EC.Controllers
                 var result = new
                 {
                     page = 1,
+                    rows = 1,
                     records = data.Count(),
                     data = data.AsEnumerable().Select(s => new
                     {
@@ -87,6 +88,7 @@ namespace belriVex.Web.Areas.EC.Controllers
                 var result = new
                 {
                     page = 1,
+                    rows = 1,
                     records = data.Count(),
                     data = data.AsEnumerable().Select(s => new
                     {
@@ -124,6 +126,7 @@ namespace belriVex.Web.Areas.EC.Controllers
                 var result = new
                 {
                     page = 1,
+                    rows = 1,
                     records = data.Count(),
                     data = data.AsEnumerable().Select(s => new
                     {

@@ -841,6 +841,7 @@ namespace belriVex.Web.Areas.OP.Controllers
 
             entity.Observacion = objHeader["Observacion"].ToString().Trim();
             entity.EstadoOperacionId = EstadoOperacion(EstadoOperacionConstant.APROBADO);
+            entity.Estado = EstadoConstante.ACTIVO;
             entity.PeriodoEmpresaId = GetPeriodoEmpresaId();
             entity.PersonalId = GetPersonalUsuarioId();
             entity.SucursalId = GetSucursalId();

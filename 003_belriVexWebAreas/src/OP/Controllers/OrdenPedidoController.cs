@@ -628,6 +628,9 @@ namespace belriVex.Web.Areas.OP.Controllers
                 if (editAction == "1")
                 {
                     ViewBag.Title = "Nuevo Registro de boleta";
+                    parameters.Add("almacenId", GetAlmacenId());
+                    parameters.Add("codigo", "03");
+                    ViewBag.SerieFacList = WebHelper.ToSelectListItem(serieService.ListarSerie(parameters), (SerieDTO x) => x.SerieId.ToString(), (SerieDTO x) => x.NumeroSerie, SelectListFirstElementType.Seleccione, string.Empty, true);
                     var orderCompra = ordenCompraService.OrdenCompraGetById(Convert.ToInt32(ordenCompraId));
                     dto.OrdenCompraId = orderCompra.OrdenCompraId;
                     dto.FechaEmision = DateTime.Now;
@@ -801,6 +804,7 @@ namespace belriVex.Web.Areas.OP.Controllers
             dto.LugarEntrega = string.Empty;
             dto.Observacion = header["Observacion"].ToString().Trim();
             dto.EstadoOperacionId = EstadoOperacion(EstadoOperacionConstant.PENDIENTE);
+            dto.Estado = EstadoConstante.ACTIVO;
             dto.PeriodoEmpresaId = GetPeriodoEmpresaId();
             dto.PersonalId = GetPersonalUsuarioId();
             dto.SucursalId = GetSucursalId();

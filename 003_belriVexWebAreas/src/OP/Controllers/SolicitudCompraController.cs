@@ -746,6 +746,7 @@ namespace belriVex.Web.Areas.OP.Controllers
             ordenCompraDTO.ImpuestoId = Convert.ToInt32(header["ImpuestoId"]);
             ordenCompraDTO.Observacion = header["Observacion"].ToString().Trim();
             ordenCompraDTO.EstadoOperacionId = EstadoOperacion(EstadoOperacionConstant.PENDIENTE);
+            ordenCompraDTO.Estado = EstadoConstante.ACTIVO;
             ordenCompraDTO.PeriodoEmpresaId = GetPeriodoEmpresaId();
             ordenCompraDTO.PersonalId = GetPersonalUsuarioId();
             ordenCompraDTO.SucursalId = GetSucursalId();
@@ -790,6 +791,7 @@ namespace belriVex.Web.Areas.OP.Controllers
                     Descripcion = Convert.ToString(item["Descripcion"]),
                     UnidadMedidaId = Convert.ToInt32(item["UnidadMedidaId"]),
                     MarcaId = Convert.ToInt32(item["MarcaId"]),
+                    TipoImpuestoId = Convert.ToInt32(item["TipoImpuestoId"]),
                     Cantidad = Convert.ToDecimal(item["Cantidad"]),
                     ValorUnitario = Convert.ToDecimal(item["ValorUnitario"]),
                     PorcentajeDescuento = Convert.ToDecimal(item["PorcentajeDescuento"]),

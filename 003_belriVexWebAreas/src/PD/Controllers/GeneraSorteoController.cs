@@ -70,7 +70,7 @@ namespace belriVex.Web.Areas.PD.Controllers
                                  // the service returns the rows. Enumerating aaData a second time
                                  // would continue counting from where the first pass stopped.
                                  Index = index++,
-                                 cell = new
+                                 SorteoPayment = new
                                  {
                                      r.SorteoPaymentId,
                                      r.SorteoId,

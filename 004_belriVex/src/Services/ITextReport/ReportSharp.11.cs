@@ -103,7 +103,7 @@ namespace belriVex.Services.ITextReport
 
                 // LogoImg must hold image bytes that iText can recognise, because the format is
                 // detected from the data itself.
-                iText.Layout.Element.Image imgLogo = new iText.Layout.Element.Image(iText.IO.Image.ImageDataFactory.Create(documento.LogoImg));
+                iText.Layout.Element.Image imgLogo = new iText.Layout.Element.Image(Logo(documento.LogoImg));
                 // ScaleToFit keeps the logo's aspect ratio inside an 80 x 80 point box, so a wide
                 // logo comes out shorter than 80 points.
                 imgLogo.ScaleToFit(80, 80);

@@ -124,7 +124,7 @@ namespace belriVex.Services.ITextReport
 
                 // The logo image is built before any cell is added, because the first cell of the
                 // header table must be the logo.
-                Image imagen = new Image(ImageDataFactory.Create(documento.LogoImg));
+                Image imagen = new Image(Logo(documento.LogoImg));
                 // ScaleToFit keeps the aspect ratio. The logo ends up no larger than 80 by 80
                 // points, whatever its pixel size.
                 imagen.ScaleToFit(80, 80);

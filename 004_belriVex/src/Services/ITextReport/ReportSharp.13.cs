@@ -56,7 +56,7 @@ namespace belriVex.Services.ITextReport
                 table.SetWidth(UnitValue.CreatePercentValue(100));
                 table.SetMarginBottom(8);
                 
-                Image imglogo = new Image(ImageDataFactory.Create(documento.LogoImg));
+                Image imglogo = new Image(Logo(documento.LogoImg));
                 // Keeps the aspect ratio within an 80 x 80 pt box.
                 imglogo.ScaleToFit(80, 80);
                 imglogo.SetMarginLeft(20);
@@ -175,6 +175,14 @@ namespace belriVex.Services.ITextReport
 
 
         private static string folderPathImg = "~/Content/Image/logo_default.png";
+
+        /// <summary>
+        /// The company's logo, or the default logo of the web application when the company has none.
+        /// </summary>
+        private static ImageData Logo(byte[] logo)
+        {
+            return logo != null ? ImageDataFactory.Create(logo) : ImageDataFactory.Create(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, folderPathImg.TrimStart('~', '/')));
+        }
         /// <summary>
         /// Compares the leading bytes against known signatures, and the first match wins. Input
         /// shorter than a signature never matches it, so very short arrays give unknown. A null

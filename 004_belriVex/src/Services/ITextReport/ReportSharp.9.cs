@@ -74,7 +74,7 @@ namespace belriVex.Services.ITextReport
 
                 // LogoImg is decoded as image bytes. ScaleToFit keeps the aspect ratio within an
                 // 80 x 80 point box.
-                Image img1 = new Image(ImageDataFactory.Create(documento.LogoImg));
+                Image img1 = new Image(Logo(documento.LogoImg));
                 img1.ScaleToFit(80, 80);
                 img1.SetMarginLeft(20);
                 img1.SetMarginRight(20);
