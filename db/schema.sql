@@ -165,7 +165,7 @@ create table [dbo].[CajaChica] (
     [EstadoCaja] [nvarchar](max) null,
     [FechaInicio] [datetime] not null,
     [FechaModificacion] [datetime] not null,
-    [MonedaId] [int] not null,
+    [MonedaId] [int] null,
     [PersonalId] [int] not null,
     [SucursalId] [int] not null,
     [MontoDolares] [decimal](18, 2) not null,

@@ -10,7 +10,7 @@ namespace belriVex.Domain
         public DateTime FechaInicio { get; set; }
         public DateTime FechaModificacion { get; set; }
         public virtual Moneda Moneda { get; set; }
-        public int MonedaId { get; set; }
+        public int? MonedaId { get; set; }
         public virtual Personal Personal { get; set; }
         public int PersonalId { get; set; }
         public virtual Sucursal Sucursal { get; set; }

@@ -17,6 +17,6 @@ namespace belriVex.Transport
         public SucursalDTO SucursalDTO { get; set; }
         public int SucursalId { get; set; }
         public decimal TipoCambio { get; set; }
-        public int MonedaId { get; set; }
+        public int? MonedaId { get; set; }
     }
 }
