@@ -619,9 +619,9 @@ create table [dbo].[GuiaRemision] (
     [Transbordo] [bit] not null,
     [FechaCreacion] [datetime] not null,
     [PersonalId] [int] null,
+    [VehiculoId] [int] null,
+    [OrdenCompraId] [int] null,
     [Distrito_DistritoId] [int] null,
-    [OrdenCompra_OrdenCompraId] [int] null,
-    [Vehiculo_VehiculoId] [int] null,
     primary key ([GuiaRemisionId])
 );
 create table [dbo].[GuiaRemisionBien] (
@@ -1329,10 +1329,10 @@ alter table [dbo].[GuiaRemision] add constraint [GuiaRemision_Empresa] foreign k
 alter table [dbo].[EnvioDocumento] add constraint [GuiaRemision_EnvioDocumento] foreign key ([GuiaRemisionId]) references [dbo].[GuiaRemision]([GuiaRemisionId]);
 alter table [dbo].[GuiaRemision] add constraint [GuiaRemision_ModalidadTraslado] foreign key ([ModalidadTrasladoId]) references [dbo].[ModalidadTraslado]([ModalidadTrasladoId]);
 alter table [dbo].[GuiaRemision] add constraint [GuiaRemision_Orden] foreign key ([OrdenId]) references [dbo].[Orden]([OrdenId]);
-alter table [dbo].[GuiaRemision] add constraint [GuiaRemision_OrdenCompra] foreign key ([OrdenCompra_OrdenCompraId]) references [dbo].[OrdenCompra]([OrdenCompraId]);
+alter table [dbo].[GuiaRemision] add constraint [GuiaRemision_OrdenCompra] foreign key ([OrdenCompraId]) references [dbo].[OrdenCompra]([OrdenCompraId]);
 alter table [dbo].[GuiaRemision] add constraint [GuiaRemision_PeriodoEmpresa] foreign key ([PeriodoEmpresaId]) references [dbo].[PeriodoEmpresa]([PeriodoEmpresaId]);
 alter table [dbo].[GuiaRemision] add constraint [GuiaRemision_Personal] foreign key ([PersonalId]) references [dbo].[Personal]([PersonalId]);
-alter table [dbo].[GuiaRemision] add constraint [GuiaRemision_Vehiculo] foreign key ([Vehiculo_VehiculoId]) references [dbo].[Vehiculo]([VehiculoId]);
+alter table [dbo].[GuiaRemision] add constraint [GuiaRemision_Vehiculo] foreign key ([VehiculoId]) references [dbo].[Vehiculo]([VehiculoId]);
 alter table [dbo].[GuiaRemisionBien] add constraint [GuiaRemisionBien_BienServicio] foreign key ([BienServicioId]) references [dbo].[BienServicio]([BienServicioId]);
 alter table [dbo].[GuiaRemisionBien] add constraint [GuiaRemisionBien_GuiaRemision] foreign key ([GuiaRemisionId]) references [dbo].[GuiaRemision]([GuiaRemisionId]);
 alter table [dbo].[GuiaRemisionBien] add constraint [GuiaRemisionBien_UnidadMedida] foreign key ([UnidadMedidaId]) references [dbo].[UnidadMedida]([UnidadMedidaId]);

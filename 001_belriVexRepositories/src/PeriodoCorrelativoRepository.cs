@@ -37,7 +37,7 @@ namespace belriVex.Repositories
         /// Next number of the table for the period and branch; string.Empty when no counter is
         /// configured, which the callers turn into their own error. Sales documents give no table
         /// but their series ("serieId"): they are numbered per series, e.g. "B001-00000013" after
-        /// the highest code of that series in Orden.
+        /// the highest numeric code of that series in Orden.
         /// </summary>
         public string ObtenerCorrelativo(Dictionary<string, object> parameters)
         {
@@ -50,9 +50,10 @@ namespace belriVex.Repositories
                     return string.Empty;
                 }
                 string prefijo = serie.NumeroSerie.Trim() + "-";
-                string ultimo = _applicationDbContext.Orden.Where(x => x.Codigo.StartsWith(prefijo))
-                    .OrderByDescending(x => x.Codigo).Select(x => x.Codigo).FirstOrDefault();
-                int numero = ultimo == null ? 0 : Convert.ToInt32(ultimo.Substring(prefijo.Length));
+                // The highest code that is the series and a number (codes typed otherwise are passed over).
+                string ultimo = _applicationDbContext.Orden.Where(x => x.Codigo.StartsWith(prefijo)).OrderByDescending(x => x.Codigo).Select(x => x.Codigo)
+                    .AsEnumerable().FirstOrDefault(x => x.Length > prefijo.Length && x.Substring(prefijo.Length).All(char.IsDigit));
+                int numero = ultimo == null ? 0 : int.Parse(ultimo.Substring(prefijo.Length));
                 return prefijo + (numero + 1).ToString("00000000");
             }
             var correlativo = Incrementar(parameters);

@@ -28,7 +28,8 @@ namespace belriVex.Tests
             using (var contexto = new ApplicationDbContext())
             {
                 var cliente = contexto.Cliente.Add(new Cliente { RazonSocial = "FERRETERÍA " + marca + " S.A.C.", NumeroDocumento = "20512345678", NombreVia = "AV. PERÚ 123", DocumentoIdentidadId = 2, EmpresaId = 1, TipoCliente = "P", FechaModificacion = DateTime.Now });
-                var bien = contexto.BienServicio.Add(new BienServicio { Codigo = marca.Substring(0, 6), Descripcion = "TORNILLO " + marca, MarcaId = 1, UnidadMedidaId = 1, TipoImpuestoId = 1, Estado = "A", FechaCreacion = DateTime.Now, FechaModificacion = DateTime.Now, UsuarioCreacionId = 1, UsuarioModificacionId = 1 });
+                var bien = contexto.BienServicio.Add(new BienServicio { Codigo = marca.Substring(0, 6), CodigoComercial = "775" + marca, Descripcion = "TORNILLO " + marca, MarcaId = 1, UnidadMedidaId = 1, TipoImpuestoId = 1, Estado = "A", FechaCreacion = DateTime.Now, FechaModificacion = DateTime.Now, UsuarioCreacionId = 1, UsuarioModificacionId = 1 });
+                contexto.BienAlmacen.Add(new BienAlmacen { BienServicio = bien, AlmacenId = 1, MonedaId = 1, FechaCreacion = DateTime.Now, FechaModificacion = DateTime.Now, UsuarioCreacionId = 1, UsuarioModificacionId = 1 });
                 contexto.SaveChanges();
                 clienteId = cliente.ClienteId;
                 bienId = bien.BienServicioId;
@@ -58,9 +59,9 @@ namespace belriVex.Tests
             };
         }
 
-        private string Lineas(decimal cantidad = 10, int lineaId = 0, string lotes = "")
+        private string Lineas(decimal cantidad = 10, int lineaId = 0, string lotes = "", int documentoId = 0)
         {
-            return J(new[] { new { CotizacionRequerimientoBienId = lineaId, CotizacionRequerimientoId = 0, OrdenCompraBienId = lineaId, OrdenCompraId = 0, GuiaRemisionBienId = lineaId,
+            return J(new[] { new { CotizacionRequerimientoBienId = lineaId, CotizacionRequerimientoId = documentoId, OrdenCompraBienId = lineaId, OrdenCompraId = documentoId, GuiaRemisionBienId = lineaId, OrdenItemId = 0, OrdenId = 0,
                 BienServicioId = bienId, UnidadMedidaId = 1, MarcaId = 1, TipoImpuestoId = 1, Descripcion = "TORNILLO " + marca, Cantidad = cantidad, ValorUnitario = 2,
                 PorcentajeDescuento = 0, ValorDescuento = 0, ImporteDescuento = 0, ImporteTotal = cantidad * 2, RowsLst = lotes } });
         }
@@ -70,10 +71,11 @@ namespace belriVex.Tests
             return new JsonHeader { EditAction = editAction, Header = J(cabecera), Detail = Totales, Form = Totales, Row = lineas ?? Lineas() };
         }
 
-        private static string TextoPdf(ActionResult resultado)
+        /// <summary>The text of the PDF an action of the running application returns (its default logo is a file of the web application).</summary>
+        private static string TextoPdf(string url)
         {
             var archivo = Path.GetTempFileName();
-            using (var salida = File.Create(archivo)) { ((FileStreamResult)resultado).FileStream.CopyTo(salida); }
+            File.WriteAllBytes(archivo, Sesion.Ingresar().Result.Get(url).Result.Content.ReadAsByteArrayAsync().Result);
             var proceso = Process.Start(new ProcessStartInfo("pdftotext", "\"" + archivo + "\" -") { RedirectStandardOutput = true, UseShellExecute = false });
             var texto = proceso.StandardOutput.ReadToEnd();
             proceso.WaitForExit();
@@ -100,7 +102,7 @@ namespace belriVex.Tests
             Assert.StartsWith("CT01-", (string)fila["Codigo"]);
             Assert.Equal(23.6m, (decimal)fila["Total"]);
             var linea = Json(c.ListarItem(id.ToString()))["rows"].Single()["cell"];
-            var editada = Documento("2", Cabecera(id, "EDITADA"), Lineas(5, (int)linea["CotizacionRequerimientoBienId"]));
+            var editada = Documento("2", Cabecera(id, "EDITADA"), Lineas(5, (int)linea["CotizacionRequerimientoBienId"], "", id));
             Ok(Json(c.Create(editada)));
             Assert.Equal("EDITADA", ((CotizacionRequerimientoDTO)((PartialViewResult)Programa.Controlador<CotizacionController>().Create("2", id.ToString())).Model).Observacion);
             Assert.Equal(5m, (decimal)Json(c.ListarDetalle(id.ToString()))["rows"].Single()["cell"]["Cantidad"]);
@@ -125,7 +127,7 @@ namespace belriVex.Tests
         {
             var c = Programa.Controlador<CotizacionController>();
             int id = Cotizacion(c);
-            var texto = TextoPdf(c.Reporte(id.ToString()));
+            var texto = TextoPdf("OP/Cotizacion/Reporte?cotizacionRequerimientoId=" + id);
             Assert.Contains((string)Fila(Json(c.ListarBandeja(null, null, marca, null)))["Codigo"], texto);
             Assert.Contains(marca, texto);
             Assert.Contains("23.60", texto);
@@ -156,12 +158,12 @@ namespace belriVex.Tests
             Assert.StartsWith("OP01-", (string)fila["codigo"]);
             var cab = JObject.FromObject(Cabecera(id, "EDITADA")); cab["DocumentoComercialId"] = 103;
             var linea = Json(c.ListarItem(id.ToString()))["rows"].Single()["cell"];
-            Ok(Json(c.Create(Documento("2", cab, Lineas(4, (int)linea["OrdenCompraBienId"])))));
+            Ok(Json(c.Create(Documento("2", cab, Lineas(4, (int)linea["ordenCompraBienId"], "", id)))));
             Assert.Equal(4m, (decimal)Json(c.ListarDetalle(id.ToString()))["rows"].Single()["cell"]["cantidad"]);
         }
 
         [Fact]
-        public void OrdenDePedidoDesdeCotizacionSeFacturaYSeImprime()
+        public void OrdenDePedidoDesdeCotizacionSeImprimeYSeConvierteEnBoleta()
         {
             var cot = Programa.Controlador<CotizacionController>();
             int cotId = Cotizacion(cot);
@@ -171,12 +173,19 @@ namespace belriVex.Tests
             Assert.Equal(clienteId, (int)origen["cab"]["clienteId"]);
             Assert.Equal(bienId, (int)origen["det"].Single()["bienServicioId"]);
             int id = Pedido(c, codigo);
-            var factura = (OrdenDTO)((PartialViewResult)c.Facturar("1", id.ToString())).Model;
-            Assert.Equal(23.6m, factura.TotalPedido);
-            Assert.Equal("03", ((OrdenDTO)((PartialViewResult)c.Boleta("1", id.ToString())).Model).DocumentoComercialId == 2 ? "03" : "?");
-            var texto = TextoPdf(c.Reporte(id.ToString()));
+            Assert.Equal(23.6m, ((OrdenDTO)((PartialViewResult)c.Facturar("1", id.ToString())).Model).TotalPedido);
+            var texto = TextoPdf("OP/OrdenPedido/Reporte?ordenCompraId=" + id);
             Assert.Contains((string)Fila(Json(c.ListarBandeja(null, null, marca, null)))["codigo"], texto);
             Assert.Contains(marca, texto);
+            // The pre-filled Boleta posts to the sale's own Create (a sale takes stock: the product is bought first).
+            Compra(Programa.Controlador<ComprasController>());
+            var b = (OrdenDTO)((PartialViewResult)c.Boleta("1", id.ToString())).Model;
+            var serie = ((System.Collections.Generic.IEnumerable<SelectListItem>)c.ViewBag.SerieFacList).Single(x => x.Text.StartsWith("B")).Value;
+            var boleta = new JsonHeader { EditAction = "1", Detail = Totales, Row = Lineas(), Header = J(new { OrdenId = 0, Codigo = "", b.OrdenCompraId, b.DocumentoComercialId,
+                b.TipoMovimientoId, b.TipoOperacionId, b.TipoPrecioId, NumeroCotizacion = "", b.NumeroOrdenCompra, Formato = "A4", DireccionId = "", SerieId = serie,
+                FechaEmision = "2026-12-14", FechaEntrega = "2026-12-14", ClienteId = clienteId, b.Direccion, b.FormaPagoId, b.MonedaId, b.ImpuestoId, TipoCambio = "3.75", Observacion = "" }) };
+            Ok(Json(Programa.Controlador<BoletaVentaController>().Create(boleta)));
+            Assert.Equal("ATENDIDO", (string)Fila(Json(c.ListarBandeja(null, null, marca, null)))["estadoOperacion"]);
         }
 
         private int Solicitud(SolicitudCompraController c)
@@ -194,9 +203,9 @@ namespace belriVex.Tests
             Assert.StartsWith("OC01-", (string)fila["Codigo"]);
             Assert.Equal("P", (string)fila["EstadoOperacion"]);
             var linea = Json(c.ListarItem(id.ToString()))["rows"].Single()["cell"];
-            Ok(Json(c.Create(Documento("2", Cabecera(id, "EDITADA"), Lineas(3, (int)linea["OrdenCompraBienId"])))));
+            Ok(Json(c.Create(Documento("2", Cabecera(id, "EDITADA"), Lineas(3, (int)linea["OrdenCompraBienId"], "", id)))));
             Assert.Equal(3m, (decimal)Json(c.ListarDetalle(id.ToString()))["rows"].Single()["cell"]["Cantidad"]);
-            var texto = TextoPdf(c.Reporte(id.ToString()));
+            var texto = TextoPdf("OP/SolicitudCompra/Reporte?ordenCompraId=" + id);
             Assert.Contains((string)fila["Codigo"], texto);
             Assert.Contains(marca, texto);
         }
@@ -219,8 +228,8 @@ namespace belriVex.Tests
             Ok(Json(c.Create(aprobacion)));
             var fila = Programa.Json(c.ListarBandeja(null, null, marca, null))["data"].Single(f => f.ToString().Contains(marca));
             Assert.Contains("APROBADO", fila.ToString());
-            Assert.Single(Json(c.ListarDetalle(id.ToString()))["rows"]);
-            Assert.Contains(marca, TextoPdf(c.Reporte(id.ToString())));
+            Assert.Single(Json(c.ListarDetalle(id.ToString()))["data"]);
+            Assert.Contains(marca, TextoPdf("OP/OrdenCompra/Reporte?ordenCompraId=" + id));
         }
 
         private int Compra(ComprasController c, string lotes = "")
@@ -240,7 +249,7 @@ namespace belriVex.Tests
             Assert.StartsWith("RC01-", (string)fila["Codigo"]);
             Assert.Single(Json(c.ListarDetalle(id.ToString()))["rows"]);
             Assert.Contains(Json(c.LoteProducto(bienId.ToString()))["rows"], r => (string)r["cell"]["NumeroLote"] == "L-" + marca);
-            var texto = TextoPdf(c.Reporte(id.ToString()));
+            var texto = TextoPdf("OP/Compras/Reporte?ordenCompraId=" + id);
             Assert.Contains((string)fila["Codigo"], texto);
             Assert.Contains(marca, texto);
             var excel = (FileContentResult)c.ExportCompras().Result;
@@ -273,6 +282,7 @@ namespace belriVex.Tests
         public void GuiaDesdeOrdenDeCompraSeRegistraSeEditaYSeImprime()
         {
             int ordenId = Solicitud(Programa.Controlador<SolicitudCompraController>());
+            Compra(Programa.Controlador<ComprasController>());
             var c = Programa.Controlador<GuiaRemisionController>();
             Assert.Contains(Json(c.GetOrdenCompra(ordenId.ToString()))["data"].SelectTokens("$..BienServicioId"), t => (int)t == bienId);
             Ok(Json(c.Create(new JsonHeader { EditAction = "1", Header = J(Guia(0, ordenId.ToString())), Row = Lineas() })));
@@ -282,7 +292,7 @@ namespace belriVex.Tests
             var linea = Json(c.ListarItem(id.ToString()))["rows"].Single()["cell"];
             Ok(Json(c.Create(new JsonHeader { EditAction = "2", Header = J(Guia(id)), Row = Lineas(7, (int)linea["GuiaRemisionBienId"]) })));
             Assert.Equal(7m, (decimal)Json(c.ListarDetalle(id.ToString()))["rows"].Single()["cell"]["Cantidad"]);
-            var texto = TextoPdf(c.Reporte(id.ToString()));
+            var texto = TextoPdf("OP/GuiaRemision/Reporte?guiaRemisionId=" + id);
             Assert.Contains((string)fila["Codigo"], texto);
             Assert.Contains(marca, texto);
         }
@@ -290,6 +300,7 @@ namespace belriVex.Tests
         [Fact]
         public void GuiaSeEnviaASunat()
         {
+            Compra(Programa.Controlador<ComprasController>());
             var c = Programa.Controlador<GuiaRemisionController>();
             Ok(Json(c.Create(new JsonHeader { EditAction = "1", Header = J(Guia()), Row = Lineas() })));
             var id = (string)Fila(Json(c.ListarBandeja(null, null, marca, null)))["GuiaRemisionId"];

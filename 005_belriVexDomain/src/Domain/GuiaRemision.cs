@@ -72,5 +72,7 @@ namespace belriVex.Domain
         public DateTime FechaCreacion { get; set; }
         public int? PersonalId { get; set; }
         public virtual Orden Orden { get; set; }
+        public int? VehiculoId { get; set; }
+        public int? OrdenCompraId { get; set; }
     }
 }

@@ -57,8 +57,8 @@ namespace belriVex.Transport
         public string NumeroRucTransporte { get; set; }
         public string Observacion { get; set; }
         public string OrdenCompra { get; set; }
-        public int OrdenCompraId { get; set; }
-        public int OrdenId { get; set; }
+        public int? OrdenCompraId { get; set; }
+        public int? OrdenId { get; set; }
         public int? PaisDestId { get; set; }
         public int? PaisId { get; set; }
         public PeriodoEmpresaDTO PeriodoEmpresaDTO { get; set; }

@@ -95,6 +95,16 @@ namespace belriVex.Services.ITextReport
                 table.AddCell(cell);
 
                 document.Add(table);
+                // Recipient, route and carrier, then the goods carried.
+                document.Add(new Paragraph("DESTINATARIO: " + documento.clienteView.NumeroDocumento + " " + documento.clienteView.RazonSocial + "   FECHA DE EMISIÓN: " + documento.FechaEmision + "   MOTIVO: " + documento.MotivoTraslado).SetFont(fonts).SetFontSize(8));
+                document.Add(new Paragraph("PARTIDA: " + documento.LugarPartida + "   LLEGADA: " + documento.LugarLlegaga).SetFont(fonts).SetFontSize(8));
+                document.Add(new Paragraph("TRANSPORTISTA: " + documento.RucTransportista + " " + documento.RazonSocialTransportista + "   PLACA: " + documento.NroPlacaVehiculo + "   LICENCIA: " + documento.NumeroLicencia).SetFont(fonts).SetFontSize(8));
+                Table bienes = new Table(UnitValue.CreatePercentArray(new float[] { 1f, 2f, 7f, 1.5f, 1.5f })).SetWidth(UnitValue.CreatePercentValue(100));
+                foreach (string texto in new[] { "N°", "CÓDIGO", "DESCRIPCIÓN", "UNID", "CANT" }.Concat(documento.listItem.SelectMany(x => new[] { x.Id.ToString(), x.Codigo, x.Descripcion, x.UnidadMedida, x.Cantidad.ToString("0.00") })))
+                {
+                    bienes.AddCell(new Cell().Add(new Paragraph(texto ?? string.Empty)).SetFont(fonts).SetFontSize(8));
+                }
+                document.Add(bienes);
                 // Closing flushes the PDF to the stream. ToArray must come after this or the bytes
                 // are incomplete, and MemoryStream.ToArray still works after the stream is closed.
                 document.Close();
