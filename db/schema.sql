@@ -621,7 +621,6 @@ create table [dbo].[GuiaRemision] (
     [PersonalId] [int] null,
     [VehiculoId] [int] null,
     [OrdenCompraId] [int] null,
-    [Distrito_DistritoId] [int] null,
     primary key ([GuiaRemisionId])
 );
 create table [dbo].[GuiaRemisionBien] (
@@ -1323,7 +1322,7 @@ alter table [dbo].[FormaCancelacion] add constraint [FormaCancelacion_Orden] for
 alter table [dbo].[GuiaRemision] add constraint [GuiaRemision_Cliente] foreign key ([ClienteId]) references [dbo].[Cliente]([ClienteId]);
 alter table [dbo].[GuiaRemision] add constraint [GuiaRemision_ConceptoTraslado] foreign key ([ConceptoTrasladoId]) references [dbo].[ConceptoTraslado]([ConceptoTrasladoId]);
 alter table [dbo].[GuiaRemision] add constraint [GuiaRemision_Conductor] foreign key ([ConductorId]) references [dbo].[Conductor]([ConductorId]);
-alter table [dbo].[GuiaRemision] add constraint [GuiaRemision_Distrito] foreign key ([Distrito_DistritoId]) references [dbo].[Distrito]([DistritoId]);
+alter table [dbo].[GuiaRemision] add constraint [GuiaRemision_Distrito] foreign key ([DistritoId]) references [dbo].[Distrito]([DistritoId]);
 alter table [dbo].[GuiaRemision] add constraint [GuiaRemision_DistritoDest] foreign key ([DistritoDestId]) references [dbo].[Distrito]([DistritoId]);
 alter table [dbo].[GuiaRemision] add constraint [GuiaRemision_Empresa] foreign key ([EmpresaId]) references [dbo].[Empresa]([EmpresaId]);
 alter table [dbo].[EnvioDocumento] add constraint [GuiaRemision_EnvioDocumento] foreign key ([GuiaRemisionId]) references [dbo].[GuiaRemision]([GuiaRemisionId]);

@@ -21,7 +21,7 @@ INSERT INTO [dbo].[DocumentoIdentidad] ([DocumentoIdentidadId], [Codigo], [Nombr
 SET IDENTITY_INSERT [dbo].[DocumentoIdentidad] OFF;
 
 SET IDENTITY_INSERT [dbo].[TipoPersona] ON;
-INSERT INTO [dbo].[TipoPersona] ([TipoPersonaId], [Codigo], [Nombre]) VALUES (1, N'N', N'PERSONA NATURAL'), (2, N'J', N'PERSONA JURÍDICA');
+INSERT INTO [dbo].[TipoPersona] ([TipoPersonaId], [Codigo], [Nombre]) VALUES (1, N'001', N'PERSONA NATURAL'), (2, N'002', N'PERSONA JURÍDICA');
 SET IDENTITY_INSERT [dbo].[TipoPersona] OFF;
 
 SET IDENTITY_INSERT [dbo].[Empresa] ON;
@@ -399,10 +399,7 @@ INSERT INTO [dbo].[MovimientoAlmacenSaldo] ([AlmacenId], [BienServicioId], [Peri
 (1, 1101, 1, 1, 0, 30, 0, 30, 0, 0, 90, 0, 90, 0, 0, 0, 3, 0, 0, 3, GETDATE(), 1);
 GO
 
--- AM (customers, suppliers): person-type codes the screens look up ("001" natural, "002" legal entity)
--- and the short names of the identity documents shown in their lists.
-UPDATE [dbo].[TipoPersona] SET [Codigo] = N'001' WHERE [TipoPersonaId] = 1;
-UPDATE [dbo].[TipoPersona] SET [Codigo] = N'002' WHERE [TipoPersonaId] = 2;
+-- AM (customers, suppliers): the short names of the identity documents shown in their lists.
 UPDATE [dbo].[DocumentoIdentidad] SET [NombreCorto] = N'DNI' WHERE [Codigo] = N'1';
 UPDATE [dbo].[DocumentoIdentidad] SET [NombreCorto] = N'RUC' WHERE [Codigo] = N'6';
 UPDATE [dbo].[DocumentoIdentidad] SET [NombreCorto] = N'C.E.' WHERE [Codigo] = N'4';

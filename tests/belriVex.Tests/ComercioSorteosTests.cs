@@ -232,7 +232,7 @@ namespace belriVex.Tests
             using (var contexto = new ApplicationDbContext()) { serieId = contexto.Serie.First(s => s.NumeroSerie == "OT01").SerieId; }
             var c = Programa.Controlador<OrdenTrabajoController>();
             var cabecera = new { OrdenCompraId = 0, DocumentoComercialId = 1501, Codigo = "", SerieId = serieId, NumeroCotizacion = "", AlmacenId = 1, FechaEmision = "2026-05-10",
-                FechaEntrega = "2026-05-20", FormaPagoId = 101, MonedaId = 1, ImpuestoId = 102, ClienteId = clienteId, Direccion = "AV. LIMA 1", DireccionId = 0, VehiculoId = 101,
+                FechaEntrega = "2026-05-20", FormaPagoId = 101, MonedaId = 1, ImpuestoId = 102, ClienteId = clienteId, Direccion = "AV. LIMA 1", VehiculoId = 101,
                 PlacaVehiculo = "ABC-123", MarcaVehiculo = "VOLVO", TrabajoRealizado = "CAMBIO DE ACEITE " + marca, Observacion = "" };
             var orden = new JsonHeader { EditAction = "1", Header = JsonConvert.SerializeObject(cabecera),
                 Detail = "{\"SubTotal\":\"40\",\"Descuento\":\"0\",\"TotalExonerado\":\"0\",\"TotalInafecto\":\"0\",\"TotalImpuesto\":\"7.2\",\"MontoTotal\":\"47.2\"}",

@@ -185,7 +185,7 @@ namespace belriVex.Tests
                 b.TipoMovimientoId, b.TipoOperacionId, b.TipoPrecioId, NumeroCotizacion = "", b.NumeroOrdenCompra, Formato = "A4", DireccionId = "", SerieId = serie,
                 FechaEmision = "2026-12-14", FechaEntrega = "2026-12-14", ClienteId = clienteId, b.Direccion, b.FormaPagoId, b.MonedaId, b.ImpuestoId, TipoCambio = "3.75", Observacion = "" }) };
             Ok(Json(Programa.Controlador<BoletaVentaController>().Create(boleta)));
-            Assert.Equal("ATENDIDO", (string)Fila(Json(c.ListarBandeja(null, null, marca, null)))["estadoOperacion"]);
+            Assert.Equal("ATENDIDO", (string)Fila(Json(Programa.Controlador<OrdenPedidoController>().ListarBandeja(null, null, marca, null)))["estadoOperacion"]);
         }
 
         private int Solicitud(SolicitudCompraController c)

@@ -104,7 +104,11 @@ namespace belriVex.Services
         {
             try
             {
-                return Mapper.Map<GuiaRemisionDTO>(guiaRemisionRepository.GetGuiaRemision(guiaRemisionId));
+                var guia = guiaRemisionRepository.GetGuiaRemision(guiaRemisionId);
+                var dto = Mapper.Map<GuiaRemisionDTO>(guia);
+                // The destination district's DTO member is not named after the entity's (DistritoDest).
+                dto.DistritoDTODest = Mapper.Map<DistritoDTO>(guia.DistritoDest);
+                return dto;
             }
             catch (Exception ex)
             {

@@ -24,6 +24,7 @@ namespace belriVex.Domain
         public string Destinatario { get; set; }
         public string DireccionLlegada { get; set; }
         public string DireccionPartida { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.ForeignKey("DistritoId")]
         public virtual Distrito Distrito { get; set; }
         [System.ComponentModel.DataAnnotations.Schema.ForeignKey("DistritoDestId")]
         public virtual Distrito DistritoDest { get; set; }

@@ -44,7 +44,12 @@ namespace belriVex.Services.Mappers
                         {
                             continue;
                         }
-                        cfg.CreateMap(entidad, dto);
+                        var ida = cfg.CreateMap(entidad, dto);
+                        if (entidad == typeof(belriVex.Domain.Cliente))
+                        {
+                            // The name the screens list a customer or supplier by.
+                            ida.ForMember("Denominacion", o => o.MapFrom("RazonSocial"));
+                        }
                         var inversa = cfg.CreateMap(dto, entidad);
                         foreach (var propiedad in entidad.GetProperties().Where(p => entidades.Contains(p.PropertyType)))
                         {
