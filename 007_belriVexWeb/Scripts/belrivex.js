@@ -7,7 +7,8 @@
 //   <a data-abrir="#editor" href="..." [data-post]> loads a partial into a container (POST with data-post)
 //   <a data-accion href="..." [data-confirmar="..."]> POSTs and shows the JsonResultMessage
 //   <form data-filtros id="f"> + <table data-grid="url" data-filtros="#f" data-acciones="html with {0}..">
-//     (a row is its cell array, or the object itself, or the object in its property named by data-celda)
+//     (a row is its cell array, or the object itself, or the object in its property named by data-celda;
+//      data-requiere="field" waits until that filter field has a value)
 //   <form data-json action="..." data-edit="1|2">  fields -> Header; rows of <table data-detalle> -> Detail
 //   <select data-cargar="url" data-destino="#otro"> refills #otro from JsonResultMessage.data
 (function () {
@@ -52,10 +53,16 @@
 
     function grilla(tabla) {
         var filtros = tabla.getAttribute('data-filtros') ? document.querySelector(tabla.getAttribute('data-filtros')) : null;
+        var requerido = tabla.getAttribute('data-requiere');
+        if (!tabla.getAttribute('data-grid')) { return Promise.resolve(); }
+        var cuerpo = tabla.tBodies[0] || tabla.appendChild(document.createElement('tbody'));
+        if (requerido && !(filtros && filtros.elements[requerido] && filtros.elements[requerido].value)) {
+            cuerpo.innerHTML = '';
+            return Promise.resolve();
+        }
         return pedir('POST', tabla.getAttribute('data-grid'), filtros ? new FormData(filtros) : null)
-            .then(function (r) { return r.json(); })
+            .then(function (r) { if (!r.ok) { throw new Error(r.status); } return r.json(); })
             .then(function (json) {
-                var cuerpo = tabla.tBodies[0] || tabla.appendChild(document.createElement('tbody'));
                 cuerpo.innerHTML = '';
                 var acciones = tabla.getAttribute('data-acciones');
                 var campo = tabla.getAttribute('data-celda');
@@ -67,7 +74,8 @@
                     if (acciones) { tr.insertCell().innerHTML = formato(acciones, celdas); }
                 });
                 if (json.success === false) { aviso(tabla, json); }
-            });
+            })
+            .catch(function () { aviso(tabla, { success: false, message: 'No se pudo listar.' }); });
     }
 
     function aviso(junto, res) {
