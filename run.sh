@@ -13,6 +13,7 @@ export MONO_IOMAP=all
 mkdir -p "$RUN"
 
 build() {
+    [ -x "$RUN/azurite/node_modules/.bin/azurite-blob" ] || npm install --prefix "$RUN/azurite" azurite@3.37.0 > "$RUN/npm.log" 2>&1
     dotnet build belriVex.sln -nologo -v q
     dotnet build stubs/SqlServerStub -c Release -nologo -v q
     dotnet build stubs/ExternalServices -c Release -nologo -v q
@@ -41,7 +42,23 @@ services() {
     echo $! > "$RUN/sqlstub.pid"
     DOTNET_hostBuilder__reloadConfigOnChange=false dotnet "$SERVICES" --urls http://127.0.0.1:5080 --data "$RUN/servicios" --archivos 007_belriVexWeb/App_Data/archivos > "$RUN/servicios.log" 2>&1 &
     echo $! > "$RUN/servicios.pid"
-    wait_port 14330; wait_port 5080
+    node "$RUN/azurite/node_modules/.bin/azurite-blob" --blobHost 127.0.0.1 --blobPort 10000 \
+        --location "$RUN/azurite-data" --skipApiVersionCheck > "$RUN/azurite.log" 2>&1 &
+    echo $! > "$RUN/azurite.pid"
+    wait_port 14330; wait_port 5080; wait_port 10000
+    contenedor belrivex
+}
+
+# Azure Blob storage for companies that keep their files online: azurite (npm) on 10000 with the
+# well-known development account; the container the Web.config names is made as an operator would.
+contenedor() {
+    local acc=devstoreaccount1 clave='Eby8vdM02xNOcqFlqUwJPLlmEtlCDXJ1OUzFT50uSRZ6IFsuFq2UVErCz4I6tq/K1SZFPTOtr/KBHBeksoGMGw=='
+    local fecha version=2021-08-06 firma
+    fecha=$(LC_ALL=C date -u '+%a, %d %b %Y %H:%M:%S GMT')
+    firma=$(printf "PUT\n\n\n\n\n\n\n\n\n\n\n\nx-ms-date:%s\nx-ms-version:%s\n/%s/%s/%s\nrestype:container" "$fecha" "$version" "$acc" "$acc" "$1" \
+        | openssl dgst -sha256 -mac HMAC -macopt "hexkey:$(echo -n "$clave" | base64 -d | od -An -tx1 | tr -d " \n")" -binary | base64 -w0)
+    curl -s -o /dev/null -X PUT -H "x-ms-date: $fecha" -H "x-ms-version: $version" -H "Content-Length: 0" \
+        -H "Authorization: SharedKey $acc:$firma" "http://127.0.0.1:10000/$acc/$1?restype=container"
 }
 
 stop() {

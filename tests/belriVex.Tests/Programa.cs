@@ -46,6 +46,14 @@ namespace belriVex.Tests
         }
 
         /// <summary>
+        /// A service as the container gives it to a request.
+        /// </summary>
+        public static T Servicio<T>()
+        {
+            return Contenedor.Value.BeginLifetimeScope().Resolve<T>();
+        }
+
+        /// <summary>
         /// The data of a JsonResult as JSON.
         /// </summary>
         public static JToken Json(ActionResult resultado)
