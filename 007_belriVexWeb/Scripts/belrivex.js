@@ -7,7 +7,8 @@
 //   <a data-abrir="#editor" href="..." [data-post]> loads a partial into a container (POST with data-post)
 //   <a data-accion href="..." [data-confirmar="..."]> POSTs and shows the JsonResultMessage
 //   <form data-filtros id="f"> + <table data-grid="url" data-filtros="#f" data-acciones="html with {0}..">
-//     (a row is its cell array, or the object itself, or the object in its property named by data-celda;
+//     (the rows are rows[], aaData or data, or the list named by data-filas; a row is its cell array, or the
+//      object itself, or what its property (or index) named by data-celda holds;
 //      data-requiere="field" waits until that filter field has a value)
 //   <form data-json action="..." data-edit="1|2">  fields -> Header; rows of <table data-detalle> -> Detail
 //   <select data-cargar="url" data-destino="#otro"> refills #otro from JsonResultMessage.data
@@ -66,7 +67,8 @@
                 cuerpo.innerHTML = '';
                 var acciones = tabla.getAttribute('data-acciones');
                 var campo = tabla.getAttribute('data-celda');
-                (Array.isArray(json.rows) ? json.rows : (json.aaData || json.data || [])).forEach(function (fila) {
+                var filas = tabla.getAttribute('data-filas');
+                (filas ? json[filas] || [] : Array.isArray(json.rows) ? json.rows : (json.aaData || json.data || [])).forEach(function (fila) {
                     var celdas = fila.cell || (campo ? fila[campo] : fila);
                     celdas = Array.isArray(celdas) ? celdas : Object.keys(celdas).map(function (k) { return celdas[k]; });
                     var tr = cuerpo.insertRow();
