@@ -87,7 +87,7 @@ namespace belriVex.Services.ITextReport
                 table.SetWidth(new UnitValue(UnitValue.PERCENT, 100));
                 table.SetMarginBottom(8);
 
-                ImageData image = documento.LogoImg != null ? ImageDataFactory.Create(documento.LogoImg) : ImageDataFactory.Create(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, folderPathImg.TrimStart('~', '/')));
+                ImageData image = Logo(documento.LogoImg);
                 Image pdfImage = new Image(image);
 
                 pdfImage.ScaleToFit(80, 80);
