@@ -62,7 +62,7 @@ contenedor() {
 }
 
 stop() {
-    for p in "$RUN"/*.pid; do [ -f "$p" ] && kill "$(cat "$p")" 2>/dev/null; rm -f "$p"; done
+    for p in "$RUN"/*.pid; do [ -f "$p" ] && { kill "$(cat "$p")" 2>/dev/null || true; }; rm -f "$p"; done
     true
 }
 
