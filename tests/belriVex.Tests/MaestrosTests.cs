@@ -107,6 +107,17 @@ namespace belriVex.Tests
         }
 
         [Fact]
+        public async Task AGoodsAccountIsLookedUpAndReopensByCodeAndName()
+        {
+            Assert.Contains(Programa.Json(Bienes().GetPlanContable("CAJA"))["data"], c => (int)c["Id"] == 1402 && (string)c["Text"] == "1011-CAJA");
+            var bien = JObject.FromObject(Bien(0, "PRODUCTO T9 CON CUENTA"));
+            bien["PlanContableId"] = "1402";
+            Assert.True((bool)Programa.Json(Bienes().Create(Cabecera("1", bien)))["success"]);
+            var edicion = Assert.IsType<PartialViewResult>(await Bienes().Create("2", BuscarBien("PRODUCTO T9 CON CUENTA")["_BienServicioId"].ToString()));
+            Assert.Equal("1011-CAJA", ((System.Collections.Generic.List<SelectListItem>)edicion.ViewBag.ListaPlanConta).Single().Text);
+        }
+
+        [Fact]
         public void AGoodWithoutUnitOfMeasureIsRefusedWithAMessage()
         {
             var r = Programa.Json(Bienes().Create(Cabecera("1", Bien(0, "PRODUCTO T9 SIN UNIDAD", unidad: ""))));

@@ -8,7 +8,8 @@ namespace belriVex.Transport
         public string Codigo { get; set; }
         public string Estado { get; set; }
         public string Nombre { get; set; }
-        public string PlanContable { get; set; }
+        // The account as the lookups and grids show it: code-name, as BienAlmacenService builds it.
+        public string PlanContable { get { return Codigo + "-" + Nombre; } }
         public int PlanContableId { get; set; }
     }
 }
