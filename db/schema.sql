@@ -253,6 +253,7 @@ create table [dbo].[Cliente] (
     [DistritoId] [int] null,
     [DocumentoIdentidadId] [int] not null,
     [EmpresaId] [int] not null,
+    [FechaNacimiento] [datetime] null,
     [FormaVentaId] [int] null,
     [Interior] [nvarchar](max) null,
     [MonedaId] [int] null,

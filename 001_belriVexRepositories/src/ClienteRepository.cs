@@ -146,6 +146,7 @@ namespace belriVex.Repositories
                         x.CorreoUno = proveedor.CorreoUno;
                         x.CorreoDos = proveedor.CorreoDos;
                         x.PaginaWeb = proveedor.PaginaWeb;
+                        x.FechaNacimiento = proveedor.FechaNacimiento;
 
                         Cryptor cryptor = new Cryptor();
                         Guid passGuid = Guid.NewGuid();

@@ -70,6 +70,7 @@ namespace belriVex.Tests
             var id = CrearCliente(numero, "Ferretería Los Andes");
             var ficha = Ficha(numero, "Ferretería Los Andes del Sur");
             ficha["ClienteId"] = id.ToString();
+            ficha["FechaNacimiento"] = "1985-03-02";
             Assert.True((bool)Programa.Json(Clientes().Create(Json("2", ficha)))["success"]);
 
             var fila = Filas(Clientes().ListarBandeja(null, "LOS ANDES DEL SUR", null).Result).Single(f => (int)f["Id"] == id);
@@ -77,6 +78,7 @@ namespace belriVex.Tests
             Assert.Equal("MIRAFLORES", (string)fila["Distrito"]);
             var edicion = (PartialViewResult)Clientes().Create("2", id.ToString());
             Assert.Equal(1, ((belriVex.Transport.ClienteDTO)edicion.Model).ProvinciaId);
+            Assert.Equal(new DateTime(1985, 3, 2), ((belriVex.Transport.ClienteDTO)edicion.Model).FechaNacimiento);
         }
 
         [Fact]

@@ -19,6 +19,7 @@ namespace belriVex.Domain
         public virtual DocumentoIdentidad DocumentoIdentidad { get; set; }
         public int DocumentoIdentidadId { get; set; }
         public int EmpresaId { get; set; }
+        public DateTime? FechaNacimiento { get; set; }
         public virtual FormaVenta FormaVenta { get; set; }
         public int? FormaVentaId { get; set; }
         public string Interior { get; set; }

@@ -25,7 +25,7 @@ namespace belriVex.Transport
         public string EditAction { get; set; }
         public int EmpresaId { get; set; }
         public DateTime FechaCreacion { get; set; }
-        public DateTime FechaNacimiento { get; set; }
+        public DateTime? FechaNacimiento { get; set; }
         public int? FormaVentaId { get; set; }
         public string Interior { get; set; }
         public int? MonedaId { get; set; }
