@@ -100,7 +100,7 @@ namespace belriVex.Tests
             Assert.True((int)cliente["data"]["ClienteId"] > 0);
             var proveedor = Programa.Json(Clientes().CrearProveedor(Json("1", Ficha(ruc + "9", "Rápido proveedor"))));
             Assert.True((int)proveedor["data"]["ClienteId"] > 0);
-            Assert.Single(Filas(Proveedores().ListarBandeja(ruc + "9", null, null).Result));
+            Assert.Single(Filas(Programa.Controlador<ProveedorController>("vendedor").ListarBandeja(ruc + "9", null, null).Result));
             Assert.Empty(Filas(Clientes().ListarBandeja(ruc + "9", null, null).Result));
         }
 

@@ -759,6 +759,7 @@ namespace belriVex.Web.Areas.AM.Controllers
                 {
                     proveedorDTO.FormaVentaId = null;
                 }
+                proveedorDTO.EmpresaId = GetEmpresaId();
                 ((AuditableEntityDto)proveedorDTO).Estado = EstadoConstante.ACTIVO;
                 var cliente = _clienteService.InsertarCliente(proveedorDTO);
                 response.data = cliente;
