@@ -151,6 +151,11 @@ namespace belriVex.Repositories
                 string descripcion = Convert.ToString(parameters["descripcion"]);
                 query = query.And(x => x.BienServicio.Descripcion.Contains(descripcion));
             }
+            if (parameters.ContainsKey("bienServicio"))
+            {
+                string bienServicio = Convert.ToString(parameters["bienServicio"]);
+                query = query.And(x => x.BienServicio.Codigo.Contains(bienServicio));
+            }
 
             return _applicationDbContext.MovimientoAlmacenSaldo
                 .Include(x => x.BienServicio.UnidadMedida)

@@ -325,6 +325,9 @@ namespace belriVex.Tests
         {
             var archivo = Assert.IsType<FileContentResult>(await Programa.Controlador<ValorizadoController>().ExportKardex(null, null, null, null, null));
             Assert.Contains("LECHE EVAPORADA 400 G", TextoExcel(archivo.FileContents));
+            var filtrado = TextoExcel(Assert.IsType<FileContentResult>(await Programa.Controlador<ValorizadoController>().ExportKardex(null, null, "L00001", null, null)).FileContents);
+            Assert.Contains("LECHE EVAPORADA 400 G", filtrado);
+            Assert.DoesNotContain("ARROZ EXTRA 5 KG", filtrado);
         }
     }
 }
