@@ -48,7 +48,9 @@ namespace belriVex.Tests
             Assert.True((bool)bien["success"], (string)bien["message"]);
             Assert.Equal("/", (string)bien["url"]);
             Assert.Equal("1", Aperturado("vendedor"));
-            Assert.Contains("data-aperturado=\"1\"", await sesion.Texto(""));
+            var inicio = await sesion.Texto("");
+            Assert.Contains("data-aperturado=\"1\"", inicio);
+            Assert.DoesNotContain("/Home/Create", inicio);
         }
 
         [Fact]
