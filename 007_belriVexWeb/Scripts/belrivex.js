@@ -11,7 +11,7 @@
 //      object itself, or what its property (or index) named by data-celda holds;
 //      data-requiere="field" waits until that filter field has a value)
 //   <form data-json action="..." data-edit="1|2">  fields -> Header; rows of <table data-detalle> -> Detail
-//   <select data-cargar="url" data-destino="#otro"> refills #otro from JsonResultMessage.data
+//   <select data-cargar="url" data-destino="#otro"> refills #otro from JsonResultMessage.data (empties it when none is chosen)
 (function () {
     var contenido = document.getElementById('contenido');
 
@@ -154,6 +154,7 @@
     document.addEventListener('change', function (e) {
         var s = e.target;
         if (!s.matches('select[data-cargar]')) { return; }
+        if (!s.value) { document.querySelector(s.getAttribute('data-destino')).innerHTML = ''; return; }
         var datos = new FormData();
         datos.append(s.name, s.value);
         pedir('POST', s.getAttribute('data-cargar'), datos).then(function (r) { return r.json(); }).then(function (res) {
