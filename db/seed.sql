@@ -232,8 +232,8 @@ SET IDENTITY_INSERT [dbo].[Tabla] OFF;
 INSERT INTO [dbo].[PeriodoCorrelativo] ([PeriodoEmpresaId], [TablaId], [Correlativo]) VALUES (1, 101, 0), (1, 102, 0);
 GO
 
--- Helper 9 (MG/SG/CG screens, menu by role): a seller user (vendedor/vendedor) with role VEN and the
--- menus that role may open; names of the tax-affectation types; modules and operations to list.
+-- A seller user (vendedor/vendedor) with role VEN and the menus that role may open; names of the
+-- tax-affectation types; the modules and operations the SG/CG screens list.
 SET IDENTITY_INSERT [dbo].[Personal] ON;
 INSERT INTO [dbo].[Personal] ([PersonalId], [Nombres], [Apellidos]) VALUES (901, N'VENDEDOR', N'DE PRUEBA');
 SET IDENTITY_INSERT [dbo].[Personal] OFF;
@@ -264,7 +264,7 @@ INSERT INTO [dbo].[ParametroSistema] ([ParametroSistemaId], [Codigo], [Nombre], 
 SET IDENTITY_INSERT [dbo].[ParametroSistema] OFF;
 GO
 
--- Helper 12 (OP sales: boletas, facturas, notas de venta, punto de venta, notas de crédito y débito): the internal
+-- OP sales (boletas, facturas, notas de venta, punto de venta, notas de crédito y débito): the internal
 -- sales note (900) the POS and the sales-note screen issue, and its series, the default payment term/way (111) the sales forms preselect, the accounting
 -- months the sales post to, the credit (10) and debit (14) note reasons, the walk-in customer (11111111) and
 -- three products in warehouse 1: two with a stock balance and price, one without balance (refused on sale).
@@ -323,7 +323,7 @@ INSERT INTO [dbo].[MovimientoAlmacenSaldo] ([AlmacenId], [BienServicioId], [Peri
 (1, 1202, 1, 1201, 0, 50, 0, 50, 0, 0, 300, 0, 300, 0, 0, 0, 6, 0, 0, 6, GETDATE(), 1);
 GO
 
--- Helper 15 (EC/PD screens): the work-order document (204), its series and counter (table 0018), and a
+-- EC/PD screens: the work-order document (204), its series and counter (table 0018), and a
 -- customer with points to join raffles.
 SET IDENTITY_INSERT [dbo].[DocumentoComercial] ON;
 INSERT INTO [dbo].[DocumentoComercial] ([DocumentoComercialId], [Codigo], [Nombre]) VALUES (1501, N'204', N'ORDEN DE TRABAJO');
@@ -339,13 +339,13 @@ VALUES (1501, N'20512345678', N'COMERCIAL SORTEOS S.A.C.', N'COMERCIAL SORTEOS S
 SET IDENTITY_INSERT [dbo].[Cliente] OFF;
 GO
 
--- Helper 12: names of the sales operation types the sales forms list.
+-- Names of the sales operation types the sales forms list.
 UPDATE [dbo].[TipoOperacion] SET [Nombre] = N'VENTA INTERNA' WHERE [Codigo] = N'01';
 UPDATE [dbo].[TipoOperacion] SET [Nombre] = N'EXPORTACIÓN' WHERE [Codigo] = N'02';
 UPDATE [dbo].[TipoOperacion] SET [Nombre] = N'CONSIGNACIÓN' WHERE [Codigo] = N'11';
 GO
 
--- Helper 11 (LG screens): the product form's lookups (goods and existence types, line, group, attributes,
+-- LG screens: the product form's lookups (goods and existence types, line, group, attributes,
 -- the rating scales 1-4 the reviews job branches on), the e-commerce parameters 0008/0009 it reads, and a
 -- product received in two lots (one expired) for the expiry control and the valued stock.
 SET IDENTITY_INSERT [dbo].[ParametroSistema] ON;
@@ -406,7 +406,7 @@ UPDATE [dbo].[DocumentoIdentidad] SET [NombreCorto] = N'C.E.' WHERE [Codigo] = N
 UPDATE [dbo].[DocumentoIdentidad] SET [NombreCorto] = N'S/D' WHERE [Codigo] = N'0';
 GO
 
--- Helper 14 (CJA/CT screens): banks, a chart of accounts with a few accounts, one bank account, and
+-- CJA/CT screens: banks, a chart of accounts with a few accounts, one bank account, and
 -- one row each for the auxiliary ledger, a customer credit line and an account receivable.
 SET IDENTITY_INSERT [dbo].[Banco] ON;
 INSERT INTO [dbo].[Banco] ([BancoId], [Nombre], [Descripcion], [Estado]) VALUES
@@ -432,7 +432,7 @@ SET IDENTITY_INSERT [dbo].[Credito] OFF;
 INSERT INTO [dbo].[Cuentas] ([CreditoId], [BancoId], [Comision], [Concepto]) VALUES (1401, 1401, N'0.00', N'FACTURA F001-00000001 POR COBRAR');
 GO
 
--- Helper 14: a cashier (cajero/cajero) of the main branch, whose petty cash the CJA tests open and close.
+-- A cashier (cajero/cajero) of the main branch, whose petty cash the CJA tests open and close.
 SET IDENTITY_INSERT [dbo].[Personal] ON;
 INSERT INTO [dbo].[Personal] ([PersonalId], [Nombres], [Apellidos]) VALUES (1401, N'CAJERO', N'DE PRUEBA');
 SET IDENTITY_INSERT [dbo].[Personal] OFF;
@@ -467,4 +467,13 @@ SET IDENTITY_INSERT [dbo].[EstadoOperacion] ON;
 INSERT INTO [dbo].[EstadoOperacion] ([EstadoOperacionId], [Codigo], [Nombre]) VALUES (101, N'T', N'ATENDIDO');
 SET IDENTITY_INSERT [dbo].[EstadoOperacion] OFF;
 UPDATE [dbo].[Almacen] SET [Direccion] = N'AV. LARCO 101, MIRAFLORES' WHERE [AlmacenId] = 1;
+GO
+
+-- The cashier's role (CAJ): the petty cash menus (Caja: opening, movements, closing) for cajero.
+SET IDENTITY_INSERT [dbo].[Rol] ON;
+INSERT INTO [dbo].[Rol] ([RolId], [Codigo], [Nombre], [Estado]) VALUES (1401, N'CAJ', N'CAJERO', N'A');
+SET IDENTITY_INSERT [dbo].[Rol] OFF;
+INSERT INTO [dbo].[UsuarioRol] ([UsuarioId], [RolId], [Estado]) VALUES (1401, 1401, N'A');
+INSERT INTO [dbo].[RolMenu] ([RolId], [MenuId], [Lectura], [Escritura]) VALUES
+(1401, 27, N'1', N'1'), (1401, 28, N'1', N'1'), (1401, 29, N'1', N'1'), (1401, 30, N'1', N'1');
 GO

@@ -92,6 +92,10 @@ namespace belriVex.Tests
             Assert.Equal(new[] { "Maestros", "Operaciones", "Caja" }, vendedor.Select(n => (string)n["Text"]));
             var operaciones = vendedor.Single(n => (string)n["Text"] == "Operaciones")["Nodes"];
             Assert.Equal(new[] { "/OP/VentaRapida/Bandeja", "/OP/BoletaVenta/Bandeja", "/OP/NotaVenta/Bandeja" }, operaciones.Select(n => (string)n["Url"]));
+
+            // The cashier the README offers for petty cash opens the Caja screens.
+            var cajero = await (await Sesion.Ingresar("cajero", "cajero")).Json("Menu/GetMenu");
+            Assert.Equal(3, cajero.Single(n => (string)n["Text"] == "Caja")["Nodes"].Count());
         }
     }
 }
