@@ -280,6 +280,7 @@ namespace belriVex.Web.Areas.OP.Controllers
                                     productoCod = f.BienServicioDTO.Codigo,
                                     codigoComercial = f.BienServicioDTO.CodigoComercial,
                                     productoDesc = f.BienServicioDTO.Descripcion,
+                                    unidadMedidaId = f.BienServicioDTO.UnidadMedidaId,
                                     marca = f.BienServicioDTO.MarcaDTO?.Nombre,
                                     unidadMedida = f.BienServicioDTO?.UnidadMedidaDTO.Abreaviatura
                                 }
