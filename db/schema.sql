@@ -745,7 +745,6 @@ create table [dbo].[MovimientoAlmacen] (
     [TipoMovimientoId] [int] not null,
     [TipoOperacionId] [int] not null,
     [FechaCreacion] [datetime] not null,
-    [Almacen_AlmacenId] [int] null,
     primary key ([MovimientoAlmacenId])
 );
 create table [dbo].[MovimientoAlmacenBien] (
@@ -1337,7 +1336,7 @@ alter table [dbo].[GuiaRemisionBien] add constraint [GuiaRemisionBien_GuiaRemisi
 alter table [dbo].[GuiaRemisionBien] add constraint [GuiaRemisionBien_UnidadMedida] foreign key ([UnidadMedidaId]) references [dbo].[UnidadMedida]([UnidadMedidaId]);
 alter table [dbo].[Libro] add constraint [Libro_PlanContable] foreign key ([PlanContableId]) references [dbo].[PlanContable]([PlanContableId]);
 alter table [dbo].[MetodoPago] add constraint [MetodoPago_TipoMetodo] foreign key ([TipoMetodoId]) references [dbo].[TipoMetodo]([TipoMetodoId]);
-alter table [dbo].[MovimientoAlmacen] add constraint [MovimientoAlmacen_Almacen] foreign key ([Almacen_AlmacenId]) references [dbo].[Almacen]([AlmacenId]);
+alter table [dbo].[MovimientoAlmacen] add constraint [MovimientoAlmacen_Almacen] foreign key ([AlmacenId]) references [dbo].[Almacen]([AlmacenId]);
 alter table [dbo].[MovimientoAlmacen] add constraint [MovimientoAlmacen_AlmacenDest] foreign key ([AlmacenDestinoId]) references [dbo].[Almacen]([AlmacenId]);
 alter table [dbo].[BienControl] add constraint [MovimientoAlmacen_BienControl] foreign key ([MovimientoAlmacenId]) references [dbo].[MovimientoAlmacen]([MovimientoAlmacenId]);
 alter table [dbo].[MovimientoAlmacen] add constraint [MovimientoAlmacen_DocumentoComercial] foreign key ([DocumentoComercialId]) references [dbo].[DocumentoComercial]([DocumentoComercialId]);

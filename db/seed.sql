@@ -199,7 +199,7 @@ GO
 -- 0019 sales orders; 0012 quotations, 0016 guides and 0020 purchases are above).
 SET IDENTITY_INSERT [dbo].[DocumentoComercial] ON;
 INSERT INTO [dbo].[DocumentoComercial] ([DocumentoComercialId], [Codigo], [Nombre]) VALUES
-(101, N'200', N'COTIZACIÓN'), (102, N'203', N'ORDEN DE COMPRA'), (103, N'205', N'ORDEN DE PEDIDO'), (104, N'206', N'REGISTRO DE COMPRA');
+(101, N'200', N'COTIZACIÓN'), (102, N'203', N'ORDEN DE COMPRA'), (103, N'205', N'ORDEN DE PEDIDO'), (104, N'206', N'COMPRA GASTO');
 SET IDENTITY_INSERT [dbo].[DocumentoComercial] OFF;
 INSERT INTO [dbo].[Serie] ([AlmacenId], [DocumentoComercialId], [NumeroSerie], [Estado]) VALUES
 (1, 101, N'CT01', N'A'), (1, 102, N'OC01', N'A'), (1, 103, N'OP01', N'A'), (1, 104, N'RC01', N'A');

@@ -6,6 +6,7 @@ namespace belriVex.Domain
     public class MovimientoAlmacen
     {
         public int MovimientoAlmacenId { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.ForeignKey("AlmacenId")]
         public virtual Almacen Almacen { get; set; }
         [System.ComponentModel.DataAnnotations.Schema.ForeignKey("AlmacenDestinoId")]
         public virtual Almacen AlmacenDest { get; set; }
