@@ -12,6 +12,7 @@
 //      data-requiere="field" waits until that filter field has a value)
 //   <form data-json action="..." data-edit="1|2">  fields -> Header; rows of <table data-detalle> -> Detail
 //   <select data-cargar="url" data-destino="#otro"> refills #otro from JsonResultMessage.data
+//      (posting its value under its name, or under data-parametro="name" when the action's parameter is named otherwise)
 (function () {
     var contenido = document.getElementById('contenido');
 
@@ -155,7 +156,7 @@
         var s = e.target;
         if (!s.matches('select[data-cargar]')) { return; }
         var datos = new FormData();
-        datos.append(s.name, s.value);
+        datos.append(s.getAttribute('data-parametro') || s.name, s.value);
         pedir('POST', s.getAttribute('data-cargar'), datos).then(function (r) { return r.json(); }).then(function (res) {
             var destino = document.querySelector(s.getAttribute('data-destino'));
             destino.innerHTML = '';

@@ -583,6 +583,7 @@ namespace belriVex.Web.Areas.OP.Controllers
                         ViewBag.Title = "Editar Guia remision";
 
                         guiaRemisionModel = this.guiaRemisionService.GetGuiaRemision(Convert.ToInt32(guiaRemisionId));
+                        guiaRemisionModel.EditAction = editAction;
 
                         guiaRemisionModel.NumeroRuc = guiaRemisionModel.ClienteDTO.NumeroDocumento;
                         guiaRemisionModel.Direccion = guiaRemisionModel.ClienteDTO.NombreVia;
