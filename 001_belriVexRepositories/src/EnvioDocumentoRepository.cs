@@ -173,7 +173,7 @@ namespace belriVex.Repositories
         }
 
         /// <summary>
-        /// Both filters are optional; with no keys, every submission is returned together with its
+        /// Every filter is optional; with no keys, every submission is returned together with its
         /// DocumentoComercial.
         /// </summary>
         public async Task<List<EnvioDocumento>> ListDocumento(Dictionary<string, object> parameters)
@@ -192,6 +192,12 @@ namespace belriVex.Repositories
             {
                 var almacenId = Convert.ToInt32(parameters["almacenId"]);
                 predicate = predicate.And(x => x.AlmacenId == almacenId);
+            }
+
+            if (parameters.ContainsKey("guiaRemisionId"))
+            {
+                var guiaRemisionId = Convert.ToInt32(parameters["guiaRemisionId"]);
+                predicate = predicate.And(x => x.GuiaRemisionId == guiaRemisionId);
             }
 
             return await _applicationDbContext.EnvioDocumento.Include(x => x.DocumentoComercial).Where(predicate).ToListAsync();
