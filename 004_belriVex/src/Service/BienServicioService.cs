@@ -138,6 +138,7 @@ namespace belriVex.Service
                     var mapperEntity = Mapper.Map<BienServicio>(entity);
                     codigo = periodoCorrelativoRepository.ObtenerCodigoProducto(parameters);
                     mapperEntity.Codigo = codigo;
+                    mapperEntity.TipoImpuestoId = impuestoRepository.GetTipoImpuesto(entity.TipoAfectacion)?.TipoImpuestoId;
                     bienServicioRepository.InsertarBienServicio(mapperEntity);
                     scope.Complete();
                 }
@@ -282,6 +283,7 @@ namespace belriVex.Service
                 using (TransactionScope scope = new TransactionScope())
                 {
                     var mapperEntity = Mapper.Map<BienServicio>(entity);
+                    mapperEntity.TipoImpuestoId = impuestoRepository.GetTipoImpuesto(entity.TipoAfectacion)?.TipoImpuestoId;
                     bienServicioRepository.Update(mapperEntity);
                     scope.Complete();
                 }

@@ -443,6 +443,7 @@ namespace belriVex.Web.Areas.MG.Controllers
             // exception message to the client.
             bienServicioDTO.UnidadMedidaId = Convert.ToInt32(JsonBienServicio["UnidadMedidaId"]);
             bienServicioDTO.NombreCorto = Convert.ToString(JsonBienServicio["NombreCorto"]);
+            if (JsonBienServicio.ContainsKey("TipoAfectacion")) { bienServicioDTO.TipoAfectacion = JsonBienServicio["TipoAfectacion"]; }
             // Runs after the edit-only branch above and overwrites BienServicioId for every save.
             // For a new item it takes whatever the form sent as BienServicioId, so the payload
             // must include that key on both paths or the indexer throws.
