@@ -26,6 +26,7 @@ namespace belriVex.Domain
         public string Observacion { get; set; }
         public virtual PeriodoEmpresa PeriodoEmpresa { get; set; }
         public int PeriodoEmpresaId { get; set; }
+        public int SerieId { get; set; }
         public decimal SubTotal { get; set; }
         public string Telefono { get; set; }
         public int TipoPrecioId { get; set; }

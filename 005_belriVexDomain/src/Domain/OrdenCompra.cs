@@ -13,6 +13,7 @@ namespace belriVex.Domain
         public virtual Cliente Cliente { get; set; }
         public int ClienteId { get; set; }
         public string Codigo { get; set; }
+        public int? ConceptoMovimientoId { get; set; }
         public decimal Descuento { get; set; }
         public virtual DireccionCliente DireccionProveedor { get; set; }
         public int DocumentoComercialId { get; set; }
@@ -38,6 +39,7 @@ namespace belriVex.Domain
         public int PeriodoEmpresaId { get; set; }
         public virtual Personal Personal { get; set; }
         public int PersonalId { get; set; }
+        public int SerieId { get; set; }
         public decimal SubTotal { get; set; }
         [System.ComponentModel.DataAnnotations.Schema.ForeignKey("TipoDocumentoId")]
         public virtual DocumentoComercial TipoDocumento { get; set; }

@@ -51,6 +51,12 @@ namespace belriVex.Services.Mappers
                             ida.ForMember("Denominacion", o => o.MapFrom("RazonSocial"));
                         }
                         var inversa = cfg.CreateMap(dto, entidad);
+                        if (entidad == typeof(belriVex.Domain.GuiaRemision))
+                        {
+                            // A guide's gross weight: PesoBruto on its form, PesoBrutoTotal in its table and print.
+                            ida.ForMember("PesoBruto", o => o.MapFrom("PesoBrutoTotal"));
+                            inversa.ForMember("PesoBrutoTotal", o => o.MapFrom("PesoBruto"));
+                        }
                         foreach (var propiedad in entidad.GetProperties().Where(p => entidades.Contains(p.PropertyType)))
                         {
                             inversa.ForMember(propiedad.Name, o => o.Ignore());
