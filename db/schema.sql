@@ -1249,6 +1249,14 @@ create table [dbo].[VentaSaldoItem] (
     [VentaSaldoItemId] [int] not null identity,
     [VentaSaldoId] [int] not null,
     [UnidadMedidaId] [int] not null,
+    [Codigo] [nvarchar](max) null,
+    [Descripcion] [nvarchar](max) null,
+    [Cantidad] [decimal](18, 2) not null,
+    [ValorUnitario] [decimal](18, 2) not null,
+    [PorcentDescuento] [decimal](18, 2) not null,
+    [ValorDescuento] [decimal](18, 2) not null,
+    [ImporteDescuento] [decimal](18, 2) not null,
+    [ImporteTotal] [decimal](18, 2) not null,
     primary key ([VentaSaldoItemId])
 );
 alter table [dbo].[Almacen] add constraint [Almacen_Sucursal] foreign key ([SucursalId]) references [dbo].[Sucursal]([SucursalId]);
@@ -1420,5 +1428,6 @@ alter table [dbo].[UsuarioRol] add constraint [UsuarioRol_Usuario] foreign key (
 alter table [dbo].[VentaSaldo] add constraint [VentaSaldo_DocumentoComercial] foreign key ([DocumentoComercialId]) references [dbo].[DocumentoComercial]([DocumentoComercialId]);
 alter table [dbo].[VentaSaldo] add constraint [VentaSaldo_Moneda] foreign key ([MonedaId]) references [dbo].[Moneda]([MonedaId]);
 alter table [dbo].[VentaSaldo] add constraint [VentaSaldo_Proveedor] foreign key ([ClienteId]) references [dbo].[Cliente]([ClienteId]);
+alter table [dbo].[VentaSaldoItem] add constraint [VentaSaldo_VentaSaldoItem] foreign key ([VentaSaldoId]) references [dbo].[VentaSaldo]([VentaSaldoId]);
 alter table [dbo].[VentaSaldoItem] add constraint [VentaSaldoItem_UnidadMedida] foreign key ([UnidadMedidaId]) references [dbo].[UnidadMedida]([UnidadMedidaId]);
 

@@ -30,5 +30,6 @@ namespace belriVex.Domain
         public int PeriodoEmpresaId { get; set; }
         public int PersonalId { get; set; }
         public decimal Descuento { get; set; }
+        public virtual ICollection<VentaSaldoItem> VentaSaldoItem { get; set; }
     }
 }

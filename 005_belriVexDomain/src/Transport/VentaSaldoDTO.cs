@@ -28,6 +28,7 @@ namespace belriVex.Transport
         public decimal TotalPedido { get; set; }
         public decimal ValorImpuesto { get; set; }
         public int VentaSaldoId { get; set; }
+        public List<VentaSaldoItemDTO> VentaSaldoItemList { get; set; }
         public DateTime FechaCreacion { get; set; }
     }
 }

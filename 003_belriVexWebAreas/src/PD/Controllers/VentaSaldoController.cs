@@ -284,6 +284,7 @@ IDocumentoComercialService documentoComercialService, IClienteService proveedorS
             try
             {
                 dto = CargarVentaSaldoDTO(collection);
+                dto.VentaSaldoItemList = ListSaldoItem(collection);
 
                 // An EditAction other than "1" or "2" builds the DTO but saves nothing, and still
                 // returns the default result.
