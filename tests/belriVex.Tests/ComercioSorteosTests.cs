@@ -213,10 +213,14 @@ namespace belriVex.Tests
         public void VentaDeSaldoSeNumeraSumaPuntosYSeEdita()
         {
             var c = Programa.Controlador<VentaSaldoController>();
-            Ok(Json(c.Create(Cabecera("1", VentaSaldo(1)))));
+            var venta = Cabecera("1", VentaSaldo(1));
+            venta.Row = JsonConvert.SerializeObject(new[] { "P100", "P050" }.Select(codigo => new { VentaSaldoItemId = 0, VentaSaldoId = 0, Codigo = codigo, Descripcion = "PAQUETE " + codigo,
+                UnidadMedidaId = 1, Cantidad = 1, ValorUnitario = 50, PorcentDescuento = 0, ValorDescuento = 0, ImporteDescuento = 0, ImporteTotal = 50 }));
+            Ok(Json(c.Create(venta)));
             Assert.Equal(130m, Puntos());
             var fila = Json(c.ListarBandeja(null, null, null, null, "SORTEOS " + marca))["rows"][0]["cell"];
             Assert.StartsWith("F001-", (string)fila["Codigo"]);
+            Assert.Equal(new[] { "P050", "P100" }, Json(c.ListarItem((string)fila["VentaSaldoId"]))["rows"].Select(r => (string)r["cell"]["Codigo"]).OrderBy(x => x));
             Ok(Json(c.Create(Cabecera("2", VentaSaldo(1, (int)fila["VentaSaldoId"], "200")))));
             Assert.Equal(200m, (decimal)Json(c.ListarBandeja(null, null, null, null, "SORTEOS " + marca))["rows"][0]["cell"]["SubTotal"]);
 

@@ -87,9 +87,12 @@ namespace belriVex.Tests
 
         private int Id(JToken fila, string campo) { return (int)fila[campo]; }
 
+        private static int Serie(string numero) { using (var contexto = new ApplicationDbContext()) { return contexto.Serie.First(s => s.NumeroSerie == numero).SerieId; } }
+
         private int Cotizacion(CotizacionController c)
         {
-            Ok(Json(c.Create(Documento("1", Cabecera()))));
+            var cab = JObject.FromObject(Cabecera()); cab["SerieId"] = Serie("CT01");
+            Ok(Json(c.Create(Documento("1", cab))));
             return Id(Fila(Json(c.ListarBandeja(null, null, marca, null))), "CotizacionRequerimientoId");
         }
 
@@ -104,7 +107,9 @@ namespace belriVex.Tests
             var linea = Json(c.ListarItem(id.ToString()))["rows"].Single()["cell"];
             var editada = Documento("2", Cabecera(id, "EDITADA"), Lineas(5, (int)linea["CotizacionRequerimientoBienId"], "", id));
             Ok(Json(c.Create(editada)));
-            Assert.Equal("EDITADA", ((CotizacionRequerimientoDTO)((PartialViewResult)Programa.Controlador<CotizacionController>().Create("2", id.ToString())).Model).Observacion);
+            var vista = (CotizacionRequerimientoDTO)((PartialViewResult)Programa.Controlador<CotizacionController>().Create("2", id.ToString())).Model;
+            Assert.Equal("EDITADA", vista.Observacion);
+            Assert.Equal(Serie("CT01"), vista.SerieId);
             Assert.Equal(5m, (decimal)Json(c.ListarDetalle(id.ToString()))["rows"].Single()["cell"]["Cantidad"]);
         }
 
@@ -153,6 +158,7 @@ namespace belriVex.Tests
         public void OrdenDePedidoSeRegistraConSuContadorYSeEdita()
         {
             var c = Programa.Controlador<OrdenPedidoController>();
+            Assert.Equal(1, (int)Fila(Json(c.ListarProducto(null, null, "TORNILLO " + marca)))["unidadMedidaId"]);
             int id = Pedido(c);
             var fila = Fila(Json(c.ListarBandeja(null, null, marca, null)));
             Assert.StartsWith("OP01-", (string)fila["codigo"]);
@@ -234,7 +240,7 @@ namespace belriVex.Tests
 
         private int Compra(ComprasController c, string lotes = "")
         {
-            var cab = JObject.FromObject(Cabecera()); cab["DocumentoComercialId"] = 104; cab["AfectoAlmacen"] = "1";
+            var cab = JObject.FromObject(Cabecera()); cab["DocumentoComercialId"] = 104; cab["AfectoAlmacen"] = "1"; cab["SerieId"] = Serie("RC01");
             Ok(Json(c.Create(Documento("1", cab, Lineas(10, 0, lotes)))));
             return (int)Fila(Json(c.ListarBandeja(null, null, marca, null)))["OrdenCompraId"];
         }
@@ -252,8 +258,12 @@ namespace belriVex.Tests
             var texto = TextoPdf("OP/Compras/Reporte?ordenCompraId=" + id);
             Assert.Contains((string)fila["Codigo"], texto);
             Assert.Contains(marca, texto);
-            var excel = (FileContentResult)c.ExportCompras().Result;
-            Assert.True(excel.FileContents.Length > 0);
+            var compra = (OrdenCompraDTO)((PartialViewResult)Programa.Controlador<ComprasController>().Create("2", id.ToString())).Model;
+            Assert.Equal(101, compra.ConceptoMovimientoId);
+            Assert.Equal(Serie("RC01"), compra.SerieId);
+            // The purchase register lists the lines of the purchases (document COMPRA GASTO).
+            var hoja = new NPOI.XSSF.UserModel.XSSFWorkbook(new MemoryStream(((FileContentResult)c.ExportCompras().Result).FileContents)).GetSheetAt(0);
+            Assert.Contains(Enumerable.Range(3, hoja.LastRowNum).Select(hoja.GetRow), f => f?.GetCell(3)?.StringCellValue == "TORNILLO " + marca);
         }
 
         [Fact]
@@ -289,6 +299,9 @@ namespace belriVex.Tests
             var fila = Fila(Json(c.ListarBandeja(null, null, marca, null)));
             int id = (int)fila["GuiaRemisionId"];
             Assert.StartsWith("T001-", (string)fila["Codigo"]);
+            var vista = (GuiaRemisionDTO)((PartialViewResult)c.Create("2", id.ToString())).Model;
+            Assert.Equal("2", vista.EditAction);
+            Assert.Equal(12.5m, vista.PesoBruto);
             var linea = Json(c.ListarItem(id.ToString()))["rows"].Single()["cell"];
             Ok(Json(c.Create(new JsonHeader { EditAction = "2", Header = J(Guia(id)), Row = Lineas(7, (int)linea["GuiaRemisionBienId"]) })));
             Assert.Equal(7m, (decimal)Json(c.ListarDetalle(id.ToString()))["rows"].Single()["cell"]["Cantidad"]);
@@ -304,8 +317,21 @@ namespace belriVex.Tests
             var c = Programa.Controlador<GuiaRemisionController>();
             Ok(Json(c.Create(new JsonHeader { EditAction = "1", Header = J(Guia()), Row = Lineas() })));
             var id = (string)Fila(Json(c.ListarBandeja(null, null, marca, null)))["GuiaRemisionId"];
+            EnvioDocumento otro;
+            using (var contexto = new ApplicationDbContext())
+            {
+                otro = contexto.EnvioDocumento.Add(new EnvioDocumento { Codigo = "B001-" + marca, EstadoEnvio = "P", FechaEmision = DateTime.Now, FechaCreacion = DateTime.Now, FechaModificacion = DateTime.Now });
+                contexto.SaveChanges();
+            }
             var r = Json(c.EnviarSunatAsync(id).Result);
             Assert.True((bool)r["success"], (string)r["message"]);
+            using (var contexto = new ApplicationDbContext())
+            {
+                // Only the guide's own row is sent and stamped; other pending documents wait for their own sending.
+                int guiaId = int.Parse(id);
+                Assert.Equal("A", contexto.EnvioDocumento.Single(e => e.GuiaRemisionId == guiaId).EstadoEnvio);
+                Assert.Equal("P", contexto.EnvioDocumento.Find(otro.EnvioDocumentoId).EstadoEnvio);
+            }
         }
     }
 }

@@ -80,7 +80,7 @@ namespace belriVex.Tests
                 BienServicioId = id, Codigo = "", CodigoComercial = "T9", Descripcion = descripcion, NombreCorto = "",
                 CategoriaId = "1", TipoExistenciaId = "", TipoBienId = "", LineaId = "", MarcaId = "1", MonedaId = "1",
                 UnidadMedidaId = unidad, ClienteId = "", PrecioUnitario = "1.5", PrecioVenta = "2.5", StockMinimo = "1",
-                StockMaximo = "10", PesoNeto = "0", PesoBruto = "0", Procedencia = "", Observacion = ""
+                StockMaximo = "10", PesoNeto = "0", PesoBruto = "0", Procedencia = "", Observacion = "", TipoAfectacion = "20"
             };
         }
 
@@ -101,6 +101,7 @@ namespace belriVex.Tests
             var id = (int)fila["_BienServicioId"];
             var edicion = Assert.IsType<PartialViewResult>(await Bienes().Create("2", id.ToString()));
             Assert.Equal("PRODUCTO T9 NUEVO", Assert.IsType<BienServicioDTO>(edicion.Model).Descripcion);
+            Assert.Equal(2, Assert.IsType<BienServicioDTO>(edicion.Model).TipoImpuestoId);
             Assert.True((bool)Programa.Json(Bienes().Create(Cabecera("2", Bien(id, "PRODUCTO T9 EDITADO"))))["success"]);
             Assert.Equal(id, (int)BuscarBien("PRODUCTO T9 EDITADO")["_BienServicioId"]);
             Assert.Equal(0, (int)Programa.Json(Bienes().ListarPrecios(id.ToString()))["iTotalDisplayRecords"]);
