@@ -327,6 +327,7 @@ create table [dbo].[CotizacionRequerimiento] (
     [MontoTotal] [decimal](18, 2) not null,
     [Observacion] [nvarchar](max) null,
     [PeriodoEmpresaId] [int] not null,
+    [SerieId] [int] not null,
     [SubTotal] [decimal](18, 2) not null,
     [Telefono] [nvarchar](max) null,
     [TipoPrecioId] [int] not null,
@@ -746,7 +747,6 @@ create table [dbo].[MovimientoAlmacen] (
     [TipoMovimientoId] [int] not null,
     [TipoOperacionId] [int] not null,
     [FechaCreacion] [datetime] not null,
-    [Almacen_AlmacenId] [int] null,
     primary key ([MovimientoAlmacenId])
 );
 create table [dbo].[MovimientoAlmacenBien] (
@@ -863,6 +863,7 @@ create table [dbo].[OrdenCompra] (
     [Cantidad] [decimal](18, 2) not null,
     [ClienteId] [int] not null,
     [Codigo] [nvarchar](max) null,
+    [ConceptoMovimientoId] [int] null,
     [Descuento] [decimal](18, 2) not null,
     [DocumentoComercialId] [int] not null,
     [Estado] [nvarchar](max) null,
@@ -881,6 +882,7 @@ create table [dbo].[OrdenCompra] (
     [Observacion] [nvarchar](max) null,
     [PeriodoEmpresaId] [int] not null,
     [PersonalId] [int] not null,
+    [SerieId] [int] not null,
     [SubTotal] [decimal](18, 2) not null,
     [TipoDocumentoId] [int] null,
     [TipoMovimientoId] [int] not null,
@@ -1248,6 +1250,14 @@ create table [dbo].[VentaSaldoItem] (
     [VentaSaldoItemId] [int] not null identity,
     [VentaSaldoId] [int] not null,
     [UnidadMedidaId] [int] not null,
+    [Codigo] [nvarchar](max) null,
+    [Descripcion] [nvarchar](max) null,
+    [Cantidad] [decimal](18, 2) not null,
+    [ValorUnitario] [decimal](18, 2) not null,
+    [PorcentDescuento] [decimal](18, 2) not null,
+    [ValorDescuento] [decimal](18, 2) not null,
+    [ImporteDescuento] [decimal](18, 2) not null,
+    [ImporteTotal] [decimal](18, 2) not null,
     primary key ([VentaSaldoItemId])
 );
 alter table [dbo].[Almacen] add constraint [Almacen_Sucursal] foreign key ([SucursalId]) references [dbo].[Sucursal]([SucursalId]);
@@ -1338,7 +1348,7 @@ alter table [dbo].[GuiaRemisionBien] add constraint [GuiaRemisionBien_GuiaRemisi
 alter table [dbo].[GuiaRemisionBien] add constraint [GuiaRemisionBien_UnidadMedida] foreign key ([UnidadMedidaId]) references [dbo].[UnidadMedida]([UnidadMedidaId]);
 alter table [dbo].[Libro] add constraint [Libro_PlanContable] foreign key ([PlanContableId]) references [dbo].[PlanContable]([PlanContableId]);
 alter table [dbo].[MetodoPago] add constraint [MetodoPago_TipoMetodo] foreign key ([TipoMetodoId]) references [dbo].[TipoMetodo]([TipoMetodoId]);
-alter table [dbo].[MovimientoAlmacen] add constraint [MovimientoAlmacen_Almacen] foreign key ([Almacen_AlmacenId]) references [dbo].[Almacen]([AlmacenId]);
+alter table [dbo].[MovimientoAlmacen] add constraint [MovimientoAlmacen_Almacen] foreign key ([AlmacenId]) references [dbo].[Almacen]([AlmacenId]);
 alter table [dbo].[MovimientoAlmacen] add constraint [MovimientoAlmacen_AlmacenDest] foreign key ([AlmacenDestinoId]) references [dbo].[Almacen]([AlmacenId]);
 alter table [dbo].[BienControl] add constraint [MovimientoAlmacen_BienControl] foreign key ([MovimientoAlmacenId]) references [dbo].[MovimientoAlmacen]([MovimientoAlmacenId]);
 alter table [dbo].[MovimientoAlmacen] add constraint [MovimientoAlmacen_DocumentoComercial] foreign key ([DocumentoComercialId]) references [dbo].[DocumentoComercial]([DocumentoComercialId]);
@@ -1419,5 +1429,6 @@ alter table [dbo].[UsuarioRol] add constraint [UsuarioRol_Usuario] foreign key (
 alter table [dbo].[VentaSaldo] add constraint [VentaSaldo_DocumentoComercial] foreign key ([DocumentoComercialId]) references [dbo].[DocumentoComercial]([DocumentoComercialId]);
 alter table [dbo].[VentaSaldo] add constraint [VentaSaldo_Moneda] foreign key ([MonedaId]) references [dbo].[Moneda]([MonedaId]);
 alter table [dbo].[VentaSaldo] add constraint [VentaSaldo_Proveedor] foreign key ([ClienteId]) references [dbo].[Cliente]([ClienteId]);
+alter table [dbo].[VentaSaldoItem] add constraint [VentaSaldo_VentaSaldoItem] foreign key ([VentaSaldoId]) references [dbo].[VentaSaldo]([VentaSaldoId]);
 alter table [dbo].[VentaSaldoItem] add constraint [VentaSaldoItem_UnidadMedida] foreign key ([UnidadMedidaId]) references [dbo].[UnidadMedida]([UnidadMedidaId]);
 
