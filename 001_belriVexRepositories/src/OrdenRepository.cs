@@ -1028,8 +1028,7 @@ namespace belriVex.Repositories
             return orden;
         }
         /// <summary>
-        /// Unlike ActualizarFactura, header totals are not copied here. Only lines already stored
-        /// under this order are changed, and new lines are ignored.
+        /// Only lines already stored under this order are changed, and new lines are ignored.
         /// </summary>
         public async Task<Orden> ActualizarBoleta(Orden orden)
         {
@@ -1055,6 +1054,12 @@ namespace belriVex.Repositories
                                              x.ImpuestoId = orden.ImpuestoId;
                                              x.Direccion = orden.Direccion;
                                              x.Observacion = orden.Observacion;
+                                             x.Descuento = orden.Descuento;
+                                             x.SubTotal = orden.SubTotal;
+                                             x.TotalExonerado = orden.TotalExonerado;
+                                             x.TotalImpuesto = orden.TotalImpuesto;
+                                             x.TotalInafecto = orden.TotalInafecto;
+                                             x.TotalPedido = orden.TotalPedido;
                                          });
                     await _applicationDbContext.SaveChangesAsync();
                     orden.OrdenItem.ToList().ForEach(a => {
