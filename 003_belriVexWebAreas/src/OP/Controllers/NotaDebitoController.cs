@@ -854,11 +854,11 @@ namespace belriVex.Web.Areas.OP.Controllers
                         switch (format)
                         {
                             case "A4":
-                                bytes = report.ReportNotaCreditoA4(entityViewModel);
+                                bytes = report.ReportNotaDebitoA4(entityViewModel);
                                 stream = new MemoryStream(bytes);
                                 break;
                             case "A5":
-                                bytes = report.ReportNotaCreditoA4(entityViewModel);
+                                bytes = report.ReportNotaDebitoA4(entityViewModel);
                                 stream = new MemoryStream(bytes);
                                 break;
                             default:
@@ -874,11 +874,11 @@ namespace belriVex.Web.Areas.OP.Controllers
                     switch (format)
                     {
                         case "A4":
-                            bytes = report.ReportNotaCreditoA4(entityViewModel);
+                            bytes = report.ReportNotaDebitoA4(entityViewModel);
                             stream = new MemoryStream(bytes);
                             break;
                         case "A5":
-                            bytes = report.ReportNotaCreditoA4(entityViewModel);
+                            bytes = report.ReportNotaDebitoA4(entityViewModel);
                             stream = new MemoryStream(bytes);
                             break;
 
