@@ -36,8 +36,10 @@ namespace belriVex.Repositories
         /// <summary>
         /// Next number of the table for the period and branch; string.Empty when no counter is
         /// configured, which the callers turn into their own error. Sales documents give no table
-        /// but their series ("serieId"): they are numbered per series, e.g. "B001-00000013" after
-        /// the highest numeric code of that series in Orden.
+        /// but their series ("serieId"): invoices, boletas and sales notes take their folio from the
+        /// counters balance sales are numbered with (0015 invoices, 0017 boletas and sales notes), so
+        /// both never give one number twice; other series are numbered after the highest numeric code
+        /// of that series in Orden, e.g. "FC01-00000013".
         /// </summary>
         public string ObtenerCorrelativo(Dictionary<string, object> parameters)
         {
@@ -48,6 +50,12 @@ namespace belriVex.Repositories
                 if (serie == null)
                 {
                     return string.Empty;
+                }
+                string documento = _applicationDbContext.DocumentoComercial.Where(x => x.DocumentoComercialId == serie.DocumentoComercialId).Select(x => x.Codigo).FirstOrDefault()?.Trim();
+                string tabla = documento == "01" ? "0015" : documento == "03" || documento == "12" ? "0017" : null;
+                if (tabla != null)
+                {
+                    return OperacionFolio(new Dictionary<string, object> { { "tabla", tabla }, { "almacenId", serie.AlmacenId }, { "documentoComercialId", serie.DocumentoComercialId }, { "serieId", serie.SerieId } });
                 }
                 string prefijo = serie.NumeroSerie.Trim() + "-";
                 // The highest code that is the series and a number (codes typed otherwise are passed over).
@@ -62,8 +70,8 @@ namespace belriVex.Repositories
 
         /// <summary>
         /// Folio of an operation: the series the warehouse has for the commercial document
-        /// followed by the next number, e.g. "T001-00000012". Without a series only the number is
-        /// returned.
+        /// (or the one given in "serieId") followed by the next number, e.g. "T001-00000012". Without
+        /// a series only the number is returned.
         /// </summary>
         public string OperacionFolio(Dictionary<string, object> parameters)
         {
@@ -75,7 +83,8 @@ namespace belriVex.Repositories
             string numero = Formatear(correlativo);
             int? almacenId = Entero(parameters, "almacenId");
             int? documentoComercialId = Entero(parameters, "documentoComercialId");
-            var serie = _applicationDbContext.Serie
+            int? serieId = Entero(parameters, "serieId");
+            var serie = serieId.HasValue ? _applicationDbContext.Serie.Find(serieId.Value) : _applicationDbContext.Serie
                 .Where(x => x.AlmacenId == almacenId && x.DocumentoComercialId == documentoComercialId)
                 .OrderBy(x => x.SerieId).FirstOrDefault();
             return serie == null ? numero : serie.NumeroSerie.Trim() + "-" + numero;
