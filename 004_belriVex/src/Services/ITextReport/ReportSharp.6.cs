@@ -73,9 +73,8 @@ namespace belriVex.Services.ITextReport
 
 
 
-                // LogoImg must hold image data that ImageDataFactory can recognise. Otherwise
-                // Create throws before anything is added to the document.
-                Image logo = new Image(ImageDataFactory.Create(documento.LogoImg));
+                // The company's logo, or the placeholder logo when it has none (Logo).
+                Image logo = new Image(Logo(documento.LogoImg));
                 // ScaleToFit keeps the aspect ratio and bounds the logo to an 80x80 point box. A
                 // wide logo ends up 80pt wide and shorter than 80pt.
                 logo.ScaleToFit(80, 80);
