@@ -9,6 +9,7 @@ using belriVex.Helpers;
 using belriVex.Infra.Data;
 using belriVex.Transport;
 using belriVex.Web.Areas.OP.Controllers;
+using belriVex.Web.Areas.PD.Controllers;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -94,8 +95,11 @@ namespace belriVex.Tests
 
             var editor = Assert.IsType<PartialViewResult>(c.Create("2", boletas[1].OrdenId.ToString()).Result);
             Assert.Equal(boletas[1].Codigo, ((OrdenDTO)editor.Model).Codigo);
-            Ok(Json(c.Create(Venta("B001", 2, Lineas(1201, 5, (int)linea["OrdenItemId"]), null, boletas[1].OrdenId))));
+            var edicion = Venta("B001", 2, Lineas(1201, 5, (int)linea["OrdenItemId"]), null, boletas[1].OrdenId);
+            edicion.Detail = Totales.Replace("47.20", "118");
+            Ok(Json(c.Create(edicion)));
             Assert.Equal(5m, (decimal)Json(c.ListarItem(boletas[1].OrdenId.ToString()))["data"].Single()["cell"]["Cantidad"]);
+            Assert.Equal(118m, (decimal)Json(c.ListarBandeja(boletas[1].Codigo, null, null, null))["data"].Single()["cell"]["TotalPedido"]);
         }
 
         [Fact]
@@ -147,6 +151,22 @@ namespace belriVex.Tests
             Assert.Equal("CLIENTES VARIOS", (string)Json(c.ListarBandeja(factura.Codigo, null, null, null))["rows"].Single()["cell"]["Cliente"]);
             var libro = Assert.IsType<FileContentResult>(c.ExportFactura().Result);
             Assert.Equal("PK", System.Text.Encoding.ASCII.GetString(libro.FileContents, 0, 2));
+        }
+
+        /// <summary>Balance sales and OP invoices of a series draw from one counter: never the same number.</summary>
+        [Fact]
+        public void VentaDeSaldoYFacturaNoCompartenNumero()
+        {
+            var saldo = new { VentaSaldoId = 0, DocumentoComercialId = 1, SerieId = Serie("F001"), MonedaId = 1, FormaPagoId = 101, FechaEmision = "2026-12-14",
+                FechaVecimiento = "2026-12-14", ClienteId = 1201, Direccion = "-", DireccionId = 0, Descripcion = marca, Observacion = "", SubTotal = "100", Descuento = "0", TotalPedido = "118" };
+            Func<int> ultimoSaldo = () => { using (var contexto = new ApplicationDbContext()) { return Numero(contexto.VentaSaldo.Where(x => x.Descripcion == marca).OrderByDescending(x => x.VentaSaldoId).First().Codigo); } };
+            Func<JToken> venderSaldo = () => Json(Programa.Controlador<VentaSaldoController>().Create(new JsonHeader { EditAction = "1", Header = J(saldo), Form = J(saldo) }));
+            Ok(venderSaldo());
+            int antes = ultimoSaldo();
+            Ok(Json(Programa.Controlador<FacturaVentaController>().Create(Venta("F001", 1))));
+            Ok(venderSaldo());
+            int factura = Numero(Emitidos().Single().Codigo);
+            Assert.InRange(factura, antes + 1, ultimoSaldo() - 1);
         }
 
         [Fact]
@@ -223,14 +243,14 @@ namespace belriVex.Tests
             Ok(grabar("OP/NotaDebito/Create", Nota("FD01", 4, emitidos[1].OrdenId, 1203)));
             emitidos = Emitidos();
             var impresos = new[] { "BoletaVenta:0:TC", "BoletaVenta:0:A4", "BoletaVenta:0:A5", "FacturaVenta:1:A4", "FacturaVenta:1:A5", "NotaVenta:2:A4", "NotaVenta:2:TC",
-                "NotaCredito:3:A4", "NotaDebito:4:A4", "VentaRapida:2:TC" };
+                "NotaCredito:3:A4:NOTA DE CREDITO", "NotaDebito:4:A4:NOTA DE DEBITO", "VentaRapida:2:TC" };
             foreach (var impreso in impresos)
             {
                 var p = impreso.Split(':');
                 var orden = emitidos[int.Parse(p[1])];
                 var respuesta = sesion.Get("OP/" + p[0] + "/Reporte?ordenId=" + orden.OrdenId + "&requestId=&format=" + p[2] + "&formato=" + p[2]).Result;
                 var texto = TextoPdf(respuesta.Content.ReadAsByteArrayAsync().Result);
-                Assert.True(texto.Contains(orden.Codigo) && texto.Contains("CLIENTES VARIOS") && texto.Contains("47.20"), impreso + ": " + texto);
+                Assert.True(texto.Contains(orden.Codigo) && texto.Contains("CLIENTES VARIOS") && texto.Contains("47.20") && (p.Length < 4 || texto.Contains(p[3])), impreso + ": " + texto);
             }
         }
 
