@@ -120,6 +120,7 @@ namespace belriVex.Tests
             var ticket = Filas(Clientes().ListarTicket(int.Parse(id))).Single();
             Assert.Equal("RECLAMO", (string)ticket["TipoTicketId"]);
             Assert.Equal("ALTA", (string)ticket["PrioridadId"]);
+            Assert.Equal(DateTime.Today, ((DateTime)ticket["FechaEmision"]).ToLocalTime().Date);
         }
 
         [Fact]

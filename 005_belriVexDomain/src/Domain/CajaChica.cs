@@ -8,7 +8,7 @@ namespace belriVex.Domain
         public int CajaChicaId { get; set; }
         public string EstadoCaja { get; set; }
         public DateTime FechaInicio { get; set; }
-        public DateTime FechaModificacion { get; set; }
+        public DateTime? FechaModificacion { get; set; }
         public virtual Moneda Moneda { get; set; }
         public int? MonedaId { get; set; }
         public virtual Personal Personal { get; set; }

@@ -11,7 +11,7 @@ namespace belriVex.Domain
         public string Estado { get; set; }
         public virtual EstadoTicket EstadoTicket { get; set; }
         public int EstadoTicketId { get; set; }
-        public DateTime FechaModificacion { get; set; }
+        public DateTime? FechaModificacion { get; set; }
         public virtual Prioridad Prioridad { get; set; }
         public int PrioridadId { get; set; }
         public virtual TipoTicket TipoTicket { get; set; }

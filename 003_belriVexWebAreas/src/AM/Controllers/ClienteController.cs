@@ -1045,6 +1045,7 @@ namespace belriVex.Web.Areas.AM.Controllers
 
                 if (collection.EditAction == "1")
                 {
+                    metodoPago.FechaEmision = DateTime.Now;
                     ticketService.Create(metodoPago);
                 }
                 else
