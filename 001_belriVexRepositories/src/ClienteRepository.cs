@@ -102,6 +102,7 @@ namespace belriVex.Repositories
                         proveedor.Password = string.Empty;
                     }
 
+                    proveedor.FechaModificacion = DateTime.Now;
                     _applicationDbContext.Cliente.Add(proveedor);
                     _applicationDbContext.SaveChanges();
                     dbTransaction.Commit();
@@ -361,6 +362,7 @@ namespace belriVex.Repositories
             {
                 try
                 {
+                    clientes.ForEach(c => c.FechaModificacion = DateTime.Now);
                     _applicationDbContext.Cliente.AddRange(clientes);
                     await _applicationDbContext.SaveChangesAsync();
                     dbTransaction.Commit();

@@ -24,7 +24,7 @@ namespace belriVex.Tests
             using (var db = new ApplicationDbContext())
             {
                 var almacen = db.Almacen.Add(new Almacen { Nombre = "ALMACÉN " + marca, SucursalId = 1 });
-                var cliente = db.Cliente.Add(new Cliente { RazonSocial = "CLIENTE " + marca, NumeroDocumento = "20" + (Math.Abs(marca.GetHashCode()) % 1000000000).ToString("D9"), DocumentoIdentidadId = 2, EmpresaId = 1, NombreVia = "AV. LOS PINOS 123", DistritoId = 2 });
+                var cliente = db.Cliente.Add(new Cliente { RazonSocial = "CLIENTE " + marca, NumeroDocumento = "20" + (Math.Abs(marca.GetHashCode()) % 1000000000).ToString("D9"), DocumentoIdentidadId = 2, EmpresaId = 1, NombreVia = "AV. LOS PINOS 123", DistritoId = 2, FechaModificacion = DateTime.Now });
                 var sub = db.SubCategoria.Add(new SubCategoria { CategoriaId = 1, Nombre = "SUB " + marca });
                 db.SaveChanges();
                 var detalle = db.DetalleCategoria.Add(new DetalleCategoria { SubCategoriaId = sub.SubCategoriaId, Nombre = "DET " + marca });
