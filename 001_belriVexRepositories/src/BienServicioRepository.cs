@@ -113,7 +113,9 @@ namespace belriVex.Repositories
                     {
                         BienServicioId = bienServicio.BienServicioId,
                         Observacion = bienServicio.Observacion,
-                        AlmacenId = almacen.AlmacenId
+                        AlmacenId = almacen.AlmacenId,
+                        FechaCreacion = bienServicio.FechaCreacion,
+                        FechaModificacion = bienServicio.FechaModificacion
                     };
                     _applicationDbContext.BienAlmacen.Add(model);
                     _applicationDbContext.SaveChanges();

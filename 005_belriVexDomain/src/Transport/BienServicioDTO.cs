@@ -24,6 +24,8 @@ namespace belriVex.Transport
         public string Ecommerce { get; set; }
         public string EditAction { get; set; }
         public int? EmpresaId { get; set; }
+        public DateTime FechaCreacion { get; set; }
+        public DateTime FechaModificacion { get; set; }
         public string Garantia { get; set; }
         public int? GrupoId { get; set; }
         public int? LineaId { get; set; }

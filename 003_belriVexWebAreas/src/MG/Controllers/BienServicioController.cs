@@ -351,6 +351,7 @@ namespace belriVex.Web.Areas.MG.Controllers
             try
             {
                 bienServicioDTO = CargarProductoDTO(collection);
+                AuditDTO(bienServicioDTO);
                 // An EditAction other than "1" or "2" saves nothing and returns the default
                 // message object.
                 switch (collection.EditAction)
