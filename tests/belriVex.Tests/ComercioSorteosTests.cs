@@ -197,10 +197,11 @@ namespace belriVex.Tests
         public void HistorialCuentaLosAciertosDeCadaParticipacion()
         {
             var sorteoId = NuevoSorteo();
-            Ok(Json(Programa.Controlador<GeneraSorteoController>().Create(Cabecera("1", new { SorteoId = sorteoId, Costo = "10", Alternativa = 20, ClienteId = clienteId, Opciones = "3,7,12" }))));
-            var fila = Json(Programa.Controlador<HistoriaSorteoController>().ListarBandeja(sorteoId, null, null, null, "12,3,15"))["rows"][0]["cell"];
-            Assert.Equal(2, (int)fila["Asierto"]);
-            Assert.Equal("PENDIENTE", (string)fila["EstadoDescripcion"]);
+            foreach (var opciones in new[] { "3,7,12", "1,2,3" })
+                Ok(Json(Programa.Controlador<GeneraSorteoController>().Create(Cabecera("1", new { SorteoId = sorteoId, Costo = "10", Alternativa = 20, ClienteId = clienteId, Opciones = opciones }))));
+            var filas = Json(Programa.Controlador<HistoriaSorteoController>().ListarBandeja(sorteoId, null, null, null, "12,3,15"))["rows"].Select(f => f["cell"]).ToList();
+            Assert.Equal(new[] { 1, 2 }, filas.Select(f => (int)f["Asierto"]));
+            Assert.Equal("PENDIENTE", (string)filas[1]["EstadoDescripcion"]);
         }
 
         private object VentaSaldo(int documentoId, int id = 0, string subTotal = "100")

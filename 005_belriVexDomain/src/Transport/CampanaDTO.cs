@@ -9,6 +9,7 @@ namespace belriVex.Transport
         public string Descripcion { get; set; }
         public string Estado { get; set; }
         public string EstadoBaja { get; set; }
+        public DateTime FechaCreacion { get; set; }
         public DateTime FechaFinal { get; set; }
         public DateTime FechaInicio { get; set; }
         public string Nombre { get; set; }

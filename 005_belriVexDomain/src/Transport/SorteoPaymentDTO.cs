@@ -9,6 +9,7 @@ namespace belriVex.Transport
         public int Asierto { get; set; }
         public int ClienteId { get; set; }
         public decimal Costo { get; set; }
+        public DateTime FechaCreacion { get; set; }
         public string Direccion { get; set; }
         public string NumeroRuc { get; set; }
         public int Opcion { get; set; }

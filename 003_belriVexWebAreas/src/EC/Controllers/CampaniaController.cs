@@ -445,6 +445,7 @@ namespace belriVex.Web.Areas.EC.Controllers
                 campanaModel.FechaInicio = Convert.ToDateTime(dataCollection["FechaInicio"]);
                 campanaModel.FechaFinal = Convert.ToDateTime(dataCollection["FechaFinal"]);
                 campanaModel.Estado = EstadoConstante.ACTIVO;
+                campanaModel.FechaCreacion = DateTime.Now;
 
                 if (collection.EditAction == FormEditMode.Insert)
                 {
