@@ -503,7 +503,7 @@ create table [dbo].[EnvioDocumento] (
     [FechaCreacion] [datetime] not null,
     [FechaEmision] [datetime] not null,
     [FechaEnvio] [datetime] null,
-    [FechaModificacion] [datetime] not null,
+    [FechaModificacion] [datetime] null,
     [GuiaRemisionId] [int] null,
     [OrdenId] [int] null,
     [Reintento] [int] not null,

@@ -210,6 +210,7 @@ namespace belriVex.Repositories
                     // then disposed without a commit.
                     var documento = _applicationDbContext.DocumentoComercial.Where(a => a.Codigo == "801").First();
                     envioDocumento.DocumentoComercialId = documento.DocumentoComercialId;
+                    envioDocumento.FechaCreacion = DateTime.Now;
                     _applicationDbContext.EnvioDocumento.Add(envioDocumento);
                     await _applicationDbContext.SaveChangesAsync();
 
@@ -236,6 +237,7 @@ namespace belriVex.Repositories
                 {
                     var documento = _applicationDbContext.DocumentoComercial.Where(a => a.Codigo == "800").First();
                     envioDocumento.DocumentoComercialId = documento.DocumentoComercialId;
+                    envioDocumento.FechaCreacion = DateTime.Now;
                     _applicationDbContext.EnvioDocumento.Add(envioDocumento);
                     await _applicationDbContext.SaveChangesAsync();
 

@@ -269,7 +269,7 @@ namespace belriVex.Repositories
         /// </summary>
         public async Task<EnvioDocumento> InsertarEnvioDocumento(EnvioDocumento envioDocumento)
         {
-
+            envioDocumento.FechaCreacion = DateTime.Now;
             _applicationDbContext.EnvioDocumento.Add(envioDocumento);
             await _applicationDbContext.SaveChangesAsync();
             return envioDocumento;

@@ -1092,6 +1092,7 @@ namespace belriVex.Repositories
             // Every queued submission starts with zero retries. The callers set EstadoEnvio "P",
             // an empty RequestId and no FechaEnvio.
             envioDocumento.Reintento = 0;
+            envioDocumento.FechaCreacion = DateTime.Now;
             _applicationDbContext.EnvioDocumento.Add(envioDocumento);
             await _applicationDbContext.SaveChangesAsync();
 

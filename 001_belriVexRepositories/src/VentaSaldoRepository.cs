@@ -90,6 +90,7 @@ namespace belriVex.Repositories
         /// </summary>
         public void EnvioDocumento(EnvioDocumento envioDocumento)
         {
+            envioDocumento.FechaCreacion = DateTime.Now;
             _applicationDbContext.EnvioDocumento.Add(envioDocumento);
             _applicationDbContext.SaveChanges();
         }

@@ -130,6 +130,10 @@ namespace belriVex.Service
                 var orden = Mapper.Map<Orden>(dto);
                 orden.OrdenItem = Mapper.Map<List<OrdenItem>>(dto.OrderItemList ?? new List<OrdenItemDTO>());
                 orden.FormaCancelacion = Mapper.Map<List<FormaCancelacion>>(dto.FormaCancelacionDTOs ?? new List<FormaCancelacionDTO>());
+                foreach (var item in orden.OrdenItem)
+                {
+                    item.FechaCreacion = item.FechaModificacion = DateTime.Now;
+                }
                 if (nuevo)
                 {
                     orden.FechaCreacion = DateTime.Now;

@@ -15,7 +15,7 @@ namespace belriVex.Domain
         public DateTime FechaCreacion { get; set; }
         public DateTime FechaEmision { get; set; }
         public DateTime? FechaEnvio { get; set; }
-        public DateTime FechaModificacion { get; set; }
+        public DateTime? FechaModificacion { get; set; }
         public int? GuiaRemisionId { get; set; }
         public virtual Orden Orden { get; set; }
         public int? OrdenId { get; set; }
