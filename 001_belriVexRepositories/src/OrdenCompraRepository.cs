@@ -109,6 +109,7 @@ namespace belriVex.Repositories
                                             movimientoAlmacenSaldo.AlmacenId = ordenCompra.AlmacenId;
                                             movimientoAlmacenSaldo.MesContableId = mesContable.MesContableId;
                                             movimientoAlmacenSaldo.PeriodoEmpresaId = ordenCompra.PeriodoEmpresaId;
+                                            movimientoAlmacenSaldo.FechaCreacion = DateTime.Now;
                                         };
                                         var valorUnitarioSaldo = saldos.ValorUnitario;
                                         var valorUnitarioCalculado = 0.0m;
@@ -304,6 +305,7 @@ namespace belriVex.Repositories
                             EstadoOperacionId = estadoOperacion.EstadoOperacionId,
                             Operacion = "IG",
                             FechaMovimiento = DateTime.Now,
+                            FechaCreacion = DateTime.Now,
                             FechaEntrega = null,
                             LugarEntrega = ".",
                             Descuento = 0.0m,
@@ -402,6 +404,7 @@ namespace belriVex.Repositories
                                             movimientoAlmacenSaldo.AlmacenId = ordenCompra.AlmacenId;
                                             movimientoAlmacenSaldo.MesContableId = mesContable.MesContableId;
                                             movimientoAlmacenSaldo.PeriodoEmpresaId = ordenCompra.PeriodoEmpresaId;
+                                            movimientoAlmacenSaldo.FechaCreacion = DateTime.Now;
                                         };
                                         var valorUnitarioSaldo = saldos.ValorUnitario;
                                         var valorUnitarioCalculado = 0.0m;
@@ -565,6 +568,7 @@ namespace belriVex.Repositories
                             EstadoOperacionId = estadoOperacion.EstadoOperacionId,
                             Operacion = "IG",
                             FechaMovimiento = DateTime.Now,
+                            FechaCreacion = DateTime.Now,
                             FechaEntrega = null,
                             LugarEntrega = ".",
                             Descuento = 0.0m,

@@ -10,6 +10,7 @@ namespace belriVex.Transport
         public int BienServicioId { get; set; }
         public decimal Cantidad { get; set; }
         public int Dias { get; set; }
+        public DateTime FechaCreacion { get; set; }
         public DateTime FechaExpira { get; set; }
         public DateTime FechaIngreso { get; set; }
         public string LetraEstado { get; set; }

@@ -19,6 +19,7 @@ namespace belriVex.Transport
         public int DireccionId { get; set; }
         public int DocumentoComercialId { get; set; }
         public string EditAction { get; set; }
+        public DateTime FechaCreacion { get; set; }
         public DateTime FechaEmision { get; set; }
         public DateTime? FechaEntrega { get; set; }
         public string FlagImpuesto { get; set; }

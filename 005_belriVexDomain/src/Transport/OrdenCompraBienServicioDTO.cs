@@ -10,6 +10,7 @@ namespace belriVex.Transport
         public decimal Cantidad { get; set; }
         public string Descripcion { get; set; }
         public string Estado { get; set; }
+        public DateTime FechaCreacion { get; set; }
         public decimal ImporteDescuento { get; set; }
         public decimal ImporteTotal { get; set; }
         public int MarcaId { get; set; }

@@ -27,6 +27,7 @@ namespace belriVex.Transport
         public string EstadoLetra { get; set; }
         public EstadoOperacionDTO EstadoOperacionDTO { get; set; }
         public int EstadoOperacionId { get; set; }
+        public DateTime FechaCreacion { get; set; }
         public DateTime FechaEmision { get; set; }
         public DateTime? FechaEntrega { get; set; }
         public string FlagImpuesto { get; set; }

@@ -788,6 +788,7 @@ namespace belriVex.Web.Areas.OP.Controllers
                         entities.ForEach(
                             d =>
                             {
+                                AuditDTO(d);
                                 controlDTOs.Add(d);
                             });
                  }
@@ -893,6 +894,7 @@ namespace belriVex.Web.Areas.OP.Controllers
                         ImporteTotal = Convert.ToDecimal(dictionary["ImporteTotal"]),
                         Estado = EstadoConstante.ACTIVO
                     };
+                    AuditDTO(item);
                     listItem.Add(item);
                 }
             };

@@ -975,6 +975,7 @@ namespace belriVex.Web.Areas.OP.Controllers
             cotizacionRequerimientoDTO.MontoTotal = Convert.ToDecimal(detail["MontoTotal"]);
             cotizacionRequerimientoDTO.TipoCambio = Convert.ToDecimal(head["TipoCambio"]);
 
+            AuditDTO(cotizacionRequerimientoDTO);
             return cotizacionRequerimientoDTO;
         }
 

@@ -818,6 +818,7 @@ namespace belriVex.Web.Areas.OP.Controllers
             dto.TotalImpuesto = Convert.ToDecimal(detail["TotalImpuesto"]);
             dto.MontoTotal = Convert.ToDecimal(detail["MontoTotal"]);
             dto.TipoCambio = Convert.ToDecimal(header["TipoCambio"]);
+            AuditDTO(dto);
             return dto;
         }
 
@@ -849,6 +850,7 @@ namespace belriVex.Web.Areas.OP.Controllers
                     ImporteTotal = Convert.ToDecimal(arrayDictItem["ImporteTotal"]),
                     Estado = EstadoConstante.ACTIVO
                 };
+                AuditDTO(dtoItem);
                 dtoItems.Add(dtoItem);
             }
             return dtoItems;

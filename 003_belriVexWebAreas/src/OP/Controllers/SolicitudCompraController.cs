@@ -768,6 +768,7 @@ namespace belriVex.Web.Areas.OP.Controllers
             ordenCompraDTO.MontoTotal = Convert.ToDecimal(form["MontoTotal"]);
             ordenCompraDTO.TipoCambio = Convert.ToDecimal(header["TipoCambio"]);
 
+            AuditDTO(ordenCompraDTO);
             return ordenCompraDTO;
         }
 
@@ -800,6 +801,7 @@ namespace belriVex.Web.Areas.OP.Controllers
                     ImporteTotal = Convert.ToDecimal(item["ImporteTotal"]),
                     Estado = EstadoConstante.ACTIVO
                 };
+                AuditDTO(ordenDTO);
                 listaPedido.Add(ordenDTO);
             }
             return listaPedido;

@@ -674,6 +674,7 @@ namespace belriVex.Web.Areas.PD.Controllers
                     Estado = EstadoConstante.ACTIVO
                 };
 
+                AuditDTO(ordenCompraItem);
                 ordenCompraItemList.Add(ordenCompraItem);
             }
             return ordenCompraItemList;
