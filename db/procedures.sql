@@ -262,7 +262,7 @@ BEGIN
     SET NOCOUNT ON;
     SELECT g.Codigo AS codigo, CONVERT(varchar(10), g.FechaEmision, 23) AS fecha_emision, dc.Codigo AS codigo_tipo_doc, g.Glosa AS glosa,
            ISNULL(g.CodigoMotivoTraslado, ct.Codigo) AS cod_tipo_traslado, ISNULL(g.DescripcionMotivo, ct.Descripcion) AS descrip_mot_tralado,
-           CONVERT(varchar(10), g.FechaInicioTraslado, 23) AS fecha_partida, mt.Codigo AS codigo_modalida, g.RucTransportista AS nro_ruc_transporte,
+           CONVERT(varchar(10), ISNULL(g.FechaInicioTraslado, g.FechaPartida), 23) AS fecha_partida, mt.Codigo AS codigo_modalida, g.RucTransportista AS nro_ruc_transporte,
            g.RazonSocialTransportista AS razon_social_transp, ISNULL(g.NroPlacaVehiculo, g.NumeroPlaca) AS numero_placa,
            g.NroDocumentoConductor AS nro_doc_cond, g.NumeroContenedor AS nro_contenedor, g.CodigoPuerto AS cod_puerto, g.NroDocumento AS num_doc,
            e.PaginaWeb AS pagina_web, g.Transbordo AS trasbordo, g.PesoBrutoTotal AS peso_bruto,

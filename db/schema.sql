@@ -590,7 +590,7 @@ create table [dbo].[GuiaRemision] (
     [EmpresaId] [int] not null,
     [FechaEmision] [datetime] not null,
     [FechaEntrega] [datetime] not null,
-    [FechaInicioTraslado] [datetime] not null,
+    [FechaInicioTraslado] [datetime] null,
     [FechaPartida] [datetime] null,
     [Glosa] [nvarchar](max) null,
     [IdDocumento] [nvarchar](max) null,

@@ -37,7 +37,7 @@ namespace belriVex.Domain
         public virtual ICollection<EnvioDocumento> EnvioDocumento { get; set; }
         public DateTime FechaEmision { get; set; }
         public DateTime FechaEntrega { get; set; }
-        public DateTime FechaInicioTraslado { get; set; }
+        public DateTime? FechaInicioTraslado { get; set; }
         public DateTime? FechaPartida { get; set; }
         public string Glosa { get; set; }
         public virtual ICollection<GuiaRemisionBien> GuiaRemisionBien { get; set; }

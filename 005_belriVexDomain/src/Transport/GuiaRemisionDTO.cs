@@ -34,6 +34,7 @@ namespace belriVex.Transport
         public int EmpresaId { get; set; }
         public string EstadoLetra { get; set; }
         public string EstadoTexto { get; set; }
+        public DateTime FechaCreacion { get; set; }
         public DateTime FechaEmision { get; set; }
         public DateTime FechaEntrega { get; set; }
         public DateTime? FechaPartida { get; set; }
