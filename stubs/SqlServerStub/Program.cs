@@ -13,7 +13,7 @@ namespace SqlServerStub;
 static class Program
 {
     // Lo que T-SQL da por hecho y PostgreSQL no trae: esquema dbo, citext (intercalación CI), bit comparado con 0/1,
-    // '+' de cadenas y las funciones de SQL Server que EF6 y los scripts usan.
+    // '+' de cadenas, el rango de datetime (1753-01-01 .. 9999-12-31) y las funciones de SQL Server que EF6 y los scripts usan.
     static readonly string[] Preludio =
     {
         "CREATE SCHEMA IF NOT EXISTS dbo",
@@ -28,6 +28,7 @@ static class Program
         "CREATE OPERATOR public.<> (LEFTARG = boolean, RIGHTARG = int, FUNCTION = public.tds_bi_ne)",
         "CREATE OPERATOR public.<> (LEFTARG = int, RIGHTARG = boolean, FUNCTION = public.tds_ib_ne)",
         "CREATE OPERATOR public.+ (LEFTARG = text, RIGHTARG = text, FUNCTION = textcat)",
+        "CREATE DOMAIN public.datetime AS timestamp(3) CHECK (VALUE >= '1753-01-01' AND VALUE < '10000-01-01')",
         "CREATE OR REPLACE FUNCTION public.len(text) RETURNS int LANGUAGE sql IMMUTABLE AS 'SELECT length(rtrim($1))'",
         "CREATE OR REPLACE FUNCTION public.charindex(text, text, int DEFAULT 1) RETURNS int LANGUAGE sql IMMUTABLE AS " +
             "'SELECT CASE WHEN strpos(lower(substr($2, greatest($3, 1))), lower($1)) = 0 THEN 0 ELSE strpos(lower(substr($2, greatest($3, 1))), lower($1)) + greatest($3, 1) - 1 END'",
@@ -211,12 +212,15 @@ class Sesion : IDisposable
     void Fallo(Exception e, TdsEscritor w, string sql)
     {
         int num = e is PostgresException pe
-            ? pe.SqlState switch { "23505" => 2627, "23503" => 547, "23502" => 515, "42P01" => 208, "42703" => 207, "42883" => 2812, _ => 50000 }
+            ? pe.SqlState switch { "23505" => 2627, "23503" => 547, "23502" => 515, "42P01" => 208, "42703" => 207, "42883" => 2812,
+                "23514" when pe.DataTypeName == "datetime" => 242, _ => 50000 }
             : e is ArgumentException ? 137 : 50000;
         var msg = e is PostgresException p ? p.MessageText + (p.Detail != null ? " (" + p.Detail + ")" : "") : e.Message;
         UltimoError = msg + "\n  SQL: " + sql;
         Console.Error.WriteLine("error: " + UltimoError);
-        w.Error(num, msg);
+        if (num != 242) { w.Error(num, msg); return; }
+        w.Error(num, "The conversion of a datetime2 data type to a datetime data type resulted in an out-of-range value.", 3);
+        w.Error(3621, "The statement has been terminated.", 0, 0);
     }
 
     void Resync(string tabla)

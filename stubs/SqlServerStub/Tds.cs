@@ -93,12 +93,12 @@ class TdsEscritor
     }
     public void Colacion7() => Env(7, Colacion, Array.Empty<byte>());
     public void Done(byte tok, int estado, int cmd, long filas) { B(tok); U16(estado); U16(cmd); I64(filas); }
-    public void Error(int num, string msg)
+    public void Error(int num, string msg, byte estado = 1, byte clase = 16)
     {
         if (msg.Length > 4000) msg = msg[..4000];
         const string srv = "SqlServerStub";
-        B(0xAA); U16(4 + 1 + 1 + 2 + 2 * msg.Length + 1 + 2 * srv.Length + 1 + 4);
-        I32(num); B(1); B(16); U16(msg.Length); Str(msg); BVar(srv); B(0); I32(1);
+        B(clase > 10 ? 0xAA : 0xAB); U16(4 + 1 + 1 + 2 + 2 * msg.Length + 1 + 2 * srv.Length + 1 + 4);
+        I32(num); B(estado); B(clase); U16(msg.Length); Str(msg); BVar(srv); B(0); I32(1);
     }
 
     public void Columnas(List<Col> cols)

@@ -31,7 +31,7 @@ static class Traductor
         ["tinyint"] = ("smallint", false), ["smallint"] = ("smallint", false), ["int"] = ("int", false), ["integer"] = ("int", false), ["bigint"] = ("bigint", false),
         ["bit"] = ("boolean", false), ["decimal"] = ("numeric", true), ["numeric"] = ("numeric", true),
         ["money"] = ("numeric(19,4)", false), ["smallmoney"] = ("numeric(10,4)", false), ["float"] = ("double precision", false), ["real"] = ("real", false),
-        ["datetime"] = ("timestamp(3)", false), ["datetime2"] = ("timestamp", false), ["smalldatetime"] = ("timestamp(0)", false),
+        ["datetime"] = ("datetime", false), ["datetime2"] = ("timestamp", false), ["smalldatetime"] = ("timestamp(0)", false),
         ["date"] = ("date", false), ["time"] = ("time", false), ["datetimeoffset"] = ("timestamptz", false),
         ["varbinary"] = ("bytea", false), ["binary"] = ("bytea", false), ["image"] = ("bytea", false), ["uniqueidentifier"] = ("uuid", false),
     };

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using belriVex.Domain;
 using belriVex.Infra.Data;
 using belriVex.Repositories;
@@ -48,6 +49,19 @@ namespace belriVex.Tests
                 Assert.EndsWith("S.A.C.", cliente.RazonSocial);
                 repositorio.Delete(cliente);
                 Assert.Empty(repositorio.SearchFor(new Dictionary<string, object> { { "razonSocial", marca } }, 0, null));
+            }
+        }
+
+        [Fact]
+        public void ATicketWithoutItsEmissionDateIsRefusedAsSqlServerRefusesADatetimeOutOfRange()
+        {
+            using (var contexto = new ApplicationDbContext())
+            {
+                var error = Assert.ThrowsAny<Exception>(() => new TicketRepository(contexto).Insert(new Ticket { ClienteId = 1201, TipoTicketId = 101, PrioridadId = 101, EstadoTicketId = 101 }));
+                var sql = Assert.IsType<SqlException>(error.GetBaseException());
+                Assert.Equal((242, (byte)16, (byte)3), (sql.Number, sql.Class, sql.State));
+                Assert.Equal("The conversion of a datetime2 data type to a datetime data type resulted in an out-of-range value.", sql.Errors[0].Message);
+                Assert.Equal(3621, sql.Errors[1].Number);
             }
         }
     }
