@@ -1046,6 +1046,7 @@ namespace belriVex.Web.Areas.AM.Controllers
 
                 if (collection.EditAction == "1")
                 {
+                    metodoPago.FechaEmision = DateTime.Now;
                     ticketService.Create(metodoPago);
                 }
                 else
