@@ -105,14 +105,15 @@ namespace belriVex.Repositories
                 // warehouse row. No transaction wraps these saves, so rows saved before a failure
                 // stay in the database.
                 _applicationDbContext.SaveChanges();
-                // Every warehouse gets one BienAlmacen row for the new item, carrying only its
-                // observation.
+                // Every warehouse gets one BienAlmacen row for the new item, carrying its
+                // observation and no gateway pricing (Pasarela "0").
                 foreach (var almacen in _applicationDbContext.Almacen.ToList())
                 {
                     BienAlmacen model = new BienAlmacen
                     {
                         BienServicioId = bienServicio.BienServicioId,
                         Observacion = bienServicio.Observacion,
+                        Pasarela = "0",
                         AlmacenId = almacen.AlmacenId,
                         FechaCreacion = bienServicio.FechaCreacion,
                         FechaModificacion = bienServicio.FechaModificacion
@@ -169,7 +170,10 @@ namespace belriVex.Repositories
                                     PrecioVentaInc = bien.PrecioVenta,
                                     StockMinimo = bien.StockMinimo,
                                     StockMaximo = bien.StockMaximo,
-                                    Observacion = bien.Observacion
+                                    Observacion = bien.Observacion,
+                                    Pasarela = "0",
+                                    FechaCreacion = bien.FechaCreacion,
+                                    FechaModificacion = bien.FechaModificacion
                                 };
                                 _applicationDbContext.BienAlmacen.Add(model);
                                 // Saved per row so BienAlmacenId is generated before the price
@@ -204,7 +208,10 @@ namespace belriVex.Repositories
                                     PrecioVentaInc = bien.PrecioVenta,
                                     StockMinimo = bien.StockMinimo,
                                     StockMaximo = bien.StockMaximo,
-                                    Observacion = bien.Observacion
+                                    Observacion = bien.Observacion,
+                                    Pasarela = "0",
+                                    FechaCreacion = bien.FechaCreacion,
+                                    FechaModificacion = bien.FechaModificacion
                                 };
                                 _applicationDbContext.BienAlmacen.Add(model);
                                 _applicationDbContext.SaveChanges();

@@ -73,7 +73,7 @@ namespace belriVex.Tests
             Assert.True((bool)Programa.Json(Categorias().DeleteCatItem(categoriaId))["success"]);
         }
 
-        private static object Bien(int id, string descripcion, string unidad = "1")
+        internal static object Bien(int id, string descripcion, string unidad = "1")
         {
             return new
             {

@@ -194,8 +194,16 @@ namespace belriVex.Tests
         [Fact]
         public void PuntoDeVentaLlevaElCarritoEnSesionYCobra()
         {
+            // Products created in MG and imported stand in the warehouse beside the seeded ones.
+            var creado = JObject.FromObject(MaestrosTests.Bien(0, "ACEITE DE OLIVA " + marca));
+            creado["TipoAfectacion"] = "10";
+            Ok(Json(Programa.Controlador<belriVex.Web.Areas.MG.Controllers.BienServicioController>().Create(new JsonHeader { EditAction = "1", Header = creado.ToString() })));
+            Programa.Servicio<belriVex.Service.IBienServicioService>().InsertarBienServicio(new List<BienServicioDTO> { new BienServicioDTO { Descripcion = "ACEITE DE COCO " + marca,
+                UnidadMedida = "UND", TipoAfectacion = "10", Moneda = "PEN", MarcaId = 1, PrecioVenta = 12, FechaCreacion = DateTime.Now, FechaModificacion = DateTime.Now } }, 1);
             var catalogo = Sesion.Ingresar().Result.Json("OP/VentaRapida/ListarBienPrecio", new Dictionary<string, string> { { "query", "ACEITE" }, { "impuestoId", "102" } }).Result;
             Assert.Contains(catalogo["data"], p => (int)p["BienServicioId"] == 1202 && ((string)p["Imagen"]).Contains("RouteImagen"));
+            Assert.Contains(catalogo["data"], p => (string)p["Descripcion"] == "ACEITE DE OLIVA " + marca);
+            Assert.Contains(catalogo["data"], p => (string)p["Descripcion"] == "ACEITE DE COCO " + marca && (decimal)p["ValorUnitario"] == 12m);
             var c = Programa.Controlador<VentaRapidaController>();
             Assert.IsType<PartialViewResult>(c.Bandeja());
             Json(c.VenderProducto(1202, 0, "102"));
