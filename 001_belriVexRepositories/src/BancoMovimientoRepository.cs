@@ -71,31 +71,25 @@ namespace belriVex.Repositories
                         c =>
                         {
 
-                            // An income ("IG") increases the balances. When an account still shows
-                            // SaldoActual 0 but has an opening balance, the opening amount is
-                            // added once as well. Example: SaldoInicial 100, SaldoActual 0, Monto
-                            // 50 gives SaldoActual 150.
+                            // When an account still shows SaldoActual 0 but has an opening balance,
+                            // the opening amount is added once, with its first movement. Example:
+                            // SaldoInicial 100, SaldoActual 0, an income of 50 gives SaldoActual 150.
+                            if (c.SaldoInicial > 0 && c.SaldoActual.Equals(0)
+                                && _applicationDbContext.BancoMovimiento.Where(m => m.CuentaBancoId == c.CuentaBancoId && m.BancoMovimientoId != bancoMovimiento.BancoMovimientoId).FirstOrDefault() == null)
+                            {
+                                c.SaldoActual += c.SaldoInicial;
+                                c.SaldoDisponible += c.SaldoInicial;
+                            }
+                            // An income ("IG") increases both running balances.
                             if (tipoMovimiento.Codigo.Equals("IG"))
                             {
-                                if (c.SaldoInicial > 0 && c.SaldoActual.Equals(0))
-                                {
-                                    c.SaldoActual += c.SaldoInicial + bancoMovimiento.Monto;
-                                    c.SaldoDisponible += c.SaldoInicial + bancoMovimiento.Monto;
-                                }
-                                else
-                                {
-                                    // In this branch SaldoInicial also grows with each income,
-                                    // alongside both running balances.
-                                    c.SaldoInicial += bancoMovimiento.Monto;
-                                    c.SaldoActual += bancoMovimiento.Monto;
-                                    c.SaldoDisponible += bancoMovimiento.Monto;
-
-                                }
+                                c.SaldoActual += bancoMovimiento.Monto;
+                                c.SaldoDisponible += bancoMovimiento.Monto;
                             }
-                            // An outflow ("SL") lowers only SaldoDisponible; SaldoActual does not
-                            // change.
+                            // An outflow ("SL") lowers both SaldoActual and SaldoDisponible.
                             if (tipoMovimiento.Codigo.Equals("SL"))
                             {
+                                c.SaldoActual -= bancoMovimiento.Monto;
                                 c.SaldoDisponible -= bancoMovimiento.Monto;
                             }
 

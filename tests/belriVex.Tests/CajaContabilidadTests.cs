@@ -175,9 +175,9 @@ namespace belriVex.Tests
             sinFecha["FechaMovimiento"] = "";
             Assert.False((bool)Mensaje(Programa.Controlador<CuentaBancariaController>().CreateMov(new JsonHeader { EditAction = "1", Header = sinFecha.ToString() }))["success"]);
 
-            // An income raises the initial, current and available balances; an expense only the available one.
+            // An income raises the current and available balances and an expense lowers both; the opening balance stays.
             var saldos = Mensaje(Programa.Controlador<CuentaBancariaController>().GetCuenta(cuentaId))["data"];
-            Assert.Equal(new[] { 100m, 100m, 70m }, new[] { (decimal)saldos["SaldoInicial"], (decimal)saldos["SaldoActual"], (decimal)saldos["SaldoDisponible"] });
+            Assert.Equal(new[] { 0m, 70m, 70m }, new[] { (decimal)saldos["SaldoInicial"], (decimal)saldos["SaldoActual"], (decimal)saldos["SaldoDisponible"] });
 
             var movimientos = Filas(Programa.Controlador<CuentaBancariaController>().ListarMoviento(cuentaId, Hoy, Hoy));
             Assert.Equal(2, movimientos.Count);
@@ -185,6 +185,16 @@ namespace belriVex.Tests
             Assert.Equal(30m, (decimal)cargo[10]);
             Assert.True((bool)Mensaje(Programa.Controlador<CuentaBancariaController>().EliminarMovimiento((string)cargo[0]))["success"]);
             Assert.Equal("T14 1", (string)Filas(Programa.Controlador<CuentaBancariaController>().ListarMoviento(cuentaId, null, null)).Single()[11]);
+
+            // An opening balance is taken in once, with the account's first movement, whatever its type.
+            var inicial = JObject.FromObject(CuentaBanco(0, "T14-INI", "ASESOR"));
+            inicial["SaldoInicial"] = "100";
+            Programa.Controlador<CuentaBancariaController>().Create(Cabecera("1", inicial));
+            cuentaId = (string)Fila(Programa.Controlador<CuentaBancariaController>().ListarCuentas(), "T14-INI")[0];
+            Assert.True((bool)Mensaje(Programa.Controlador<CuentaBancariaController>().CreateMov(Cabecera("1", mov("2", "30"))))["success"]);
+            Assert.True((bool)Mensaje(Programa.Controlador<CuentaBancariaController>().CreateMov(Cabecera("1", mov("1", "50"))))["success"]);
+            saldos = Mensaje(Programa.Controlador<CuentaBancariaController>().GetCuenta(cuentaId))["data"];
+            Assert.Equal(new[] { 100m, 120m, 120m }, new[] { (decimal)saldos["SaldoInicial"], (decimal)saldos["SaldoActual"], (decimal)saldos["SaldoDisponible"] });
         }
 
         [Fact]
