@@ -371,7 +371,7 @@ namespace belriVex.Repositories
                 .Include(x => x.Almacen)
                 .Include(x => x.BienServicio.Marca)
                 .Include(x => x.BienServicio.UnidadMedida)
-                .Where(predicate).Take(250).OrderByDescending(x => x.FechaModificacion);
+                .Where(predicate).OrderByDescending(x => x.FechaModificacion).Take(250);
 
             return await entity.ToListAsync();
         }
@@ -653,7 +653,7 @@ namespace belriVex.Repositories
                 .Include(a => a.BienServicio.UnidadMedida)
                 .Include(x=>x.BienServicio.PlanContable)
                 .Include(a => a.BienPrecio)
-                .Where(predicate).Take(500).OrderByDescending(x => x.FechaModificacion);
+                .Where(predicate).OrderByDescending(x => x.FechaModificacion).Take(500);
 
             return entity.ToList();
         }
