@@ -4,6 +4,7 @@ using belriVex.Infra.Factory;
 using belriVex.Repositories.Contracts;
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Data.Entity;
 using System.Data.Entity.Infrastructure;
 using System.Data.Entity.Validation;
@@ -26,7 +27,7 @@ namespace belriVex.Repositories
         /// all in one transaction. If either save fails, neither change stays.
         /// </summary>
         public async Task<CajaChicaMovimiento> CrearMovimientoCaja(CajaChicaMovimiento movimiento) {
-            using (var transaction = _applicationDbContext.Database.BeginTransaction())
+            using (var transaction = _applicationDbContext.Database.BeginTransaction(IsolationLevel.RepeatableRead))
             {
                 try
                 {
