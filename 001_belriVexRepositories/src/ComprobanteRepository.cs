@@ -1,3 +1,4 @@
+using belriVex.Common;
 using belriVex.Domain.StoreProcedure;
 using belriVex.Infra.Factory;
 using belriVex.Infra.Data;
@@ -61,8 +62,8 @@ namespace belriVex.Repositories
                     listaItem.Add(items);
                     contador++;
                 }
-                // This assumes the header set returned at least one row. With no header row,
-                // entidad is still null at this point.
+                // With no header row there is no document to send.
+                if (entidad == null) throw new ExceptionHandlers("No se encontró el comprobante " + ordenId);
                 entidad.Items.AddRange(listaItem);
                 // Close is not reached if reading throws. Disposing the command does not close the
                 // connection.
@@ -101,6 +102,7 @@ namespace belriVex.Repositories
                     listaItem.Add(items);
                     contador++;
                 }
+                if (entidad == null) throw new ExceptionHandlers("No se encontró el comprobante " + ordenId);
                 entidad.Resumenes.AddRange(listaItem);
                 cmd.Connection.Close();
             }
@@ -139,6 +141,7 @@ namespace belriVex.Repositories
                 }
                 // The goods list is added after all rows are read, so a guide with no detail rows
                 // returns an empty list.
+                if (entidad == null) throw new ExceptionHandlers("No se encontró la guía de remisión " + guiaRemisionId);
                 entidad.BienesATransportar.AddRange(listaItem);
                 cmd.Connection.Close();
             }
@@ -179,6 +182,7 @@ namespace belriVex.Repositories
                     item = LlenarDocumentoBaja(reader);
                     listaItem.Add(item);
                 }
+                if (entidad == null) throw new ExceptionHandlers("No se encontró el comprobante " + ordenId);
                 entidad.Bajas.AddRange(listaItem);
                 cmd.Connection.Close();
             }
@@ -216,6 +220,7 @@ namespace belriVex.Repositories
                     listaItem.Add(items);
                     contador++;
                 }
+                if (entidad == null) throw new ExceptionHandlers("No se encontró el comprobante " + ordenId);
                 entidad.Items.AddRange(listaItem);
                 cmd.Connection.Close();
             }
