@@ -225,6 +225,13 @@ namespace belriVex.Repositories
                             _applicationDbContext.SaveChanges();
                         }
                     }
+                    // The header quantity is the sum of the quantities of all stored lines of this quote.
+                    _applicationDbContext.CotizacionRequerimiento.Where(x => x.CotizacionRequerimientoId == cotizacionRequerimiento.CotizacionRequerimientoId).ToList().ForEach(x =>
+                    {
+                        x.Cantidad = _applicationDbContext.CotizacionRequerimientoBien.Where(b => b.CotizacionRequerimientoId == x.CotizacionRequerimientoId).ToList().Sum(b => b.Cantidad);
+                        cotizacionRequerimiento.Cantidad = x.Cantidad;
+                    });
+                    _applicationDbContext.SaveChanges();
                     dbTransaction.Commit();
                     return cotizacionRequerimiento;
                 }
