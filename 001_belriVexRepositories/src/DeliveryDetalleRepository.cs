@@ -60,7 +60,7 @@ namespace belriVex.Repositories
             {
                 try
                 {
-                    _applicationDbContext.DeliveryDetalle.Add(deliveryDetalle);
+                    _applicationDbContext.Entry(deliveryDetalle).State = EntityState.Modified;
                     _applicationDbContext.SaveChanges();
                     context.Commit();
                 }
