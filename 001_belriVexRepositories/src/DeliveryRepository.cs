@@ -54,7 +54,7 @@ namespace belriVex.Repositories
             {
                 try
                 {
-                    _applicationDbContext.Delivery.Add(delivery);
+                    _applicationDbContext.Entry(delivery).State = EntityState.Deleted;
                     await _applicationDbContext.SaveChangesAsync();
                     context.Commit();
                     return delivery;
