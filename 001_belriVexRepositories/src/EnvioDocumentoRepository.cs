@@ -260,8 +260,8 @@ namespace belriVex.Repositories
         }
 
         /// <summary>
-        /// Both keys filter on EnvioDocumentoId, so passing both with different values matches
-        /// nothing and First throws.
+        /// Each key adds its own filter, one on EnvioDocumentoId and one on RequestId; when
+        /// nothing matches, First throws.
         /// </summary>
         public EnvioDocumento GetEnvioDocumento(Dictionary<string, object> parameters)
         {
@@ -274,8 +274,8 @@ namespace belriVex.Repositories
             }
             if (parameters.ContainsKey("requestId"))
             {
-                var id = Convert.ToInt32(parameters["requestId"]);
-                predicate = predicate.And(a => a.EnvioDocumentoId == id);
+                var id = Convert.ToString(parameters["requestId"]);
+                predicate = predicate.And(a => a.RequestId == id);
             }
 
             // Loads the order, client, dispatch guide and warehouse chain in one query; throws
