@@ -139,6 +139,7 @@ namespace belriVex.Repositories
                 try
                 {
                     var lista = guiaRemision.GuiaRemisionBien.Select(x => x.BienServicioId).ToList();
+                    var aplicados = new HashSet<GuiaRemisionBien>();
 
                     
  // Single throws unless exactly one parameter has code "0004". A ValorCadena of "S" turns on the
@@ -165,14 +166,14 @@ namespace belriVex.Repositories
 
                             if (saldo != null)
                             {
-                                // Only the first line for this product is applied, because of the
-                                // break. If the list repeats a product, that outer iteration finds
-                                // the same first line again and deducts its quantity once more.
-                                // Later lines with the same product are never deducted.
+                                // Only the first line for this product not yet applied is used,
+                                // because of the break. If the list repeats a product, each outer
+                                // iteration takes the next line with that product, so every line
+                                // is deducted exactly once.
                                 foreach (var z in guiaRemision.GuiaRemisionBien)
                                 {
 
-                                    if (z.BienServicioId.Equals(saldo.BienServicioId))
+                                    if (z.BienServicioId.Equals(saldo.BienServicioId) && aplicados.Add(z))
                                     {
                                         if (param.ValorCadena == "S")
                                         {
