@@ -517,11 +517,11 @@ namespace belriVex.Repositories
                             // exits proceed and CantidadSaldo may go negative.
                             if (validarStock.ValorCadena == "S" && bien == null)
                             {
-                                throw new ExceptionHandlers("El producto ingresado no tiene stock suficiente " + bien.BienServicio.Descripcion);
+                                throw new ExceptionHandlers("El producto ingresado no tiene stock suficiente " + _applicationDbContext.BienServicio.Where(x => x.BienServicioId == bienServicio).First().Descripcion);
                             }
                             foreach (var ordenItem in movimiento.MovimientoAlmacenBien)
                             {
-                                if (ordenItem.BienServicioId.Equals(bien.BienServicioId))
+                                if (ordenItem.BienServicioId.Equals(bienServicio))
                                 {
                                     if (validarStock.ValorCadena.Equals("S"))
                                     {
@@ -666,11 +666,11 @@ namespace belriVex.Repositories
                     {
                         precioTotal += item.Cantidad * item.ValorUnitario;
                     }
+                    movimiento.SubTotal = precioTotal;
                     if (impuesto.Codigo.Trim() == "S")
                     {
                         movimiento.Impuesto = movimiento.SubTotal * porcentaje;
                     }
-                    movimiento.SubTotal = precioTotal;
                     movimiento.PrecioTotal = movimiento.SubTotal + movimiento.Impuesto;
                     movimiento.MovientoAlmacenOrigenId = null;
                     movimiento.AlmacenDestinoId = almacenDestinoId;
@@ -1106,7 +1106,7 @@ namespace belriVex.Repositories
                                                           // Diferencia may be negative, which lowers the
                                                           // balance.
                                                           x.CantidadSaldo = x.CantidadSaldo + a.Diferencia;
-                                                          if (!valorTot.Equals(0))
+                                                          if (!valorTot.Equals(0) && x.CantidadSaldo != 0)
                                                           {
                                                               x.ValorUnitSaldo = (valorTot) / (x.CantidadSaldo);
                                                           }
@@ -1321,7 +1321,7 @@ namespace belriVex.Repositories
                                                     x.ValorIngresoAnterior = x.ValorIngreso;
                                                     x.ValorIngreso = x.ValorIngreso + a.Importe;
                                                     x.CantidadSaldo = x.CantidadSaldo + a.Diferencia;
-                                                    x.ValorUnitSaldo = x.CantidadIngreso / valorTot;
+                                                    x.ValorUnitSaldo = x.CantidadIngreso != 0 ? valorTot / x.CantidadIngreso : a.ValorUnitario;
                                                     x.MontoSaldo = x.MontoSaldo + a.Importe;
 
                                                     _applicationDbContext.BienAlmacen.Where(r => r.BienServicioId == (a.BienServicioId)
@@ -1335,7 +1335,7 @@ namespace belriVex.Repositories
                                                                   t.PrecioCompraSn = x.ValorUnitSaldo / new decimal(1.18);
                                                                   t.PrecioCompraInc = x.ValorUnitSaldo;
                                                                   t.PrecioVentaSn = (decimal)Decimal.Round((decimal)((x.ValorUnitSaldo + comisionLista) / (decimal)1.18), 2, MidpointRounding.AwayFromZero);
-                                                                  t.PrecioVentaInc = Decimal.Round((decimal)((x.ValorUnitSaldo + comisionLista) / (decimal)1.18), 2, MidpointRounding.AwayFromZero);
+                                                                  t.PrecioVentaInc = Decimal.Round((decimal)(x.ValorUnitSaldo + comisionLista), 2, MidpointRounding.AwayFromZero);
                                                               }
                                                               else
                                                               {
@@ -1577,11 +1577,11 @@ namespace belriVex.Repositories
                                       && x.PeriodoEmpresaId == movimiento.PeriodoEmpresaId).FirstOrDefault();
                             if (validarStock.ValorCadena == "S" && bien == null)
                             {
-                                throw new ExceptionHandlers("El producto ingresado no tiene stock suficiente " + bien.BienServicio.Descripcion);
+                                throw new ExceptionHandlers("El producto ingresado no tiene stock suficiente " + _applicationDbContext.BienServicio.Where(x => x.BienServicioId == bienServicio).First().Descripcion);
                             }
                             foreach (var ordenItem in movimiento.MovimientoAlmacenBien)
                             {
-                                if (ordenItem.BienServicioId.Equals(bien.BienServicioId))
+                                if (ordenItem.BienServicioId.Equals(bienServicio))
                                 {
                                     if (validarStock.ValorCadena == "S")
                                     {
