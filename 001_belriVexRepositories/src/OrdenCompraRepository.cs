@@ -269,18 +269,8 @@ namespace belriVex.Repositories
                         foreach (var item in listaBien)
                         {
                             var valorUnit = item.ValorUnitario;
-                            // ValorUnitario here is already pre-tax. For tax-inclusive orders it
-                            // is divided by 1.18 a second time, so 118.00 contributes 84.75 per
-                            // unit to the cost total.
-                            if (inclueyeImpuesto.Codigo == "S")
-                            {
-                                valorUnit = item.ValorUnitario / 1.18m;
-                            }
-                            else
-                            {
-                                valorUnit = item.ValorUnitario;
-
-                            }
+                            // ValorUnitario here is already pre-tax, so it is used as is for the
+                            // cost total.
                             totalCosto = totalCosto + (item.Cantidad * valorUnit);
                         }
 
@@ -535,15 +525,6 @@ namespace belriVex.Repositories
                         foreach (var item in listaBien)
                         {
                             var valorUnit = item.ValorUnitario;
-                            if (inclueyeImpuesto.Codigo == "S")
-                            {
-                                valorUnit = item.ValorUnitario / 1.18m;
-                            }
-                            else
-                            {
-                                valorUnit = item.ValorUnitario;
-
-                            }
                             totalCosto += item.Cantidad * valorUnit;
                         }
 
@@ -796,8 +777,7 @@ namespace belriVex.Repositories
             }
 
 
-            // Take(500) runs before the ordering. That yields up to 500 matching rows in
-            // unspecified order, and only those are then sorted newest first.
+            // The matching rows are sorted newest first, and then up to 500 of them are taken.
             return _applicationDbContext.OrdenCompra
                 .Include(x => x.TipoDocumento)
                 .Include(x => x.EstadoOperacion)
@@ -805,8 +785,8 @@ namespace belriVex.Repositories
                 .Include(x => x.FormaPago)
                 .Include(x => x.Moneda)
                 .Where(where)
-                .Take(500)
                 .OrderByDescending(a => a.FechaCreacion)
+                .Take(500)
                 .ToList();
         }
 
