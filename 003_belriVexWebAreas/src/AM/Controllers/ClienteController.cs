@@ -547,7 +547,7 @@ namespace belriVex.Web.Areas.AM.Controllers
                         NombreDireccion = dictionary["NombreDireccion"].ToString(),
                         Referencia = dictionary["Referencia"].ToString(),
                         Fiscal = "0",
-                        DistritoId = Convert.ToInt32(headerDictionary["DistritoId"])
+                        DistritoId = Convert.ToInt32(dictionary["DistritoId"])
                     };
                     ((AuditableEntityDto)direccion).Estado = EstadoConstante.ACTIVO;
                     return direccion;
