@@ -231,6 +231,8 @@ namespace belriVex.Web.Areas.AM.Controllers
                     ViewBag.Title = "Editar Proveedor";
 
                     proveedor = this._clienteService.GetById(Convert.ToInt32(ClienteId));
+                    if (!SysMaster() && proveedor.EmpresaId != GetEmpresaId())
+                        return HttpNotFound();
 
                     proveedor.EditAction = editAction;
 
@@ -389,7 +391,7 @@ namespace belriVex.Web.Areas.AM.Controllers
                     Referencia = dictionary["Referencia"].ToString(),
                     Fiscal = "0",
 
-                    DistritoId = Convert.ToInt32(headerDictionary["DistritoId"]),
+                    DistritoId = Convert.ToInt32(dictionary["DistritoId"]),
                     Estado = EstadoConstante.ACTIVO
                 }).ToList();
 
