@@ -132,6 +132,10 @@ namespace belriVex.Web.Areas.CJA.Controllers
                 }
 
                 oCajaChicaMovimientoDTO.PersonalId = Convert.ToInt32(coleccion["PersonalId"]);
+                if (!SysMaster() || !EsAdministrador())
+                {
+                    oCajaChicaMovimientoDTO.PersonalId = GetPersonalId();
+                }
                 oCajaChicaMovimientoDTO.FechaInicio = DateTime.Now;
                 oCajaChicaMovimientoDTO.TipoMovimientoId = Convert.ToInt32(coleccion["TipoMovimientoId"]);
                 oCajaChicaMovimientoDTO.MonedaId = Convert.ToInt32(coleccion["MonedaId"]);
@@ -165,6 +169,8 @@ namespace belriVex.Web.Areas.CJA.Controllers
             {
                 var DictParam = new Dictionary<string, object>();
 
+                if (!string.IsNullOrEmpty(fechaInicio)) { DictParam.Add("fechaInicio", fechaInicio); }
+                if (!string.IsNullOrEmpty(fechaFinal)) { DictParam.Add("fechaFinal", fechaFinal); }
                 DictParam.Add("personalId", GetPersonalId());
                 DictParam.Add("empresaId", GetEmpresaId());
                 DictParam.Add("almacenId", UsuarioAlmacenId());
