@@ -30,7 +30,7 @@ namespace belriVex.Web.Areas.CT.Controllers
             {
                 // The try body cannot throw, so the catch views are unreachable here and in Edit
                 // and Delete.
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {
@@ -51,7 +51,7 @@ namespace belriVex.Web.Areas.CT.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {
@@ -71,7 +71,7 @@ namespace belriVex.Web.Areas.CT.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {
