@@ -31,6 +31,17 @@ namespace belriVex.Web.Areas.EC.Controllers
             _awsAzureService = awsAzureService;
         }
 
+        internal static string ExtensionImagen(string fileName)
+        {
+            var extension = Path.GetExtension(fileName);
+            var mime = MimeMapping.GetMimeMapping("archivo" + extension);
+            if (mime.IndexOf("svg", StringComparison.OrdinalIgnoreCase) >= 0 || !(mime.StartsWith("image/", StringComparison.OrdinalIgnoreCase) || mime == "application/octet-stream"))
+            {
+                throw new InvalidOperationException("Tipo de archivo no permitido.");
+            }
+            return extension;
+        }
+
         public ActionResult Bandeja()
         {
             return PartialView();
@@ -264,7 +275,7 @@ namespace belriVex.Web.Areas.EC.Controllers
                 if (fileBaseMin != null)
                 {
                     var file = fileBaseMin.InputStream;
-                    fileNameMin = Guid.NewGuid().ToString("N") + Path.GetExtension(fileBaseMin.FileName);
+                    fileNameMin = Guid.NewGuid().ToString("N") + ExtensionImagen(fileBaseMin.FileName);
                     var awsFileModel = new AwsFileUpload
                     {
                         Filename = Path.GetFileName(fileNameMin),
@@ -280,7 +291,7 @@ namespace belriVex.Web.Areas.EC.Controllers
                 if (fileBaseMax != null)
                 {
                     var file = fileBaseMax.InputStream;
-                    fileNameMax = Guid.NewGuid().ToString("N") + Path.GetExtension(fileBaseMax.FileName);
+                    fileNameMax = Guid.NewGuid().ToString("N") + ExtensionImagen(fileBaseMax.FileName);
 
                     var awsFileModel = new AwsFileUpload
                     {
@@ -342,7 +353,7 @@ namespace belriVex.Web.Areas.EC.Controllers
                 if (fileBaseMin != null)
                 {
                     var file = fileBaseMin.InputStream;
-                    fileNameMin = Guid.NewGuid().ToString("N") + Path.GetExtension(fileBaseMin.FileName);
+                    fileNameMin = Guid.NewGuid().ToString("N") + ExtensionImagen(fileBaseMin.FileName);
                     var awsFileModel = new AwsFileUpload
                     {
                         Filename = Path.GetFileName(fileNameMin),
@@ -358,7 +369,7 @@ namespace belriVex.Web.Areas.EC.Controllers
                 if (fileBaseMax != null)
                 {
                     var file = fileBaseMax.InputStream;
-                    fileNameMax = Guid.NewGuid().ToString("N") + Path.GetExtension(fileBaseMax.FileName);
+                    fileNameMax = Guid.NewGuid().ToString("N") + ExtensionImagen(fileBaseMax.FileName);
                     var awsFileModel = new AwsFileUpload
                     {
                         Filename = Path.GetFileName(fileNameMax),
