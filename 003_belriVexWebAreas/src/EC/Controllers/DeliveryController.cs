@@ -295,6 +295,7 @@ namespace belriVex.Web.Areas.EC.Controllers
                 }
                 else
                 {
+                    entidad.DeliveryDetalleId = Convert.ToInt32(toDictionary["DeliveryDetalleId"]);
                     _deliveryDetalleService.UpdateDetails(entidad);
                 }
                 jsonResultMessage.message = "grabado correctamente";
