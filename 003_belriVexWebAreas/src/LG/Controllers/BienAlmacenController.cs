@@ -1002,7 +1002,7 @@ namespace belriVex.Web.Areas.LG.Controllers
             oBienServicioDTO.StockMaximo = Convert.ToDecimal(Header["StockMaximo"]);
             oBienServicioDTO.PesoNeto = Convert.ToDecimal(Header["PesoNeto"]);
             oBienServicioDTO.PesoBruto = Convert.ToDecimal(Header["PesoBruto"]);
-            if (Header.ContainsKey("PlanContableId"))
+            if (Header.ContainsKey("PlanContableId") && !string.IsNullOrEmpty(Header["PlanContableId"]))
             {
                 oBienServicioDTO.PlanContableId = Convert.ToInt32(Header["PlanContableId"]);
             }
