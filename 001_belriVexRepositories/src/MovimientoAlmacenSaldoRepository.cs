@@ -126,6 +126,11 @@ namespace belriVex.Repositories
                 string codigoComercial = Convert.ToString(parameters["codigoComercial"]);
                 query = query.And(x => x.BienServicio.CodigoComercial.Contains(codigoComercial));
             }
+            if (parameters.ContainsKey("lineaId"))
+            {
+                int lineaId = Convert.ToInt32(parameters["lineaId"]);
+                query = query.And(x => x.BienServicio.LineaId == lineaId);
+            }
             if (parameters.ContainsKey("marcaId"))
             {
                 int marcaId = Convert.ToInt32(parameters["marcaId"]);

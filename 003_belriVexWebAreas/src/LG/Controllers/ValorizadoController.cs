@@ -102,6 +102,10 @@ namespace belriVex.Web.Areas.LG.Controllers
                 {
                     dic.Add("descripcion", descripcion);
                 }
+                if (!string.IsNullOrEmpty(lineaId))
+                {
+                    dic.Add("lineaId", lineaId);
+                }
                 if (!string.IsNullOrEmpty(marcaId))
                 {
                     dic.Add("marcaId", marcaId);
