@@ -120,6 +120,10 @@ namespace belriVex.Web.Areas.MG.Controllers
                 formaPagoDTO.Codigo = parameter["Codigo"].ToString().Trim();
                 formaPagoDTO.Nombre = parameter["Nombre"].ToString().Trim();
                 formaPagoDTO.Descripcion = parameter["Descripcion"].ToString().Trim();
+                if (parameter.ContainsKey("Periodo") && !string.IsNullOrEmpty(parameter["Periodo"]))
+                {
+                    formaPagoDTO.Periodo = parameter["Periodo"].ToString().Trim();
+                }
                 formaPagoDTO.TipoPeriodo = parameter["TipoPeriodo"].ToString().Trim();
                 formaPagoDTO.Tipo = parameter["Tipo"].ToString().Trim();
                 // Saving always marks the record active, whether it is created or edited.
