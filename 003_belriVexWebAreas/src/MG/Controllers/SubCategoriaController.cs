@@ -30,9 +30,9 @@ namespace belriVex.Web.Areas.MG.Controllers
         {
             try
             {
-                // The form is never read. The request just redirects to Index on this controller,
+                // The form is never read. The request just redirects to Bandeja on this controller,
                 // so the catch branch is reached only if building the redirect throws.
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {
@@ -50,7 +50,7 @@ namespace belriVex.Web.Areas.MG.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {
@@ -68,7 +68,7 @@ namespace belriVex.Web.Areas.MG.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {
