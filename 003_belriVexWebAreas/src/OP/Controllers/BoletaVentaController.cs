@@ -669,7 +669,7 @@ namespace belriVex.Web.Areas.OP.Controllers
                     lista.Add("razonSocial", razonSocial);
                 }
 
-                var proveedor = _tipoOperacionService.SearchFor(lista).Cast<ClienteDTO>().ToList();
+                var proveedor = _proveedorService.SearchFor(lista).Cast<ClienteDTO>().ToList();
 
                 #region Resultado
                 int index = 1;
@@ -882,7 +882,7 @@ namespace belriVex.Web.Areas.OP.Controllers
             }
 
             ordenDTO.FechaEmision = Convert.ToDateTime(header["FechaEmision"]);
-            ordenDTO.FechaEntrega = Convert.ToDateTime(header["FechaEntrega"]);
+            ordenDTO.FechaEntrega = string.IsNullOrEmpty(header["FechaEntrega"]) ? ordenDTO.FechaEmision : Convert.ToDateTime(header["FechaEntrega"]);
             ordenDTO.DocumentoComercialId = Convert.ToInt32(header["DocumentoComercialId"]);
             ordenDTO.TipoMovimientoId = Convert.ToInt32(header["TipoMovimientoId"]);
             ordenDTO.TipoOperacionId = Convert.ToInt32(header["TipoOperacionId"]);
