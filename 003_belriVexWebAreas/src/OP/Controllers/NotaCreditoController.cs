@@ -908,6 +908,7 @@ namespace belriVex.Web.Areas.OP.Controllers
                                     stream = new MemoryStream(pdfBytes);
                                     break;
                                 case "A5":
+                                case "TC":
                                     pdfBytes = reporte.ReportNotaCreditoA4(Order);
                                     stream = new MemoryStream(pdfBytes);
                                     break;
@@ -933,6 +934,7 @@ namespace belriVex.Web.Areas.OP.Controllers
                             stream = new MemoryStream(pdfBytes);
                             break;
                         case "A5":
+                        case "TC":
                             pdfBytes = report.ReportNotaCreditoA4(model);
                             stream = new MemoryStream(pdfBytes);
                             break;
