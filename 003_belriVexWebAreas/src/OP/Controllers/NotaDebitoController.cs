@@ -862,12 +862,14 @@ namespace belriVex.Web.Areas.OP.Controllers
                                 stream = new MemoryStream(bytes);
                                 break;
                             default:
+                                bytes = report.ReportNotaDebitoA4(entityViewModel);
+                                stream = new MemoryStream(bytes);
                                 break;
                         }
                         return new FileStreamResult(stream, "application/pdf");
                     }
                 }
-                else if (!response.IsSuccessStatusCode)
+                else
                 {
                     var entityViewModel = _pedidoItemService.ReporteNotaCredito(Convert.ToInt32(ordenId));
                     var report = new ReportSharp();
@@ -883,6 +885,8 @@ namespace belriVex.Web.Areas.OP.Controllers
                             break;
 
                         default:
+                            bytes = report.ReportNotaDebitoA4(entityViewModel);
+                            stream = new MemoryStream(bytes);
                             break;
                     }
                 }
