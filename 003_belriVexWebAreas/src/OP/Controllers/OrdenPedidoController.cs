@@ -102,6 +102,10 @@ namespace belriVex.Web.Areas.OP.Controllers
                 {
                     parameters.Add("razonSocial", razonSocial);
                 }
+                if (!string.IsNullOrEmpty(estadoOperacionId))
+                {
+                    parameters.Add("estadoOperacion", estadoOperacionId);
+                }
                 parameters.Add("tipoOperacion", "V");
                 parameters.Add("periodoEmpresaId", GetPeriodoEmpresaId());
 
