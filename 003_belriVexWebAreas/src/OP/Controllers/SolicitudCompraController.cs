@@ -194,8 +194,8 @@ namespace belriVex.Web.Areas.OP.Controllers
                                     UnidadMedidaId = dr.UnidadMedidaId,
                                     UnidadMedida = dr.UnidadMedidaDTO.Nombre,
                                     Cantidad = dr.Cantidad,
-                                    PesoBruto = dr.PesoNeto,
-                                    PesoNeto = dr.PesoBruto,
+                                    PesoBruto = dr.PesoBruto,
+                                    PesoNeto = dr.PesoNeto,
                                     ValorUnitario = dr.ValorUnitario,
                                     ImporteTotal = dr.ImporteTotal
                                 }
@@ -338,8 +338,8 @@ namespace belriVex.Web.Areas.OP.Controllers
                                     MarcaId = dr.MarcaId,
                                     Cantidad = dr.Cantidad,
                                     PorcentajeDescuento = dr.PorcentajeDescuento,
-                                    PesoBruto = dr.PesoNeto,
-                                    PesoNeto = dr.PesoBruto,
+                                    PesoBruto = dr.PesoBruto,
+                                    PesoNeto = dr.PesoNeto,
                                     ValorUnitario = dr.ValorUnitario,
                                     ValorDescuento = dr.ValorDescuento,
                                     ImporteDescuento = dr.ImporteDescuento,
