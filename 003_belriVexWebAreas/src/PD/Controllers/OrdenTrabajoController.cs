@@ -110,6 +110,11 @@ namespace belriVex.Web.Areas.PD.Controllers
                     criteria.Add("razonSocial", razonSocial);
                 }
 
+                if (!String.IsNullOrEmpty(estadoOperacionId))
+                {
+                    criteria.Add("estadoOperacion", estadoOperacionId);
+                }
+
                 criteria.Add("tipoOperacion", "T");
 
                 var lista = ordenCompraService.ListarOrdenCompra(criteria);
