@@ -956,8 +956,11 @@ namespace belriVex.Service
                             }
                             else if (impuesto.Codigo.Trim() == "E")
                             {
-                                bservicio.PorcentajeDescuento = precio.Margen;
-                                bservicio.ValorUnitario = precio.PrecioDolares;
+                                if (precio.TipoPrecioId.Equals(bienPrecioViewModel.tipoPrecioId))
+                                {
+                                    bservicio.PorcentajeDescuento = precio.Margen;
+                                    bservicio.ValorUnitario = precio.PrecioDolares;
+                                }
                             }
                         }
                     });
