@@ -43,8 +43,8 @@ namespace belriVex.Service
         {
             try
             {
-                var models = new BienServicioDTO();
-                await bienServicioRepository.Caracteristica(parameters);
+                var model = await bienServicioRepository.Caracteristica(parameters);
+                var models = Mapper.Map<BienServicioDTO>(model);
                 return models;
             }
             catch (Exception ex)
