@@ -100,7 +100,7 @@ namespace belriVex.Service
                     Cantidad = decimal.Round(x.Cantidad, 2),
                     ValorUnitario = decimal.Round(x.ValorUnitario, 2),
                     Importe = decimal.Round(x.ImporteTotal, 2),
-                    SubTotal = decimal.Round(x.ValorUnitario, 2),
+                    SubTotal = decimal.Round(x.Cantidad * x.ValorUnitario, 2),
                     ValorDescuento = decimal.Round(x.ValorDescuento, 2),
                     ImporteDescuento = decimal.Round(x.ImporteDescuento, 2)
                 }).ToList();
