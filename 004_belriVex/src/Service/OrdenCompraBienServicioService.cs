@@ -69,26 +69,25 @@ namespace belriVex.Service
             {
                 var ordencomprabienservicio = ordenCompraBienServicioRepository.ListarOrdenCompra(parameters);
                 var res = Mapper.Map<IEnumerable<OrdenCompraBienServicioDTO>>(ordencomprabienservicio);
-                // Every mapped order is paired with every source entity, so for each DTO the last
-                // entity with a tax address decides NombreVia. The loops do not match a DTO to its
-                // own source.
-                res.ToList().ForEach(d =>
+                // Each mapped order is paired with its own source entity by position.
+                var fuentes = ordencomprabienservicio.ToList();
+                var destinos = res.ToList();
+                for (int i = 0; i < destinos.Count && i < fuentes.Count; i++)
                 {
-                    ordencomprabienservicio.ToList().ForEach(a =>
+                    var d = destinos[i];
+                    var a = fuentes[i];
+                    // Only direction entries with Fiscal equal to "1" count as tax addresses;
+                    // when a client has none, NombreVia keeps the value the mapping gave it.
+                    if (a.OrdenCompra.Cliente.Direccion.Count() > 0)
                     {
-                        // Only direction entries with Fiscal equal to "1" count as tax addresses;
-                        // when a client has none, NombreVia keeps the value the mapping gave it.
-                        if (a.OrdenCompra.Cliente.Direccion.Count() > 0)
+                        if (a.OrdenCompra.Cliente.Direccion.Any(c => c.Fiscal == "1"))
                         {
-                            if (a.OrdenCompra.Cliente.Direccion.Any(c => c.Fiscal == "1"))
-                            {
-                                d.OrdenCompraDTO.ClienteDTO.NombreVia = a.OrdenCompra.Cliente.Direccion.Where(x => x.Fiscal == "1")?.FirstOrDefault()?.NombreDireccion;
-                            }
+                            d.OrdenCompraDTO.ClienteDTO.NombreVia = a.OrdenCompra.Cliente.Direccion.Where(x => x.Fiscal == "1")?.FirstOrDefault()?.NombreDireccion;
                         }
-                    });
-                });
+                    }
+                }
 
-                return res.ToList();
+                return destinos;
             }
             catch (Exception e)
             {
@@ -145,10 +144,10 @@ namespace belriVex.Service
                 }).ToList();
                 AwsFileUpload aw = new AwsFileUpload();
                 aw.Filename = Path.GetFileName(response.empresaView.LogoTipo);
-                // Trim() throws if the company's NumeroRuc is null, and GetFileName and
-                // GetMimeMapping depend on Logo being set.
-                aw.NroDocumento = response.empresaView.NumeroDocumento.Trim();
-                aw.ContentType = MimeMapping.GetMimeMapping(response.empresaView.LogoTipo);
+                // NroDocumento and ContentType stay null when the company's NumeroRuc or Logo
+                // is not set.
+                aw.NroDocumento = response.empresaView.NumeroDocumento?.Trim();
+                aw.ContentType = response.empresaView.LogoTipo != null ? MimeMapping.GetMimeMapping(response.empresaView.LogoTipo) : null;
                 aw.Ruta = RutasDocumento.LOGO;
 
                 return response;
