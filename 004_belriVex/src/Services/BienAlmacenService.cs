@@ -287,9 +287,9 @@ namespace belriVex.Services
 
                 var entityService = Mapper.Map<BienServicio>(bienServicio);
 
-                // Here the parameter is used as stored and is not divided by 100. The sale price
-                // is PrecioUnitario * (1 + rate), so 10 at a rate of 18 gives 190, not 11.8.
-                var igv = parametroSistemaRepository.GetParametroSistema("0001").ValorNumerico.Value;
+                // Parameter "0001" holds the rate as a whole percentage, so it is divided by 100.
+                // The sale price is PrecioUnitario * (1 + rate), so 10 at a rate of 18 gives 11.8.
+                var igv = parametroSistemaRepository.GetParametroSistema("0001").ValorNumerico.Value / 100m;
                 var importeTotal = entityService.PrecioUnitario * igv;
                 entityService.PrecioVenta = entityService.PrecioUnitario + importeTotal;
                 entityService.PrecioUnitario = entityService.PrecioUnitario;
