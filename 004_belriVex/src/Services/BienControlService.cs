@@ -62,8 +62,8 @@ namespace belriVex.Services
                     int totalDias = Convert.ToInt32((d.FechaExpira - DateTime.Now).TotalDays);
                     // Working the algebra through, nroDias comes out equal to totalDias, and the
                     // inclusive day count cancels. Example: 10 days counted and 7 days to expiry
-                    // give updateNroDias = 2, then nroDias = 10 - 2 = 7.
-                    int updateNroDias = (daysCount - totalDias) - 1;
+                    // give updateNroDias = 3, then nroDias = 10 - 3 = 7.
+                    int updateNroDias = (daysCount - totalDias);
                     int nroDias = (daysCount - updateNroDias);
                     controlDTO.Dias = nroDias;
 
@@ -160,7 +160,7 @@ namespace belriVex.Services
                     controlDTO.Cantidad = d.BienServicio.MovimientoAlmacenSaldo.Count() > 0 ? d.BienServicio.MovimientoAlmacenSaldo.First().CantidadSaldo : 0;
                     int daysCount = get_days_between_two_dates(d.FechaIngreso, d.FechaExpira).Count();
                     int totalDias = Convert.ToInt32((d.FechaExpira - DateTime.Now).TotalDays);
-                    int updateNroDias = (daysCount - totalDias) - 1;
+                    int updateNroDias = (daysCount - totalDias);
                     int nroDias = (daysCount - updateNroDias);
                     controlDTO.Dias = nroDias;
 
