@@ -60,6 +60,7 @@ namespace belriVex.Services
                 List<EnvioDocumento> listDocument = await this.envioDocumentoRepository.ListDocumento(parameters);
                 foreach (EnvioDocumento item in listDocument)
                 {
+                    response = null;
                     ComprobanteStore comprobanteStore = new ComprobanteStore();
                     NotaDebitoStore notaDebitoStore;
                     NotaCreditoStore notaCreditoStore;
@@ -115,7 +116,7 @@ namespace belriVex.Services
                     }
                     // A non-success HTTP status writes nothing for this document and moves on to
                     // the next one. Only a 2xx body is parsed for the gateway's own success flag.
-                    if (response.IsSuccessStatusCode)
+                    if (response != null && response.IsSuccessStatusCode)
                     {
                         ServiceResult result = JsonConvert.DeserializeObject<ServiceResult>(await response.Content.ReadAsStringAsync());
                         if(result.success)
@@ -166,8 +167,8 @@ namespace belriVex.Services
         }
 
         /// <summary>
-        /// Sends the dispatch guides listed for these parameters. Each guide payload is built from
-        /// the same caller parameters, not from the list item. The "A"/"F" handling matches
+        /// Sends the dispatch guides listed for these parameters. Each guide payload is looked up
+        /// by the list item's GuiaRemisionId. The "A"/"F" handling matches
         /// EnviarDocumento, and a rejection ends the loop.
         /// </summary>
         public async Task<ServiceResult> EnviarGuiaRemision(Dictionary<string, object> parameters)
@@ -179,7 +180,9 @@ namespace belriVex.Services
                 List<EnvioDocumento> listDocument = await this.envioDocumentoRepository.ListDocumento(parameters);
                 foreach (EnvioDocumento item in listDocument)
                 {
-                    GuiaRemisionStore guiaRemisionStore = await comprobanteRepository.GuiaRemision(parameters);
+                    Dictionary<string, object> clienteFacturador = new Dictionary<string, object>();
+                    clienteFacturador.Add("guiaRemisionId", item.GuiaRemisionId);
+                    GuiaRemisionStore guiaRemisionStore = await comprobanteRepository.GuiaRemision(clienteFacturador);
                     HttpResponseMessage response = await serviceClient.PostAsync("guiasremision/v1/documento", guiaRemisionStore);
                     if (response.IsSuccessStatusCode)
                     {
