@@ -171,11 +171,11 @@ namespace belriVex.Services
                 guiaDomain.Codigo = periodoCorrelativoRepository.OperacionFolio(parameters);
                 guiaDomain.GuiaRemisionBien = Mapper.Map<List<GuiaRemisionBienDTO>, List<GuiaRemisionBien>>(guiaRemision.GuiaItemList);
 
-                // The saved entity is mapped but not used; the method returns the caller's DTO.
-                // That DTO does not carry the generated code or any database id.
+                // The saved entity is mapped and returned, so the caller receives the generated
+                // code and the database id.
                 var remision=Mapper.Map<GuiaRemisionDTO>(await guiaRemisionRepository.IsertarGuiaRemision(guiaDomain));
 
-                return guiaRemision;
+                return remision;
             }
             catch (Exception ex)
             {
