@@ -364,7 +364,7 @@ namespace belriVex.Services.ITextReport
                 tableCabecera0.AddCell(cell);
 
                 cell4 = new Cell()
-                .Add(new Paragraph(documento.OrdenCompra))
+                .Add(new Paragraph(documento.OrdenCompra == null ? "" : documento.OrdenCompra))
                 .SetFont(font)
                 .SetVerticalAlignment(VerticalAlignment.MIDDLE)
                 .SetTextAlignment(TextAlignment.CENTER)
@@ -469,7 +469,7 @@ namespace belriVex.Services.ITextReport
                 tableCabecera0.AddCell(cell);
 
                 cell4 = new Cell()
-                .Add(new Paragraph(documento.NumeroCotizacion))
+                .Add(new Paragraph(documento.NumeroCotizacion == null ? "" : documento.NumeroCotizacion))
                 .SetFont(font)
                 .SetVerticalAlignment(VerticalAlignment.MIDDLE)
                 .SetTextAlignment(TextAlignment.LEFT)
