@@ -524,8 +524,8 @@ namespace belriVex.Services.ITextReport
                 float[] widths_2 = { 1.5f, 7.5f, 1f, 1f, 2f, 2f };
                 Table table_2 = new Table(UnitValue.CreatePercentArray(widths_2));
 
-                table_1.SetWidth(new UnitValue(UnitValue.PERCENT, 100));
-                table_1.SetMarginBottom(8);
+                table_2.SetWidth(new UnitValue(UnitValue.PERCENT, 100));
+                table_2.SetMarginBottom(8);
 
                 cell = new Cell()
                .Add(new Paragraph("CÓDIGO")
