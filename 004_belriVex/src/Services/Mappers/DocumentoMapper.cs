@@ -52,8 +52,8 @@ namespace belriVex.Services.Mappers
                     Formato = cabecera.Formato,
                     IdDocumento = cabecera.Codigo.Trim(),
                     TipoDocumento = cabecera.DocumentoComercialDTO.Codigo.Trim(),
-                    FechaEmision = cabecera.FechaEmision.ToString(),
-                    FechaVencimiento = cabecera.FechaEmision.ToString(),
+                    FechaEmision = Convert.ToDateTime(cabecera.FechaEmision).ToString("yyyy-MM-dd"),
+                    FechaVencimiento = Convert.ToDateTime(cabecera.FechaEmision).ToString("yyyy-MM-dd"),
                     Moneda = cabecera.MonedaDTO.Codigo.Trim(),
                     TipoOperacion = cabecera.TipoOperacionDTO.Codigo.Trim(),
                     FormaPago = cabecera.FormaPagoDTO.Nombre,
@@ -170,8 +170,8 @@ namespace belriVex.Services.Mappers
                     Formato = cabecera.Formato,
                     IdDocumento = cabecera.Codigo.Trim(),
                     TipoDocumento = cabecera.DocumentoComercialDTO.Codigo.Trim(),
-                    FechaEmision = cabecera.FechaEmision.ToString(),
-                    FechaVencimiento = cabecera.FechaEmision.ToString(),
+                    FechaEmision = Convert.ToDateTime(cabecera.FechaEmision).ToString("yyyy-MM-dd"),
+                    FechaVencimiento = Convert.ToDateTime(cabecera.FechaEmision).ToString("yyyy-MM-dd"),
                     Moneda = cabecera.MonedaDTO.Codigo.Trim(),
                     TipoOperacion = cabecera.TipoOperacionDTO.Codigo.Trim(),
                     FormaPago = cabecera.FormaPagoDTO.Nombre,
@@ -287,7 +287,7 @@ namespace belriVex.Services.Mappers
                     FormaPago = "EFECTIVO",
                     Discrepancias = documentoRelacionado.Select(x => new Discrepancia { NroReferencia = x.Codigo?.Trim(), Tipo = x.TipoNotaDTO.Codigo?.Trim(), Descripcion = cabecera.Observacion }).ToList()
                 };
-                docu.Relacionados = documentoRelacionado.Select(x => new DocumentoRelacionado { NroDocumento = x.Codigo?.Trim(), TipoDocumento = x.TipoNotaDTO.Codigo?.Trim() }).ToList();
+                docu.Relacionados = documentoRelacionado.Select(x => new DocumentoRelacionado { NroDocumento = x.Codigo?.Trim(), TipoDocumento = x.DocumentoComercialDTO.Codigo?.Trim() }).ToList();
                 // Unlike the invoice and receipt mappings, the issuer also carries the company
                 // phone.
                 docu.Emisor = new Contribuyente
