@@ -21,7 +21,10 @@ namespace belriVex.Services.RestClient
 
         public async Task<IRestResponse> GetAsync(string endpoint, string args = null)
         {
-            var request = new RestRequest(endpoint, Method.GET);
+            var resource = string.IsNullOrEmpty(args)
+                ? endpoint
+                : endpoint + (endpoint.Contains("?") ? "&" : "?") + args.TrimStart('?', '&');
+            var request = new RestRequest(resource, Method.GET);
             // RestSharp does not throw on error status codes; callers must check StatusCode and
             // ResponseStatus on the returned response.
             return await client.ExecuteAsync(request);
