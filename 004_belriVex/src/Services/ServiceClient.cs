@@ -102,14 +102,13 @@ namespace belriVex.Services
                     // The file name is used both as the form field name and as the file name of
                     // the part.
                     content.Add(new StreamContent(ms), file.Filename, file.Filename);
-                    // Clearing default headers also removes the JSON Accept header added in the
-                    // constructor, and the change persists for every later call made through this
-                    // instance.
-                    this._httpClient.DefaultRequestHeaders.Clear();
-                    this._httpClient.DefaultRequestHeaders.Add("NroDocumento", file.NroDocumento);
-                    this._httpClient.DefaultRequestHeaders.Add("Ruta", file.Ruta);
+                    // The document headers are set on this request only, so the default headers
+                    // of this instance are left as they are.
+                    var request = new HttpRequestMessage(HttpMethod.Post, endpoint) { Content = content };
+                    request.Headers.Add("NroDocumento", file.NroDocumento);
+                    request.Headers.Add("Ruta", file.Ruta);
 
-                    response = await _httpClient.PostAsync(endpoint, content);
+                    response = await _httpClient.SendAsync(request);
 
                     return response;
                 }
