@@ -73,12 +73,11 @@ namespace belriVex.Services
 
 
         /// <summary>
-        /// This overload ignores the orderBy argument and always passes a page size of 0 and an
-        /// empty order.
+        /// This overload always passes a page size of 0 and forwards the orderBy argument.
         /// </summary>
         public List<UnidadMedidaDTO> SearchFor(Dictionary<string, object> parametersList, string orderBy)
         {
-            return SearchFor(parametersList, 0, string.Empty);
+            return SearchFor(parametersList, 0, orderBy);
         }
 
         /// <summary>
