@@ -103,9 +103,8 @@ namespace belriVex.Services
         {
             try
             {
-                // The orderBy argument is not forwarded; the repository always receives an empty
-                // order.
-                return Mapper.Map<List<VehiculoDTO>>(_vehiculoRepository.SearchFor(parametersList, pageCount, string.Empty)).ToList();
+                // The orderBy argument is forwarded to the repository.
+                return Mapper.Map<List<VehiculoDTO>>(_vehiculoRepository.SearchFor(parametersList, pageCount, orderBy)).ToList();
             }
             catch (Exception ex)
             {
