@@ -68,8 +68,8 @@ namespace belriVex.Services
                 // before the insert so the row is stored with it.
                 ventaSaldo.Codigo = periodoCorrelativoRepository.OperacionFolio(parametersAux);
                 ventaSaldoRepository.CreateVentaSaldo(ventaSaldo);
-                // The caller's DTO is returned as given; the folio is set only on the mapped
-                // entity.
+                // The caller's DTO is returned carrying the folio assigned to the stored entity.
+                ventaSaldoDTO.Codigo = ventaSaldo.Codigo;
                 return ventaSaldoDTO;
             }
             catch (Exception ex)
