@@ -323,6 +323,8 @@ namespace belriVex.Web.Areas.AM.Controllers
                     ViewBag.IsNew = false;
                     ViewBag.Title = "Editar Cliente";
                     proveedor= _clienteService.GetById(Convert.ToInt32(ClienteId));
+                    if (!SysMaster() && proveedor.EmpresaId != GetEmpresaId())
+                        return HttpNotFound();
                     
                     proveedor.EditAction = editAction;
                     var direccion = proveedor.DistritoDTO;
