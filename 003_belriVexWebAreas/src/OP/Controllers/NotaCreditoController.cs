@@ -921,7 +921,7 @@ namespace belriVex.Web.Areas.OP.Controllers
                         }
                     }
                 }
-                else if (!clientResult.IsSuccessStatusCode)
+                else
                 {
                     // SI NO ENCUENTRA NINGÚN ARCHIVO HACE CRECION DE UNO NUEVO
                     EntidadViewModel model = _pedidoItemService.ReporteNotaCredito(Convert.ToInt32(ordenId));
