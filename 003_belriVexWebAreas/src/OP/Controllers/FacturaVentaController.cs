@@ -1184,6 +1184,10 @@ namespace belriVex.Web.Areas.OP.Controllers
             {
                 dto.FechaEntrega = Convert.ToDateTime(pedido["FechaEntrega"]);
             }
+            else
+            {
+                dto.FechaEntrega = dto.FechaEmision;
+            }
             if (pedido.ContainsKey("Pasarela"))
             {
                 dto.Pasarela = "1";

@@ -724,6 +724,10 @@ namespace belriVex.Web.Areas.OP.Controllers
             {
                 _pedidoDTO.FechaEntrega = Convert.ToDateTime(Header["FechaEntrega"]);
             }
+            else
+            {
+                _pedidoDTO.FechaEntrega = _pedidoDTO.FechaEmision;
+            }
             _pedidoDTO.OrdenPadreId = Convert.ToInt32(Header["OrdenPadreId"]);
             _pedidoDTO.DocumentoComercialId = Convert.ToInt32(Header["DocumentoComercialId"]);
             _pedidoDTO.MonedaId = Convert.ToInt32(Header["MonedaId"]);

@@ -675,6 +675,10 @@ namespace belriVex.Web.Areas.OP.Controllers
             {
                 pedido.FechaEntrega = Convert.ToDateTime(pedidoJson["FechaEntrega"]);
             }
+            else
+            {
+                pedido.FechaEntrega = pedido.FechaEmision;
+            }
 
             pedido.DocumentoComercialId = Convert.ToInt32(pedidoJson["DocumentoComercialId"]);
             pedido.MonedaId = Convert.ToInt32(pedidoJson["MonedaId"]);

@@ -782,7 +782,7 @@ namespace belriVex.Web.Areas.OP.Controllers
             }
             pedidoCompraDTO.Pasarela = "0";
             pedidoCompraDTO.FechaEmision = Convert.ToDateTime(cabecera["FechaEmision"]);
-            pedidoCompraDTO.FechaEntrega = Convert.ToDateTime(cabecera["FechaEntrega"]);
+            pedidoCompraDTO.FechaEntrega = string.IsNullOrEmpty(cabecera["FechaEntrega"]) ? pedidoCompraDTO.FechaEmision : Convert.ToDateTime(cabecera["FechaEntrega"]);
             pedidoCompraDTO.DocumentoComercialId = Convert.ToInt32(cabecera["DocumentoComercialId"]);
             pedidoCompraDTO.TipoMovimientoId = Convert.ToInt32(cabecera["TipoMovimientoId"]);
             pedidoCompraDTO.TipoOperacionId = Convert.ToInt32(cabecera["TipoOperacionId"]);
