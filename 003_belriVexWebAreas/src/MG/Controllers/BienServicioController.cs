@@ -399,9 +399,8 @@ namespace belriVex.Web.Areas.MG.Controllers
             bienServicioDTO.CodigoComercial = JsonBienServicio["CodigoComercial"].ToString();
             bienServicioDTO.Descripcion = JsonBienServicio["Descripcion"].ToString();
 
-            // PlanContableId is set whenever the key is present, with no empty check. An empty
-            // string here makes Convert.ToInt32 throw.
-            if (JsonBienServicio.ContainsKey("PlanContableId"))
+            // PlanContableId is set only when the key is present and not empty.
+            if (JsonBienServicio.ContainsKey("PlanContableId") && !string.IsNullOrEmpty(JsonBienServicio["PlanContableId"]))
             {
                 bienServicioDTO.PlanContableId = Convert.ToInt32(JsonBienServicio["PlanContableId"]);
             }
