@@ -151,7 +151,7 @@ namespace belriVex.Web.Areas.CG.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {
@@ -171,7 +171,7 @@ namespace belriVex.Web.Areas.CG.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {

@@ -87,7 +87,7 @@ namespace belriVex.Web.Areas.CG.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {
@@ -105,7 +105,7 @@ namespace belriVex.Web.Areas.CG.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {

@@ -396,7 +396,7 @@ namespace belriVex.Web.Areas.CT.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {

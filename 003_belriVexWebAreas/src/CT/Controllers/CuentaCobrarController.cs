@@ -92,7 +92,7 @@ namespace belriVex.Web.Areas.CT.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {
@@ -114,7 +114,7 @@ namespace belriVex.Web.Areas.CT.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {
@@ -136,7 +136,7 @@ namespace belriVex.Web.Areas.CT.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {

@@ -29,7 +29,7 @@ namespace belriVex.Web.Areas.CT.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {
@@ -51,7 +51,7 @@ namespace belriVex.Web.Areas.CT.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {
@@ -73,7 +73,7 @@ namespace belriVex.Web.Areas.CT.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {

@@ -38,7 +38,7 @@ namespace belriVex.Web.Areas.CT.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {
@@ -60,7 +60,7 @@ namespace belriVex.Web.Areas.CT.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {
@@ -82,7 +82,7 @@ namespace belriVex.Web.Areas.CT.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {

@@ -87,8 +87,7 @@ namespace belriVex.Web.Areas.CT.Controllers
         {
             try
             {
-                // Redirects to an Index action, which this controller does not define.
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {

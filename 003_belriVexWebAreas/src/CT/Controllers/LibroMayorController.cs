@@ -37,7 +37,7 @@ namespace belriVex.Web.Areas.CT.Controllers
             {
                 // Nothing in the try can throw, so the catch branch never runs; the same holds in
                 // Edit and Delete.
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {
@@ -57,9 +57,7 @@ namespace belriVex.Web.Areas.CT.Controllers
         {
             try
             {
-                // Index is not an action of this controller, so the redirect targets a route it
-                // does not serve.
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {
@@ -79,7 +77,7 @@ namespace belriVex.Web.Areas.CT.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {

@@ -318,7 +318,7 @@ namespace belriVex.Web.Areas.EC.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {
@@ -336,7 +336,7 @@ namespace belriVex.Web.Areas.EC.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {

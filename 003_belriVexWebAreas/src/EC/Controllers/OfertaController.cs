@@ -58,7 +58,7 @@ namespace belriVex.Web.Areas.EC.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {
@@ -76,7 +76,7 @@ namespace belriVex.Web.Areas.EC.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {
@@ -94,7 +94,7 @@ namespace belriVex.Web.Areas.EC.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {

@@ -34,7 +34,7 @@ namespace belriVex.Web.Areas.EC.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {

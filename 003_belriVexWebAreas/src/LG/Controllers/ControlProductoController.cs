@@ -114,7 +114,7 @@ namespace belriVex.Web.Areas.LG.Controllers
             try
             {
 
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {

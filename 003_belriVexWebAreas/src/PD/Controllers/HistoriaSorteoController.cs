@@ -136,7 +136,7 @@ namespace belriVex.Web.Areas.PD.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {
@@ -156,7 +156,7 @@ namespace belriVex.Web.Areas.PD.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {
@@ -176,7 +176,7 @@ namespace belriVex.Web.Areas.PD.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {

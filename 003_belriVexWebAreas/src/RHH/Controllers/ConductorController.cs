@@ -163,7 +163,7 @@ namespace belriVex.Web.Areas.RHH.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {
@@ -183,7 +183,7 @@ namespace belriVex.Web.Areas.RHH.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {

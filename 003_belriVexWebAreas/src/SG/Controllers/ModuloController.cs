@@ -118,7 +118,7 @@ namespace belriVex.Web.Areas.SG.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {
@@ -138,7 +138,7 @@ namespace belriVex.Web.Areas.SG.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {
@@ -252,7 +252,7 @@ namespace belriVex.Web.Areas.SG.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {
@@ -274,7 +274,7 @@ namespace belriVex.Web.Areas.SG.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {
