@@ -99,7 +99,7 @@ namespace belriVex.Web.Areas.EC.Controllers
                 if (fileBase != null)
                 {
                     Stream streamFile = fileBase.InputStream;
-                    fileNameMin = Guid.NewGuid().ToString("N") + Path.GetExtension(fileBase.FileName);
+                    fileNameMin = Guid.NewGuid().ToString("N") + CampaniaController.ExtensionImagen(fileBase.FileName);
                     AwsFileUpload awsFileUpload = new AwsFileUpload()
                     {
                         Filename = Path.GetFileName(fileNameMin),

@@ -1332,7 +1332,7 @@ namespace belriVex.Web.Areas.LG.Controllers
                     {
                         BienImagenDTO modelo = new BienImagenDTO();
                         var stream = file.InputStream;
-                        var fileName = System.Guid.NewGuid().ToString("N") + Path.GetExtension(file.FileName);
+                        var fileName = System.Guid.NewGuid().ToString("N") + belriVex.Web.Areas.EC.Controllers.CampaniaController.ExtensionImagen(file.FileName);
                         var fileToUpload = new AwsFileUpload
                         {
                             Filename = Path.GetFileName(fileName),
