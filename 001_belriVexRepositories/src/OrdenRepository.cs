@@ -454,6 +454,7 @@ namespace belriVex.Repositories
                 {
                     // Actualizar Saldo de Almacen
                     var lstBienServicio = orden.OrdenItem.Select(x => x.BienServicioId).ToList();
+                    var aplicados = new HashSet<OrdenItem>();
                     
                         // Single throws unless exactly one parameter row has code 0001.
                         // Convert.ToInt32 rounds any fraction to the nearest whole number, with
@@ -467,15 +468,15 @@ namespace belriVex.Repositories
                         var movimiento = _applicationDbContext.MovimientoAlmacenSaldo.Where(x => x.BienServicioId == item &&
                                                                                                 x.AlmacenId == orden.AlmacenId &&
                                                                                                 x.PeriodoEmpresaId == orden.PeriodoEmpresaId).FirstOrDefault();
-                        // Only the first line carrying the product is applied, because break ends
-                        // the scan. lstBienServicio holds one entry per line, so a product on two
-                        // lines is visited twice, and both visits apply that same first line.
+                        // Only the first line carrying the product not yet applied is used, because
+                        // break ends the scan. lstBienServicio holds one entry per line, so a product
+                        // on two lines is visited twice, and each visit applies the next such line.
                         foreach (var ordenItem in orden.OrdenItem)
                         {
                             // movimiento comes from FirstOrDefault. With no balance row for the
                             // product, warehouse and period it is null, and reading BienServicioId
                             // throws. Nothing in this method creates the row.
-                            if (ordenItem.BienServicioId.Equals(movimiento.BienServicioId))
+                            if (ordenItem.BienServicioId.Equals(movimiento.BienServicioId) && aplicados.Add(ordenItem))
                             {
                                 _applicationDbContext.MovimientoAlmacenSaldo.Where(x => x.BienServicioId == item &&
                                                                                         x.AlmacenId == orden.AlmacenId &&
@@ -567,6 +568,7 @@ namespace belriVex.Repositories
                 {
                     // Actualizar Saldo de Almacen
                     var lstBienServicio = orden.OrdenItem.Select(x => x.BienServicioId).ToList();                    
+                    var aplicados = new HashSet<OrdenItem>();
                     var mes = orden.FechaEmision.Month.ToString("00");
                     // The month of FechaEmision is formatted as two digits, so March gives "03",
                     // to match MesContable.Codigo. If no row matches, the null causes a
@@ -620,7 +622,7 @@ namespace belriVex.Repositories
                                 _applicationDbContext.SaveChanges();
                             }
 
-                            if (ordenItem.BienServicioId.Equals(item))
+                            if (ordenItem.BienServicioId.Equals(item) && aplicados.Add(ordenItem))
                             {
                                 // Throws if the product has no BienAlmacen row in this warehouse.
                                 // bienAlmacenRow has already failed in that case.
@@ -776,6 +778,7 @@ namespace belriVex.Repositories
                 {
                     // Actualizar Saldo de Almacen
                     var lstBienServicio = orden.OrdenItem.Select(x => x.BienServicioId).ToList();
+                    var aplicados = new HashSet<OrdenItem>();
                     var mes = orden.FechaEmision.Month.ToString("00");
                     var mesContable = _applicationDbContext.MesContable.Where(x => x.Codigo == mes).FirstOrDefault();
 
@@ -818,7 +821,7 @@ namespace belriVex.Repositories
                                 _applicationDbContext.SaveChanges();
                             }
 
-                            if (ordenItem.BienServicioId.Equals(item))
+                            if (ordenItem.BienServicioId.Equals(item) && aplicados.Add(ordenItem))
                             {
                                 var bienAlmacenData = _applicationDbContext.BienAlmacen
                                                                            .Where(x => x.BienServicioId == item && x.AlmacenId == orden.AlmacenId)
@@ -1113,6 +1116,7 @@ namespace belriVex.Repositories
             {
                 // Actualizar Saldo de Almacen
                 var lstBienServicio = orden.OrdenItem.Select(x => x.BienServicioId).ToList();
+                var aplicados = new HashSet<OrdenItem>();
                 var mes = orden.FechaEmision.Month.ToString("00");
                 var mesContable = _applicationDbContext.MesContable.Where(x => x.Codigo == mes).FirstOrDefault();
                 // First throws if no document type has code "900".
@@ -1147,7 +1151,7 @@ namespace belriVex.Repositories
                             _applicationDbContext.MovimientoAlmacenSaldo.Add(mov);
                             _applicationDbContext.SaveChanges();
                         }
-                        if (ordenItem.BienServicioId.Equals(item))
+                        if (ordenItem.BienServicioId.Equals(item) && aplicados.Add(ordenItem))
                         {
                             var bienAlmacenData = _applicationDbContext.BienAlmacen
                                                                            .Where(x => x.BienServicioId == item && x.AlmacenId == orden.AlmacenId)
@@ -1405,6 +1409,7 @@ namespace belriVex.Repositories
                 {
                     // Actualizar Saldo de Almacen
                     var lstBienServicio = orden.OrdenItem.Select(x => x.BienServicioId).ToList();
+                    var aplicados = new HashSet<OrdenItem>();
                     var mes = orden.FechaEmision.Month.ToString("00");
                     var mesContable = _applicationDbContext.MesContable.Where(x => x.Codigo == mes).FirstOrDefault();
                     var parametro = _applicationDbContext.ParametroSistema.Single(x => x.Codigo.Trim() == "0004");
@@ -1441,7 +1446,7 @@ namespace belriVex.Repositories
                                 _applicationDbContext.MovimientoAlmacenSaldo.Add(mov);
                                 _applicationDbContext.SaveChanges();
                             }
-                            if (ordenItem.BienServicioId.Equals(item))
+                            if (ordenItem.BienServicioId.Equals(item) && aplicados.Add(ordenItem))
                             {
                                 var bienAlmacenData = _applicationDbContext.BienAlmacen
                                                                            .Where(x => x.BienServicioId == item && x.AlmacenId == orden.AlmacenId)
