@@ -226,8 +226,8 @@ namespace belriVex.Repositories
                           .Include(x => x.EnvioDocumento)
                           .Include(x=>x.TipoNota)
                           .Where(filtro)
-                          .Take(1000)
-                          .OrderByDescending(x => x.FechaCreacion).ToList();
+                          .OrderByDescending(x => x.FechaCreacion)
+                          .Take(1000).ToList();
 
 
                 return entitys;
