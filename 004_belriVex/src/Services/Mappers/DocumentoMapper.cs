@@ -406,7 +406,7 @@ namespace belriVex.Services.Mappers
                     FormaPago = "EFECTIVO",
                     Discrepancias = documentoRelacionado.Select(x => new Discrepancia { NroReferencia = x.Codigo?.Trim(), Tipo = x.TipoNotaDTO.Codigo?.Trim(), Descripcion = cabecera.Observacion }).ToList()
                 };
-                docu.Relacionados = documentoRelacionado.Select(x => new DocumentoRelacionado { NroDocumento = x.Codigo?.Trim(), TipoDocumento = x.TipoNotaDTO.Codigo?.Trim() }).ToList();
+                docu.Relacionados = documentoRelacionado.Select(x => new DocumentoRelacionado { NroDocumento = x.Codigo?.Trim(), TipoDocumento = x.DocumentoComercialDTO.Codigo?.Trim() }).ToList();
                 docu.Emisor = new Contribuyente
                 {
                     NroDocumento = empresa.NumeroRuc.Trim(),
