@@ -376,7 +376,7 @@ namespace belriVex.Services.ITextReport
                     .SetFontSize(7);
                 tb.AddCell(cx);
 
-                cx = new Cell().Add(new Paragraph(documento.OrdenCompra)).SetFont(times)
+                cx = new Cell().Add(new Paragraph(documento.OrdenCompra == null ? "" : documento.OrdenCompra)).SetFont(times)
                     .SetVerticalAlignment(VerticalAlignment.MIDDLE)
                     .SetTextAlignment(TextAlignment.CENTER)
                     .SetHorizontalAlignment(HorizontalAlignment.CENTER)
@@ -470,7 +470,7 @@ namespace belriVex.Services.ITextReport
                     .SetFontSize(7);
                 tb.AddCell(cx);
 
-                cx = new Cell().Add(new Paragraph(documento.NumeroCotizacion)).SetFont(times)
+                cx = new Cell().Add(new Paragraph(documento.NumeroCotizacion == null ? "" : documento.NumeroCotizacion)).SetFont(times)
                     .SetVerticalAlignment(VerticalAlignment.MIDDLE)
                     .SetTextAlignment(TextAlignment.LEFT)
                     .SetHorizontalAlignment(HorizontalAlignment.LEFT)

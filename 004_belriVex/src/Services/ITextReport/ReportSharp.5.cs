@@ -405,7 +405,7 @@ namespace belriVex.Services.ITextReport
                 table_1.AddCell(cell10);
 
                 cell = new Cell()
-                    .Add(new Paragraph(documento.OrdenCompra))
+                    .Add(new Paragraph(documento.OrdenCompra == null ? "" : documento.OrdenCompra))
                     .SetFont(NormalFont)
                     .SetVerticalAlignment(VerticalAlignment.MIDDLE)
                     .SetTextAlignment(TextAlignment.CENTER)
@@ -506,7 +506,7 @@ namespace belriVex.Services.ITextReport
 
 
                 cell8 = new Cell()
-                    .Add(new Paragraph(documento.NumeroCotizacion))
+                    .Add(new Paragraph(documento.NumeroCotizacion == null ? "" : documento.NumeroCotizacion))
                     .SetFont(NormalFont)
                     .SetVerticalAlignment(VerticalAlignment.MIDDLE)
                     .SetTextAlignment(TextAlignment.LEFT)

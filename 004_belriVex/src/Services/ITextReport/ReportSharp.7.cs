@@ -369,7 +369,7 @@ namespace belriVex.Services.ITextReport
                 tableDatosCliente.AddCell(cell9);
 
 
-                cell10 = new Cell().Add(new Paragraph(documento.OrdenCompra)).
+                cell10 = new Cell().Add(new Paragraph(documento.OrdenCompra == null ? "" : documento.OrdenCompra)).
                    SetFont(letraNormal).
                    SetFontColor(DeviceGray.BLACK).SetVerticalAlignment(VerticalAlignment.MIDDLE).
                    SetTextAlignment(TextAlignment.CENTER).
@@ -460,7 +460,7 @@ namespace belriVex.Services.ITextReport
                    SetFontSize(7);
                 tableDatosCliente.AddCell(cell5);
 
-                cell6 = new Cell().Add(new Paragraph(documento.NumeroCotizacion)).
+                cell6 = new Cell().Add(new Paragraph(documento.NumeroCotizacion == null ? "" : documento.NumeroCotizacion)).
                 SetFont(letraNormal).SetVerticalAlignment(VerticalAlignment.MIDDLE).
                     SetTextAlignment(TextAlignment.LEFT).
                     SetHorizontalAlignment(HorizontalAlignment.LEFT).
