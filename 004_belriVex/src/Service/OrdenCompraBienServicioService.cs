@@ -138,7 +138,7 @@ namespace belriVex.Service
                     Cantidad = Decimal.Round(x.Cantidad, 2),
                     ValorUnitario = Decimal.Round(x.ValorUnitario, 2),
                     Importe = Decimal.Round(x.ImporteTotal, 2),
-                    SubTotal = Decimal.Round(x.ValorUnitario, 2),
+                    SubTotal = Decimal.Round(x.Cantidad * x.ValorUnitario, 2),
                     ValorDescuento = Decimal.Round(x.ValorDescuento, 2),
                     ImporteDescuento = Decimal.Round(x.ImporteDescuento, 2)
                 }).ToList();
