@@ -125,6 +125,8 @@ namespace belriVex.Tests
             var detalle = Json(c.ListarDelivery())["rows"].Select(r => r["cell"]).First(r => (int)r[1] == deliveryId);
             Assert.Equal("MIRAFLORES", (string)detalle[5]);
             Assert.Equal(12m, (decimal)detalle[6]);
+            Ok(Json(Programa.Controlador<DeliveryController>().CreateDetails(Cabecera("2", new { DeliveryDetalleId = (int)detalle[0], DeliveryId = deliveryId, DistritoId = 2, CostoEnvio = "14" }))));
+            Assert.Equal(14m, (decimal)Json(Programa.Controlador<DeliveryController>().ListarDelivery())["rows"].Select(r => r["cell"]).Single(r => (int)r[1] == deliveryId)[6]);
             Assert.False((bool)Json(c.CreateDetails(Cabecera("1", new { DeliveryId = deliveryId, DistritoId = "", CostoEnvio = "12" })))["success"]);
         }
 
@@ -246,6 +248,7 @@ namespace belriVex.Tests
             Ok(Json(c.Create(orden)));
             var fila = Json(c.ListarBandeja(null, null, null, "SORTEOS " + marca, null))["rows"][0]["cell"];
             Assert.StartsWith("OT01-", (string)fila["Codigo"]);
+            Assert.Empty(Json(c.ListarBandeja(null, null, null, "SORTEOS " + marca, "A"))["rows"]);
             Assert.Equal(2m, (decimal)fila["Cantidad"]);
             var linea = Json(c.ListarItem((string)fila["OrdenCompraId"]))["rows"][0]["cell"];
             Assert.Equal(47.2m, (decimal)linea["ImporteTotal"]);

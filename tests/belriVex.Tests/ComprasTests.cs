@@ -110,6 +110,7 @@ namespace belriVex.Tests
             var vista = (CotizacionRequerimientoDTO)((PartialViewResult)Programa.Controlador<CotizacionController>().Create("2", id.ToString())).Model;
             Assert.Equal("EDITADA", vista.Observacion);
             Assert.Equal(Serie("CT01"), vista.SerieId);
+            Assert.Equal(5m, vista.Cantidad);
             Assert.Equal(5m, (decimal)Json(c.ListarDetalle(id.ToString()))["rows"].Single()["cell"]["Cantidad"]);
         }
 
@@ -162,6 +163,7 @@ namespace belriVex.Tests
             int id = Pedido(c);
             var fila = Fila(Json(c.ListarBandeja(null, null, marca, null)));
             Assert.StartsWith("OP01-", (string)fila["codigo"]);
+            Assert.Empty(Json(c.ListarBandeja(null, null, marca, "A"))["rows"]);
             var cab = JObject.FromObject(Cabecera(id, "EDITADA")); cab["DocumentoComercialId"] = 103;
             var linea = Json(c.ListarItem(id.ToString()))["rows"].Single()["cell"];
             Ok(Json(c.Create(Documento("2", cab, Lineas(4, (int)linea["ordenCompraBienId"], "", id)))));
@@ -267,6 +269,20 @@ namespace belriVex.Tests
         }
 
         [Fact]
+        public void CompraConIgvIncluidoIngresaAlAlmacenSinIgv()
+        {
+            var cab = JObject.FromObject(Cabecera()); cab["DocumentoComercialId"] = 104; cab["AfectoAlmacen"] = "1"; cab["SerieId"] = Serie("RC01"); cab["ImpuestoId"] = 102;
+            Ok(Json(Programa.Controlador<ComprasController>().Create(Documento("1", cab))));
+            using (var contexto = new ApplicationDbContext())
+            {
+                // 10 at 2.00 with IGV included: 16.95 before tax, 20.00 in all (SqlClient cuts the stored cents).
+                var ingreso = contexto.MovimientoAlmacenBien.Where(b => b.BienServicioId == bienId).Select(b => b.MovimientoAlmacen).Single();
+                Assert.InRange(ingreso.SubTotal, 16.94m, 16.95m);
+                Assert.InRange(ingreso.PrecioTotal, 19.99m, 20.00m);
+            }
+        }
+
+        [Fact]
         public void CompraTomaLaOrdenDeCompraOLaCotizacion()
         {
             int ordenId = Solicitud(Programa.Controlador<SolicitudCompraController>());
@@ -308,6 +324,18 @@ namespace belriVex.Tests
             var texto = TextoPdf("OP/GuiaRemision/Reporte?guiaRemisionId=" + id);
             Assert.Contains((string)fila["Codigo"], texto);
             Assert.Contains(marca, texto);
+        }
+
+        [Fact]
+        public void GuiaConDosLineasDelMismoProductoDescuentaCadaUna()
+        {
+            Compra(Programa.Controlador<ComprasController>());
+            var lineas = "[" + Lineas(4).Trim('[', ']') + "," + Lineas(1).Trim('[', ']') + "]";
+            Ok(Json(Programa.Controlador<GuiaRemisionController>().Create(new JsonHeader { EditAction = "1", Header = J(Guia()), Row = lineas })));
+            using (var contexto = new ApplicationDbContext())
+            {
+                Assert.Equal(5m, contexto.MovimientoAlmacenSaldo.Where(s => s.BienServicioId == bienId && s.AlmacenId == 1).Sum(s => s.CantidadSaldo));
+            }
         }
 
         [Fact]

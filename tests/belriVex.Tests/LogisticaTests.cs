@@ -295,6 +295,7 @@ namespace belriVex.Tests
             var c = Programa.Controlador<ControlProductoController>();
             var lotes = Programa.Json(c.ListarBandeja(null, null, null, null, "LECHE EVAPORADA"))["data"].Select(d => d["datos"]).ToList();
             Assert.Equal("E", (string)lotes.Single(l => (string)l["NumeroLote"] == "LT-2312")["LetraEstado"]);
+            Assert.Equal(-3, (int)lotes.Single(l => (string)l["NumeroLote"] == "LT-2312")["Dias"]);
             var vigente = lotes.Single(l => (string)l["NumeroLote"] == "LT-2401");
             Assert.Equal("V", (string)vigente["LetraEstado"]);
             Assert.InRange((int)vigente["Dias"], 179, 181);
@@ -318,6 +319,8 @@ namespace belriVex.Tests
             Assert.Equal(30m, (decimal)fila["CantidadSaldo"]);
             Assert.Equal(90m, (decimal)fila["MontoSaldo"]);
             Assert.Empty(Programa.Json(c.ListarBandeja(null, null, "LECHE EVAPORADA", null, "999999", null, null))["rows"]);
+            Assert.Single(Programa.Json(c.ListarBandeja(null, null, "LECHE EVAPORADA", "1101", null, null, null))["rows"]);
+            Assert.Empty(Programa.Json(c.ListarBandeja(null, null, "LECHE EVAPORADA", "999999", null, null, null))["rows"]);
         }
 
         [Fact]

@@ -135,6 +135,8 @@ namespace belriVex.Tests
             var fila = Fila(Formas().ListarBandeja("T91", null), "PAGO T9 EDITADO");
             Assert.Equal("PRUEBA", (string)fila[3]);
             Assert.Equal("A", (string)fila[7]);
+            Formas().Create(Cabecera("2", new { FormaPagoId = id, Codigo = "T91", Nombre = "PAGO T9 EDITADO", Descripcion = "PRUEBA", Periodo = "30", TipoPeriodo = "D", Tipo = "R" }));
+            Assert.Equal("30", (string)Fila(Formas().ListarBandeja("T91", null), "PAGO T9 EDITADO")[4]);
 
             Func<bool> ofrecida = () => Programa.Json(Programa.Controlador<HomeController>().ListarFomaPago())["data"].Any(o => (string)o["Text"] == "PAGO T9 EDITADO");
             Assert.True(ofrecida());

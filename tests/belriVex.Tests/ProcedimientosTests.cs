@@ -102,6 +102,7 @@ namespace belriVex.Tests
                 var factura = new ComprobanteRepository(db).FacturaBoleta(new Dictionary<string, object> { { "ordenId", v.facturaId } }).Result;
                 Assert.Equal("F001-" + v.marca, factura.IdDocumento);
                 Assert.Equal("01", factura.TipoDocumento);
+                Assert.Matches(@"^\d{4}-\d{2}-\d{2}$", factura.FechaEmision);
                 Assert.Equal("PEN", factura.Moneda);
                 Assert.Equal("CONTADO", factura.FormaPago[0].MedioPago);
                 Assert.Equal("6", factura.Emisor.TipoDocumento);
@@ -112,6 +113,12 @@ namespace belriVex.Tests
                 Assert.All(factura.Items, x => Assert.Equal("P" + v.marca, x.CodigoItem));
                 Assert.Equal(new[] { 120000m, 180000m }, factura.Items.Select(x => x.Cantidad));
                 Assert.Equal(10800m, factura.Items[0].Impuesto);
+            }
+            using (var db = new ApplicationDbContext())
+            {
+                // An order the procedure gives no header for is an error with a message, not a null.
+                var sinCabecera = Assert.Throws<AggregateException>(() => new ComprobanteRepository(db).FacturaBoleta(new Dictionary<string, object> { { "ordenId", 0 } }).Result);
+                Assert.IsType<belriVex.Common.ExceptionHandlers>(sinCabecera.InnerException);
             }
         }
 

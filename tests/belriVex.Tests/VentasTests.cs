@@ -100,6 +100,12 @@ namespace belriVex.Tests
             Ok(Json(c.Create(edicion)));
             Assert.Equal(5m, (decimal)Json(c.ListarItem(boletas[1].OrdenId.ToString()))["data"].Single()["cell"]["Cantidad"]);
             Assert.Equal(118m, (decimal)Json(c.ListarBandeja(boletas[1].Codigo, null, null, null))["data"].Single()["cell"]["TotalPedido"]);
+
+            // A due date left empty takes the emission date.
+            var sinVencimiento = Venta("B001", 2);
+            sinVencimiento.Header = sinVencimiento.Header.Replace("\"FechaEntrega\":\"2026-12-14\"", "\"FechaEntrega\":\"\"");
+            Ok(Json(c.Create(sinVencimiento)));
+            Assert.Equal(new DateTime(2026, 12, 14), Emitidos().Last().FechaEntrega.Date);
         }
 
         [Fact]
@@ -139,6 +145,11 @@ namespace belriVex.Tests
             Assert.Equal(2, notas.Count);
             Assert.Equal(Numero(notas[0].Codigo) + 1, Numero(notas[1].Codigo));
             Assert.Equal(2, Json(c.ListarBandeja(null, null, null, null))["rows"].Count(x => notas.Any(n => n.Codigo == (string)x["cell"]["Codigo"])));
+
+            // Two lines of one product each take their own quantity off the stock.
+            decimal previo = Saldo(1201);
+            Ok(Json(c.Create(Venta("N001", 1201, "[" + Lineas(1201, 2).Trim('[', ']') + "," + Lineas(1201, 3).Trim('[', ']') + "]"))));
+            Assert.Equal(previo - 5, Saldo(1201));
         }
 
         [Fact]
@@ -151,6 +162,12 @@ namespace belriVex.Tests
             Assert.Equal("CLIENTES VARIOS", (string)Json(c.ListarBandeja(factura.Codigo, null, null, null))["rows"].Single()["cell"]["Cliente"]);
             var libro = Assert.IsType<FileContentResult>(c.ExportFactura().Result);
             Assert.Equal("PK", System.Text.Encoding.ASCII.GetString(libro.FileContents, 0, 2));
+
+            // The form's due date may be left empty: the invoice then falls due on its emission date.
+            var sinVencimiento = Venta("F001", 1);
+            sinVencimiento.Header = sinVencimiento.Header.Replace("\"FechaEntrega\":\"2026-12-14\"", "\"FechaEntrega\":\"\"");
+            Ok(Json(c.Create(sinVencimiento)));
+            Assert.Equal(new DateTime(2026, 12, 14), Emitidos().Last().FechaEntrega.Date);
         }
 
         /// <summary>Balance sales and OP invoices of a series draw from one counter: never the same number.</summary>
@@ -251,7 +268,7 @@ namespace belriVex.Tests
             Ok(grabar("OP/NotaDebito/Create", Nota("FD01", 4, emitidos[1].OrdenId, 1203)));
             emitidos = Emitidos();
             var impresos = new[] { "BoletaVenta:0:TC", "BoletaVenta:0:A4", "BoletaVenta:0:A5", "FacturaVenta:1:A4", "FacturaVenta:1:A5", "NotaVenta:2:A4", "NotaVenta:2:TC",
-                "NotaCredito:3:A4:NOTA DE CREDITO", "NotaDebito:4:A4:NOTA DE DEBITO", "VentaRapida:2:TC" };
+                "NotaCredito:3:A4:NOTA DE CREDITO", "NotaDebito:4:A4:NOTA DE DEBITO", "NotaCredito:3:TC:NOTA DE CREDITO", "NotaDebito:4:TC:NOTA DE DEBITO", "VentaRapida:2:TC" };
             foreach (var impreso in impresos)
             {
                 var p = impreso.Split(':');
