@@ -323,6 +323,8 @@ namespace belriVex.Web.Areas.AM.Controllers
                     ViewBag.IsNew = false;
                     ViewBag.Title = "Editar Cliente";
                     proveedor= _clienteService.GetById(Convert.ToInt32(ClienteId));
+                    if (!SysMaster() && proveedor.EmpresaId != GetEmpresaId())
+                        return HttpNotFound();
                     
                     proveedor.EditAction = editAction;
                     var direccion = proveedor.DistritoDTO;
@@ -547,7 +549,7 @@ namespace belriVex.Web.Areas.AM.Controllers
                         NombreDireccion = dictionary["NombreDireccion"].ToString(),
                         Referencia = dictionary["Referencia"].ToString(),
                         Fiscal = "0",
-                        DistritoId = Convert.ToInt32(headerDictionary["DistritoId"])
+                        DistritoId = Convert.ToInt32(dictionary["DistritoId"])
                     };
                     ((AuditableEntityDto)direccion).Estado = EstadoConstante.ACTIVO;
                     return direccion;

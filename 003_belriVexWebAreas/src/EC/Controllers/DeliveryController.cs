@@ -295,6 +295,7 @@ namespace belriVex.Web.Areas.EC.Controllers
                 }
                 else
                 {
+                    entidad.DeliveryDetalleId = Convert.ToInt32(toDictionary["DeliveryDetalleId"]);
                     _deliveryDetalleService.UpdateDetails(entidad);
                 }
                 jsonResultMessage.message = "grabado correctamente";
@@ -317,7 +318,7 @@ namespace belriVex.Web.Areas.EC.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {
@@ -335,7 +336,7 @@ namespace belriVex.Web.Areas.EC.Controllers
         {
             try
             {
-                return RedirectToAction("Index");
+                return RedirectToAction("Bandeja");
             }
             catch
             {

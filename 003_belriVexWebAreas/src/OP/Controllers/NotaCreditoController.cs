@@ -724,6 +724,10 @@ namespace belriVex.Web.Areas.OP.Controllers
             {
                 _pedidoDTO.FechaEntrega = Convert.ToDateTime(Header["FechaEntrega"]);
             }
+            else
+            {
+                _pedidoDTO.FechaEntrega = _pedidoDTO.FechaEmision;
+            }
             _pedidoDTO.OrdenPadreId = Convert.ToInt32(Header["OrdenPadreId"]);
             _pedidoDTO.DocumentoComercialId = Convert.ToInt32(Header["DocumentoComercialId"]);
             _pedidoDTO.MonedaId = Convert.ToInt32(Header["MonedaId"]);
@@ -908,6 +912,7 @@ namespace belriVex.Web.Areas.OP.Controllers
                                     stream = new MemoryStream(pdfBytes);
                                     break;
                                 case "A5":
+                                case "TC":
                                     pdfBytes = reporte.ReportNotaCreditoA4(Order);
                                     stream = new MemoryStream(pdfBytes);
                                     break;
@@ -920,7 +925,7 @@ namespace belriVex.Web.Areas.OP.Controllers
                         }
                     }
                 }
-                else if (!clientResult.IsSuccessStatusCode)
+                else
                 {
                     // SI NO ENCUENTRA NINGÚN ARCHIVO HACE CRECION DE UNO NUEVO
                     EntidadViewModel model = _pedidoItemService.ReporteNotaCredito(Convert.ToInt32(ordenId));
@@ -933,6 +938,7 @@ namespace belriVex.Web.Areas.OP.Controllers
                             stream = new MemoryStream(pdfBytes);
                             break;
                         case "A5":
+                        case "TC":
                             pdfBytes = report.ReportNotaCreditoA4(model);
                             stream = new MemoryStream(pdfBytes);
                             break;

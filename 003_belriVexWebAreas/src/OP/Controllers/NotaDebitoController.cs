@@ -675,6 +675,10 @@ namespace belriVex.Web.Areas.OP.Controllers
             {
                 pedido.FechaEntrega = Convert.ToDateTime(pedidoJson["FechaEntrega"]);
             }
+            else
+            {
+                pedido.FechaEntrega = pedido.FechaEmision;
+            }
 
             pedido.DocumentoComercialId = Convert.ToInt32(pedidoJson["DocumentoComercialId"]);
             pedido.MonedaId = Convert.ToInt32(pedidoJson["MonedaId"]);
@@ -862,12 +866,14 @@ namespace belriVex.Web.Areas.OP.Controllers
                                 stream = new MemoryStream(bytes);
                                 break;
                             default:
+                                bytes = report.ReportNotaDebitoA4(entityViewModel);
+                                stream = new MemoryStream(bytes);
                                 break;
                         }
                         return new FileStreamResult(stream, "application/pdf");
                     }
                 }
-                else if (!response.IsSuccessStatusCode)
+                else
                 {
                     var entityViewModel = _pedidoItemService.ReporteNotaCredito(Convert.ToInt32(ordenId));
                     var report = new ReportSharp();
@@ -883,6 +889,8 @@ namespace belriVex.Web.Areas.OP.Controllers
                             break;
 
                         default:
+                            bytes = report.ReportNotaDebitoA4(entityViewModel);
+                            stream = new MemoryStream(bytes);
                             break;
                     }
                 }
