@@ -5,7 +5,7 @@ using Its = iTextSharp.text;
 
 namespace iText.IO.Font
 {
-    /// <summary>Older names of the standard fonts (obsolete in iText 7.1, still used by ReportSharp.4).</summary>
+    /// <summary>Older names of the standard fonts (obsolete in iText 7.1, still used by ReportSharp.BoletaA4).</summary>
     public static class FontConstants
     {
         public const string TIMES_ROMAN = "Times-Roman";

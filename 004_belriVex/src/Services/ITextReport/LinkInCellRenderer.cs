@@ -1,4 +1,4 @@
-// Stands for belriVex's LinkInCellRenderer (used by ReportSharp.10, missing from the repository): an iText cell renderer
+// Stands for belriVex's LinkInCellRenderer (used by ReportSharp.CotizacionA4, missing from the repository): an iText cell renderer
 // that turns the whole area of a table cell into a link to a URL (the product page of a quotation line).
 using iText.Kernel.Pdf.Action;
 using iText.Layout.Element;
