@@ -21,8 +21,8 @@ namespace belriVex.Repositories
         {
                 var query = PredicateBuilder.True<TipoImpuesto>();           
                 // Exact match on Codigo; returns null when no row has it.
-                var Biene = _applicationDbContext.TipoImpuesto.Where(x => x.Codigo == codigo).FirstOrDefault();
-                return Biene;
+                var tipoImpuesto = _applicationDbContext.TipoImpuesto.Where(x => x.Codigo == codigo).FirstOrDefault();
+                return tipoImpuesto;
         }
 
         /// <summary>

@@ -242,8 +242,8 @@ namespace belriVex.Service
                 
                 // The mapping runs directly on the repository result. ToList below forces it
                 // before the try block ends, so mapping errors are caught and rethrown here.
-                var persmissions = Mapper.Map<IEnumerable<MovimientoAlmacenBien>, IEnumerable<MovimientoAlmacenBienDTO>>(movimientoAlmacenBienRepository.ListarOrdenItem(parameters));
-                return persmissions.ToList();
+                var movimientos = Mapper.Map<IEnumerable<MovimientoAlmacenBien>, IEnumerable<MovimientoAlmacenBienDTO>>(movimientoAlmacenBienRepository.ListarOrdenItem(parameters));
+                return movimientos.ToList();
             }
             catch (Exception ex)
             {

@@ -31,8 +31,8 @@ namespace belriVex.Services
         {
             try
             {
-                var antender = Mapper.Map<Banco>(entity);
-                bancoRepository.Insert(antender);
+                var banco = Mapper.Map<Banco>(entity);
+                bancoRepository.Insert(banco);
             }
             catch (Exception e)
             {

@@ -26,8 +26,8 @@ namespace belriVex.Services
         {
             try
             {
-                Campana hola = Mapper.Map<Campana>(entity);
-                _campanaRepository.GenerarBaja(hola);
+                Campana campana = Mapper.Map<Campana>(entity);
+                _campanaRepository.GenerarBaja(campana);
                 return entity;
             }
             catch (Exception ex)

@@ -41,15 +41,15 @@ namespace belriVex.Web.Areas.CT.Controllers
 
             try
             {
-                var gol = asientoService.ListarAsiento(ret);
+                var asientos = asientoService.ListarAsiento(ret);
 
                 int index = 1;
                 var bandejaData = new
                 {
                     page = 1,
                     pageIndex = 1,
-                    total = gol.Count(),
-                    rows = (from f in gol.AsEnumerable()
+                    total = asientos.Count(),
+                    rows = (from f in asientos.AsEnumerable()
                             select new
                             {
                                 id = index++,
@@ -80,15 +80,15 @@ namespace belriVex.Web.Areas.CT.Controllers
             try
             {
                 ret.Add("asientoId", asientoId);
-                var gol = asientoItemService.ListarAsientoItem(ret);
+                var asientoItems = asientoItemService.ListarAsientoItem(ret);
 
                 int index = 1;
                 var bandejaData = new
                 {
                     page = 1,
                     pageIndex = 1,
-                    total = gol.Count(),
-                    rows = (from f in gol.AsEnumerable()
+                    total = asientoItems.Count(),
+                    rows = (from f in asientoItems.AsEnumerable()
                             select new
                             {
                                 id = index++,

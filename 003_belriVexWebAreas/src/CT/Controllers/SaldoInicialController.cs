@@ -225,8 +225,8 @@ namespace belriVex.Web.Areas.CT.Controllers
                 Dictionary<string, object> dictionary = new Dictionary<string, object>();
                 dictionary.Add("query",query);
                 // Customer search goes through ListarProveedor, filtered by the typed text.
-                var qhar = await this.clienteService.ListarProveedor(dictionary);
-                var query1 = qhar.Select(f => new
+                var proveedores = await this.clienteService.ListarProveedor(dictionary);
+                var query1 = proveedores.Select(f => new
                 {
                     value = f.ClienteId,
                     data = $"{f.NumeroDocumento+" "+f.RazonSocial}"

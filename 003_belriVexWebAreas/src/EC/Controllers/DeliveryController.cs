@@ -52,14 +52,14 @@ namespace belriVex.Web.Areas.EC.Controllers
             try
             {
                 
-                var cola = _deliveryService.ListarDelivery(dic);
+                var deliveries = _deliveryService.ListarDelivery(dic);
                 var index = 1;
                 var obj = new
                 {
                     page = 1,
                     total = 1,
-                    records = cola.Count(),
-                    rows = (from c in cola.AsEnumerable()
+                    records = deliveries.Count(),
+                    rows = (from c in deliveries.AsEnumerable()
                             select new
                             {
                                 Id = index++,
@@ -88,14 +88,14 @@ namespace belriVex.Web.Areas.EC.Controllers
             try
             {
 
-                var cola = _deliveryDetalleService.GetAllDelivery(dic);
+                var detalles = _deliveryDetalleService.GetAllDelivery(dic);
                 var index = 1;
                 var obj = new
                 {
                     page = 1,
                     total = 1,
-                    records = cola.Count(),
-                    rows = (from c in cola.AsEnumerable()
+                    records = detalles.Count(),
+                    rows = (from c in detalles.AsEnumerable()
                             select new
                             {
                                 Id = index++,
@@ -150,8 +150,8 @@ namespace belriVex.Web.Areas.EC.Controllers
         private void ListarUbigeo()
         {
             Dictionary<string, Object> dic = new Dictionary<string, Object>();
-            var z = _deliveryService.ListarDelivery(dic);
-            ViewBag.LstDeliveryList = z.ToSelectListItem(x => x.DeliveryId.ToString(), x => x.Nombre, SelectListFirstElementType.Seleccione, string.Empty);
+            var deliveries = _deliveryService.ListarDelivery(dic);
+            ViewBag.LstDeliveryList = deliveries.ToSelectListItem(x => x.DeliveryId.ToString(), x => x.Nombre, SelectListFirstElementType.Seleccione, string.Empty);
 
 
 

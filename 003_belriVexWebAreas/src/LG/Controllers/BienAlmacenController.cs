@@ -839,8 +839,7 @@ namespace belriVex.Web.Areas.LG.Controllers
         private async Task ListarDropList(BienServicioDTO modelo)
         {
 
-            var bg = await proveedorService.ListarProveedor(Convert.ToInt32(modelo.ClienteId));
-            var proveedor = bg;
+            var proveedor = await proveedorService.ListarProveedor(Convert.ToInt32(modelo.ClienteId));
             ViewBag.ProveedorList = proveedor.ToSelectListItem(x => x.ClienteId.ToString(), x => x.NumeroDocumento + " " + x.RazonSocial, SelectListFirstElementType.Name, string.Empty);
         }
 

@@ -1180,9 +1180,9 @@ namespace belriVex.Web.Areas.OP.Controllers
 
                 EntidadViewModel entidad = cotizacionRequerimientoService.ReporteCotizacion(Convert.ToInt32(cotizacionRequerimientoId));
 
-                var ReportShapr = new Services.ITextReport.ReportSharp();
+                var reportSharp = new Services.ITextReport.ReportSharp();
 
-                abytes = ReportShapr.ReportCotizacionA4(entidad);
+                abytes = reportSharp.ReportCotizacionA4(entidad);
 
                 stream = new MemoryStream(abytes);
 

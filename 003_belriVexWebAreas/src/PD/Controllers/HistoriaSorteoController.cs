@@ -79,7 +79,7 @@ namespace belriVex.Web.Areas.PD.Controllers
                     parameters.Add("opciones", opciones);
                 }
 
-                var data_recordserd = sorteoPaymentService.ListarSorteoPayment(parameters);
+                var sorteoPayments = sorteoPaymentService.ListarSorteoPayment(parameters);
                 // Row ids run 1, 2, 3 in result order; they number rows and are not
                 // SorteoPaymentId.
                 var index = 1;
@@ -90,8 +90,8 @@ namespace belriVex.Web.Areas.PD.Controllers
                 {
                     page = 1,
                     total = 1,
-                    records = data_recordserd.Count(),
-                    rows = data_recordserd.AsEnumerable().Select(f => new
+                    records = sorteoPayments.Count(),
+                    rows = sorteoPayments.AsEnumerable().Select(f => new
                     {
                         id = index++,
                         cell = new

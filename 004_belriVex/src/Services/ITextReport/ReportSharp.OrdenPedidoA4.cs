@@ -34,7 +34,7 @@ namespace belriVex.Services.ITextReport
             // culture, so the decimal separator in the payload follows the thread culture, unlike
             // the fixed "0.00" shown in the totals table. None of the values are escaped, so a "|"
             // inside one of them would shift the later fields.
-            var qrima = documento.empresaView.NumeroDocumento + "|" +
+            var textoQr = documento.empresaView.NumeroDocumento + "|" +
                        documento.Codigo + "|" +
                        documento.IdDocumento + "|" +
                        documento.MontoImpuesto + "|" +
@@ -777,7 +777,7 @@ namespace belriVex.Services.ITextReport
 
                 // The QR image bytes come from the helper, and iText detects the image format from
                 // that data. The QR code is scaled only by the width of its cell.
-                iText.Layout.Element.Image qrCode = new iText.Layout.Element.Image(iText.IO.Image.ImageDataFactory.Create(qrCoder.GenerateQRCodeImageBinary(qrima)));
+                iText.Layout.Element.Image qrCode = new iText.Layout.Element.Image(iText.IO.Image.ImageDataFactory.Create(qrCoder.GenerateQRCodeImageBinary(textoQr)));
                 // The right border is removed here and the left border of the text cell is removed
                 // below, so the QR code and the caption sit inside one shared frame.
                 celdaFirma = new Cell(1, 2).Add(qrCode).SetBorderRight(iText.Layout.Borders.Border.NO_BORDER);
