@@ -30,7 +30,7 @@ namespace belriVex.Web.Areas.CG.Controllers
                 Dictionary<string, object> DictParam = new Dictionary<string, object>();
                 if (!string.IsNullOrEmpty(nombre)) { DictParam.Add("nombre", nombre); }
                
-                var areas = this.operacionService.ListarOperacion(DictParam);
+                var operaciones = this.operacionService.ListarOperacion(DictParam);
 
                 var index = 1;
 
@@ -38,8 +38,8 @@ namespace belriVex.Web.Areas.CG.Controllers
                 {
                     iTotalRecords = 1,
                     iTotalDisplayRecords = 1,
-                    aaData = areas.Count(),
-                    aaInformation = areas.AsEnumerable()
+                    aaData = operaciones.Count(),
+                    aaInformation = operaciones.AsEnumerable()
                     .Select(f => new object[] { index++,
                             new {
                                 operacionId = f.OperacionId,

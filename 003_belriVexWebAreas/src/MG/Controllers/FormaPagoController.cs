@@ -45,7 +45,7 @@ namespace belriVex.Web.Areas.MG.Controllers
                     parametro.Add("nombre", nombre);
                 }
 
-                var listProvedor = this.formaPagoService.ListarFormaPago(parametro);
+                var formasPago = this.formaPagoService.ListarFormaPago(parametro);
                 // Gives each row a 1-based id, so three payment methods get i = 1, 2, 3.
                 var count = 1;
                 // The whole list is sent as one page, so page and total stay at 1 and records
@@ -54,8 +54,8 @@ namespace belriVex.Web.Areas.MG.Controllers
                 {
                     page = 1,
                     total = 1,
-                    records = listProvedor.Count(),
-                    rows = listProvedor.AsEnumerable().Select(f => new
+                    records = formasPago.Count(),
+                    rows = formasPago.AsEnumerable().Select(f => new
                     {
                         i = count++,
                         cell = new object[]

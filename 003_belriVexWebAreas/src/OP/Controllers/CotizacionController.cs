@@ -1121,10 +1121,10 @@ namespace belriVex.Web.Areas.OP.Controllers
                     { "impuestoId", impuestoId }
                 };
 
-                ImpuestoDTO operacionDTO = _impuestoService.GetImpuesto(filters);
+                ImpuestoDTO impuestoDTO = _impuestoService.GetImpuesto(filters);
                 resultMessage.data = new
                 {
-                    FlagImpuesto = operacionDTO.Codigo.Trim()
+                    FlagImpuesto = impuestoDTO.Codigo.Trim()
                 };
             }
             catch (Exception ex)

@@ -1030,13 +1030,13 @@ namespace belriVex.Web.Areas.OP.Controllers
                 Dictionary<string, object> parametros = new Dictionary<string, object>();
 
                 var result = marcaService.ListarMarca(parametros);
-                var desencriptar = result.AsEnumerable().Select(x => new SelectListItem
+                var marcas = result.AsEnumerable().Select(x => new SelectListItem
                 {
                     Value = x.MarcaId.ToString(),
                     Text = x.Nombre
                 });
 
-                jsonResultMessage.data = desencriptar;
+                jsonResultMessage.data = marcas;
 
                 return Json(jsonResultMessage, JsonRequestBehavior.AllowGet);
             }

@@ -527,8 +527,8 @@ namespace belriVex.Web.Areas.OP.Controllers
 
             #region Tipo Precio
 
-            var preciCostoList = tipoPrecioService.SearchFor(parameters).Cast<TipoPrecioDTO>().ToList();
-            ViewBag.TipoPrecioList = WebHelper.ToSelectListItem(preciCostoList, (TipoPrecioDTO x) => x.TipoPrecioId.ToString(), (TipoPrecioDTO x) => x.Nombre, SelectListFirstElementType.Todos, string.Empty, false);
+            var tipoPrecioList = tipoPrecioService.SearchFor(parameters).Cast<TipoPrecioDTO>().ToList();
+            ViewBag.TipoPrecioList = WebHelper.ToSelectListItem(tipoPrecioList, (TipoPrecioDTO x) => x.TipoPrecioId.ToString(), (TipoPrecioDTO x) => x.Nombre, SelectListFirstElementType.Todos, string.Empty, false);
 
             #endregion
 

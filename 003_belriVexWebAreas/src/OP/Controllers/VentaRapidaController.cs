@@ -933,8 +933,8 @@ namespace belriVex.Web.Areas.OP.Controllers
 
                 };
 
-                var currentContact = await awsAzureService.FileDownloadAsync(data);
-                var imgData = currentContact.File;
+                var archivo = await awsAzureService.FileDownloadAsync(data);
+                var imgData = archivo.File;
                 Stream stream = new MemoryStream(imgData);
                 Foto_inicio = new FileStreamResult(stream, "application/octet-stream");
 
