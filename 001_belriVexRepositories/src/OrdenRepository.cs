@@ -787,9 +787,6 @@ namespace belriVex.Repositories
                     var impuestoMod = _applicationDbContext.Impuesto.Where(x => x.ImpuestoId == orden.ImpuestoId).First();
                     var impuesto = _applicationDbContext.ParametroSistema.Single(x => x.Codigo.Trim() == "0001");
                     var parametro = _applicationDbContext.ParametroSistema.Single(x => x.Codigo.Trim() == "0004");
-                    // The rate as a fraction, for example 18 becomes 0.18. The value is computed
-                    // but not applied below.
-                    var impuWebParm = Convert.ToDecimal(impuesto.ValorNumerico) / 100;
                     foreach (var item in lstBienServicio)
                     {
                         var bienAlmacenRow = _applicationDbContext.BienAlmacen
