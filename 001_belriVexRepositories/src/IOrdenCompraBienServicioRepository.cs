@@ -9,7 +9,7 @@ namespace belriVex.Repositories
     {
         OrdenCompraBienServicio DeleteItem(int id);
         IEnumerable<OrdenCompraBienServicio> ListarOrdenCompra(Dictionary<string, object> parameters);
-        IEnumerable<OrdenCompraBienServicio> ReporteOrdeCompra(int ordenCompraId);
+        IEnumerable<OrdenCompraBienServicio> ReporteOrdenCompraConDireccion(int ordenCompraId);
         IEnumerable<OrdenCompraBienServicio> ReporteOrdenCompra(int ordenCompraId);
     }
 }

@@ -88,7 +88,7 @@ namespace belriVex.Repositories
         /// Unlike ReporteOrdenCompra, this takes unit and tax from the line itself and includes the
         /// customer address.
         /// </summary>
-        public IEnumerable<OrdenCompraBienServicio> ReporteOrdeCompra(int ordenCompraId)
+        public IEnumerable<OrdenCompraBienServicio> ReporteOrdenCompraConDireccion(int ordenCompraId)
         {
            // This predicate is never applied; filtering uses the order id below.
            var query = PredicateBuilder.True<OrdenCompraBienServicio>();

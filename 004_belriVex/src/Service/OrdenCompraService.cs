@@ -419,7 +419,7 @@ namespace belriVex.Service
             {
                 EntidadViewModel resultado = new EntidadViewModel();
 
-                var listado = ordenCompraBienServicioRepository.ReporteOrdeCompra(ordenCompraId);
+                var listado = ordenCompraBienServicioRepository.ReporteOrdenCompraConDireccion(ordenCompraId);
 
                 // First throws when the order has no item lines, so an order with zero lines
                 // cannot be printed.
