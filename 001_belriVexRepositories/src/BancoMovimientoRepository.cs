@@ -118,8 +118,16 @@ namespace belriVex.Repositories
                     _applicationDbContext.BancoMovimiento.Where(x => x.BancoMovimientoId == bancoMovimiento.BancoMovimientoId).ToList().ForEach(
                         d =>
                         {
-                            // This is a soft delete: the row stays with Estado "I", and no account
-                            // balance is reversed.
+                            // This is a soft delete: the row stays with Estado "I", and an active
+                            // movement's amount is taken back out of the account balances.
+                            if (d.Estado == "A")
+                            {
+                                var codigo = _applicationDbContext.TipoMovimiento.Where(c => c.TipoMovimientoId == d.TipoMovimientoId).First().Codigo;
+                                var cuenta = _applicationDbContext.CuentaBanco.Where(c => c.CuentaBancoId == d.CuentaBancoId).First();
+                                var monto = codigo.Equals("IG") ? d.Monto : codigo.Equals("SL") ? -d.Monto : 0;
+                                cuenta.SaldoActual -= monto;
+                                cuenta.SaldoDisponible -= monto;
+                            }
                             d.Estado = "I";
                         }
                     );

@@ -185,6 +185,9 @@ namespace belriVex.Tests
             Assert.Equal(30m, (decimal)cargo[10]);
             Assert.True((bool)Mensaje(Programa.Controlador<CuentaBancariaController>().EliminarMovimiento((string)cargo[0]))["success"]);
             Assert.Equal("T14 1", (string)Filas(Programa.Controlador<CuentaBancariaController>().ListarMoviento(cuentaId, null, null)).Single()[11]);
+            // The deleted outflow gives its amount back to the balances.
+            saldos = Mensaje(Programa.Controlador<CuentaBancariaController>().GetCuenta(cuentaId))["data"];
+            Assert.Equal(new[] { 100m, 100m }, new[] { (decimal)saldos["SaldoActual"], (decimal)saldos["SaldoDisponible"] });
 
             // An opening balance is taken in once, with the account's first movement, whatever its type.
             var inicial = JObject.FromObject(CuentaBanco(0, "T14-INI", "ASESOR"));
