@@ -42,6 +42,37 @@ namespace belriVex.Repositories
             return asiento;
 
         }
+
+        /// <summary>
+        /// Saves an edited entry: its header fields are copied onto the stored row and the posted
+        /// lines replace the stored ones, in one transaction.
+        /// </summary>
+        public override void Update(Asiento asiento)
+        {
+            using (var transaction = _applicationDbContext.Database.BeginTransaction())
+            {
+                try
+                {
+                    var guardado = _applicationDbContext.Asiento.First(x => x.AsientoId == asiento.AsientoId);
+                    guardado.ClienteId = asiento.ClienteId;
+                    guardado.FechaEmision = asiento.FechaEmision;
+                    guardado.Descripcion = asiento.Descripcion;
+                    _applicationDbContext.AsientoItem.RemoveRange(_applicationDbContext.AsientoItem.Where(x => x.AsientoId == asiento.AsientoId));
+                    foreach (var item in asiento.AsientoItem)
+                    {
+                        item.AsientoId = asiento.AsientoId;
+                    }
+                    _applicationDbContext.AsientoItem.AddRange(asiento.AsientoItem);
+                    _applicationDbContext.SaveChanges();
+                    transaction.Commit();
+                }
+                catch (Exception ex)
+                {
+                    transaction.Rollback();
+                    throw ex;
+                }
+            }
+        }
         #endregion
 
         #region Queries

@@ -43,6 +43,37 @@ namespace belriVex.Repositories
         }
 
         /// <summary>
+        /// Saves an edited balance: its header fields are copied onto the stored row and the posted
+        /// lines replace the stored ones, in one transaction.
+        /// </summary>
+        public override void Update(Saldo saldo)
+        {
+            using (var transaction = this._applicationDbContext.Database.BeginTransaction())
+            {
+                try
+                {
+                    var guardado = this._applicationDbContext.Saldo.First(x => x.SaldoId == saldo.SaldoId);
+                    guardado.ClienteId = saldo.ClienteId;
+                    guardado.FechaEmision = saldo.FechaEmision;
+                    guardado.Descripcion = saldo.Descripcion;
+                    this._applicationDbContext.SaldoItem.RemoveRange(this._applicationDbContext.SaldoItem.Where(x => x.SaldoId == saldo.SaldoId));
+                    foreach (var item in saldo.SaldoItem)
+                    {
+                        item.SaldoId = saldo.SaldoId;
+                    }
+                    this._applicationDbContext.SaldoItem.AddRange(saldo.SaldoItem);
+                    this._applicationDbContext.SaveChanges();
+                    transaction.Commit();
+                }
+                catch (System.Exception ex)
+                {
+                    transaction.Rollback();
+                    throw ex;
+                }
+            }
+        }
+
+        /// <summary>
         /// First throws InvalidOperationException when no balance has this id, instead of returning
         /// null.
         /// </summary>

@@ -228,10 +228,18 @@ namespace belriVex.Tests
             var lineas = Filas(Programa.Controlador<SaldoInicialController>().ListarItem((string)saldo[0]));
             Assert.Equal(700m, (decimal)lineas.Single(l => (string)l[2] == "50")[4]);
             Assert.Equal(700m, (decimal)lineas.Single(l => (string)l[2] == "1011")[5]);
+
+            // Saving the opened balance changes it in place, with the lines posted.
+            Assert.True((bool)Mensaje(Programa.Controlador<SaldoInicialController>().Create(Cabecera("2", new { SaldoId = (string)saldo[0], ClienteId = "1201", FechaEmision = "2026-01-03", Descripcion = "SALDO T14 EDITADO" },
+                new[] { Linea("Saldo", 1402, 800, "0"), Linea("Saldo", 1408, 0, "800") })))["success"]);
+            Assert.Null(Fila(Programa.Controlador<SaldoInicialController>().ListarBandeja(), "SALDO T14"));
+            Assert.Equal((string)saldo[0], (string)Fila(Programa.Controlador<SaldoInicialController>().ListarBandeja(), "SALDO T14 EDITADO")[0]);
+            lineas = Filas(Programa.Controlador<SaldoInicialController>().ListarItem((string)saldo[0]));
+            Assert.Equal(new[] { 800m, 800m }, new[] { (decimal)lineas.Single(l => (string)l[2] == "1011")[5], (decimal)lineas.Single(l => (string)l[2] == "50")[4] });
         }
 
         [Fact]
-        public async Task JournalEntriesAreSavedWithTheirLinesAndOpenForViewing()
+        public async Task JournalEntriesAreSavedWithTheirLinesAndEditedInPlace()
         {
             Assert.Contains(Mensaje(await Programa.Controlador<AsientoDiarioController>().GetCliente("20512345678"))["data"], c => (int)c["altKey"] == 1501);
             Programa.Controlador<AsientoDiarioController>().Create(Cabecera("1", new { ClienteId = "1501", FechaEmision = Hoy, Descripcion = "ASIENTO T14" },
@@ -242,6 +250,13 @@ namespace belriVex.Tests
             Assert.Equal(118m, lineas.Sum(l => (decimal)l[5]));
             var vista = Assert.IsType<PartialViewResult>(Programa.Controlador<AsientoDiarioController>().Create("2", (string)asiento[0]));
             Assert.Equal("20512345678", Assert.IsType<AsientoDTO>(vista.Model).ClienteDTO.NumeroDocumento);
+
+            // Saving the opened entry changes it in place, with the lines posted.
+            Assert.True((bool)Mensaje(Programa.Controlador<AsientoDiarioController>().Create(Cabecera("2", new { AsientoId = (string)asiento[0], ClienteId = "1501", FechaEmision = Hoy, Descripcion = "ASIENTO T14 EDITADO" },
+                new[] { Linea("Asiento", 1402, 50, "0"), Linea("Asiento", 1409, 0, "50") })))["success"]);
+            Assert.Null(Fila(Programa.Controlador<AsientoDiarioController>().ListarBandeja(), "ASIENTO T14"));
+            Assert.Equal((string)asiento[0], (string)Fila(Programa.Controlador<AsientoDiarioController>().ListarBandeja(), "ASIENTO T14 EDITADO")[0]);
+            Assert.Equal(50m, Filas(Programa.Controlador<AsientoDiarioController>().ListarItem((string)asiento[0])).Sum(l => (decimal)l[6]));
         }
 
         [Fact]

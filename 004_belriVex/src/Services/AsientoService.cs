@@ -90,9 +90,14 @@ namespace belriVex.Services
             throw new NotImplementedException();
         }
 
+        /// <summary>
+        /// Saves an edited entry with its lines, mapped as CreateAsiento maps them.
+        /// </summary>
         public void Update(AsientoDTO entity)
         {
-            throw new NotImplementedException();
+            Asiento asientoEntity = Mapper.Map<Asiento>(entity);
+            asientoEntity.AsientoItem = Mapper.Map<List<AsientoItemDTO>, List<AsientoItem>>(entity.asientoItemDTOs);
+            this.asientoRepository.Update(asientoEntity);
         }
     }
 }

@@ -14,7 +14,7 @@ using belriVex.Services;
 namespace belriVex.Services
 {
     /// <summary>
-    /// Balances are created together with their item lines; Insert, SearchFor and Update throw
+    /// Balances are created and edited together with their item lines; Insert and SearchFor throw
     /// NotImplementedException.
     /// </summary>
     public class SaldoService : IServiceBase<SaldoDTO>, ISaldoService
@@ -88,9 +88,14 @@ namespace belriVex.Services
             throw new NotImplementedException();
         }
 
+        /// <summary>
+        /// Saves an edited balance with its lines, mapped as CreateSaldo maps them.
+        /// </summary>
         public void Update(SaldoDTO entity)
         {
-            throw new NotImplementedException();
+            Saldo saldo = Mapper.Map<Saldo>(entity);
+            saldo.SaldoItem = Mapper.Map<List<SaldoItemDTO>, List<SaldoItem>>(entity.saldoItemDTOs);
+            this.saldoRepository.Update(saldo);
         }
     }
 }

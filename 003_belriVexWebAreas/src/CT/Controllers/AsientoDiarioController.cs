@@ -154,6 +154,12 @@ namespace belriVex.Web.Areas.CT.Controllers
                 var asiento = GetAsientoDTO(collection);
                 asiento.asientoItemDTOs = ListAsientoItem(collection);
 
+                if (collection.EditAction == EditAction.editar)
+                {
+                    asientoService.Update(asiento);
+                    ret.message = "Asiento actualizado correctamente";
+                    return Json(ret);
+                }
                 asientoService.CreateAsiento(asiento);
                 ret.message = "Asiento creado correctamente";
                 return Json(ret);
@@ -168,6 +174,10 @@ namespace belriVex.Web.Areas.CT.Controllers
             Dictionary<string, string> ret = WebHelper.JsonToDictionary(collection.Header);
             AsientoDTO asientoDTO = new AsientoDTO();
 
+            if (collection.EditAction == EditAction.editar)
+            {
+                asientoDTO.AsientoId = Convert.ToInt32(ret["AsientoId"]);
+            }
             asientoDTO.ClienteId = Convert.ToInt32(ret["ClienteId"]);
             asientoDTO.FechaEmision = Convert.ToDateTime(ret["FechaEmision"]);
             asientoDTO.Descripcion = Convert.ToString(ret["Descripcion"]);

@@ -161,7 +161,13 @@ namespace belriVex.Web.Areas.CT.Controllers
                 // request with nothing written.
                 SaldoDTO saldoDTO = GetSaldoDTO(collection);
                 saldoDTO.saldoItemDTOs= ListSaldoItem(collection);
-                // Both edit and create post here, and this always calls CreateSaldo.
+                // Both edit and create post here; an edit saves over the stored balance.
+                if (collection.EditAction == "2")
+                {
+                    saldoService.Update(saldoDTO);
+                    jsonResultMessage.message = "Saldo actualizado correctamente";
+                    return Json(jsonResultMessage);
+                }
                 saldoService.CreateSaldo(saldoDTO);
                 jsonResultMessage.message = "Saldo creado correctamente";
                 return Json(jsonResultMessage);
@@ -183,6 +189,10 @@ namespace belriVex.Web.Areas.CT.Controllers
         {
             Dictionary<string, string> header = WebHelper.JsonToDictionary(collection.Header);
             SaldoDTO saldoDTO = new SaldoDTO();
+            if (collection.EditAction == "2")
+            {
+                saldoDTO.SaldoId = Convert.ToInt32(header["SaldoId"]);
+            }
             saldoDTO.ClienteId = Convert.ToInt32(header["ClienteId"]);
             saldoDTO.FechaEmision = Convert.ToDateTime(header["FechaEmision"]);
             saldoDTO.Descripcion = Convert.ToString(header["Descripcion"]);
