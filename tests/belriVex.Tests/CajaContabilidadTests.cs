@@ -98,6 +98,9 @@ namespace belriVex.Tests
 
             var archivo = Assert.IsType<FileContentResult>(await Programa.Controlador<MovimientoCajaController>(Cajero).ExportMovcaja(null, null));
             Assert.Equal("PK", System.Text.Encoding.ASCII.GetString(archivo.FileContents, 0, 2));
+            // A range with no movements still exports, under the user's company.
+            var vacio = Assert.IsType<FileContentResult>(await Programa.Controlador<MovimientoCajaController>(Cajero).ExportMovcaja("2001-01-01", "2001-01-01"));
+            Assert.Equal("BELRIVEX DEMO S.A.C.", new NPOI.XSSF.UserModel.XSSFWorkbook(new System.IO.MemoryStream(vacio.FileContents)).GetSheetAt(0).GetRow(0).GetCell(0).StringCellValue);
         }
 
         [Fact]

@@ -25,12 +25,14 @@ namespace belriVex.Services
         private readonly ICajaChicaMovimientoRepository cajaChicaMovimientoRepository;
         private static Logger logger = LogManager.GetCurrentClassLogger();
         private readonly IAwsAzureService _awsS3Service;
+        private readonly IEmpresaRepository empresaRepository;
 
         public CajaChicaMovimientoService(ICajaChicaMovimientoRepository cajaChicaMovimientoRepository,
-            IAwsAzureService awsAzureService)
+            IAwsAzureService awsAzureService, IEmpresaRepository empresaRepository)
         {
             this.cajaChicaMovimientoRepository = cajaChicaMovimientoRepository;
             _awsS3Service = awsAzureService;
+            this.empresaRepository = empresaRepository;
         }
 
         /// <summary>
@@ -67,8 +69,8 @@ namespace belriVex.Services
         }
 
         /// <summary>
-        /// The company header comes from the first movement. First() throws when the filter matches
-        /// nothing, so an empty result cannot be exported.
+        /// The company header comes from the first movement, or from the user's company (empresaId)
+        /// when the filter matches nothing, so an empty result exports the header and zero totals.
         /// </summary>
         public async Task<byte[]> ExportMovcaja(Dictionary<string, object> parameters)
         {
@@ -76,7 +78,7 @@ namespace belriVex.Services
             {
                 byte[] bytes = null;
                 var cajachicamovimientos = await cajaChicaMovimientoRepository.ListarmovCajaChica(parameters);
-                var empresa = cajachicamovimientos.First().CajaChica.Sucursal.Empresa;
+                var empresa = cajachicamovimientos.FirstOrDefault()?.CajaChica.Sucursal.Empresa ?? empresaRepository.GetById(Convert.ToInt32(parameters["empresaId"]));
                 IWorkbook wb = new XSSFWorkbook();
                 ISheet excelSheet = wb.CreateSheet("CajaChica");
 
