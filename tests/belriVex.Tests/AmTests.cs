@@ -248,6 +248,14 @@ namespace belriVex.Tests
             var enviada = JObject.Parse(File.ReadAllText(Path.Combine(Raiz(), ".run", "servicios", "empresas", "20455703817.json")));
             Assert.Equal("054200301", (string)enviada["Telefono"]);
             Assert.Equal("150101", (string)enviada["Ubigeo"]);
+
+            // A company the gateway refuses is not saved, and the answer says why.
+            header["EmpresaId"] = "";
+            header["NumeroRuc"] = "20455703818";
+            var rechazo = Programa.Json(await Empresas().Create(Json("1", header), null, null));
+            Assert.False((bool)rechazo["success"]);
+            Assert.Contains("RUC", (string)rechazo["message"]);
+            Assert.Empty(Filas(Empresas().ListarBandeja(null, null, "20455703818", null)));
         }
 
         [Fact]

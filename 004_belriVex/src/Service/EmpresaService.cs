@@ -260,8 +260,13 @@ namespace belriVex.Service
             var response = client.Execute(request);
 
             // If the content is not valid JSON, DeserializeObject throws, and the exception
-            // propagates to CreateEmpresa or UpdateEmpresa.
+            // propagates to CreateEmpresa or UpdateEmpresa. So does an unreachable API, an error
+            // status or a body that reports failure.
             var routes = JsonConvert.DeserializeObject<ServiceResult>(response.Content);
+            if (!response.IsSuccessful || routes == null || !routes.success)
+            {
+                throw new belriVex.Common.ExceptionHandlers(routes?.error ?? response.ErrorMessage ?? response.StatusDescription);
+            }
         }
 
         public void InsertEmpresa(belriVex.Transport.API.EmpresaDto empresa)
