@@ -125,6 +125,7 @@ namespace belriVex.Tests
             var detalle = Json(c.ListarDelivery())["rows"].Select(r => r["cell"]).First(r => (int)r[1] == deliveryId);
             Assert.Equal("MIRAFLORES", (string)detalle[5]);
             Assert.Equal(12m, (decimal)detalle[6]);
+            Assert.Equal(12m, ((belriVex.Transport.DeliveryDetalleDto)((PartialViewResult)c.Details("2", (string)detalle[0])).Model).CostoEnvio);
             Ok(Json(Programa.Controlador<DeliveryController>().CreateDetails(Cabecera("2", new { DeliveryDetalleId = (int)detalle[0], DeliveryId = deliveryId, DistritoId = 2, CostoEnvio = "14" }))));
             Assert.Equal(14m, (decimal)Json(Programa.Controlador<DeliveryController>().ListarDelivery())["rows"].Select(r => r["cell"]).Single(r => (int)r[1] == deliveryId)[6]);
             Assert.False((bool)Json(c.CreateDetails(Cabecera("1", new { DeliveryId = deliveryId, DistritoId = "", CostoEnvio = "12" })))["success"]);

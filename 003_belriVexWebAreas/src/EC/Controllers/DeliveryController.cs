@@ -141,6 +141,10 @@ namespace belriVex.Web.Areas.EC.Controllers
         public ActionResult Details(string editAction, string detailsId)
         {
             DeliveryDetalleDto entidad = new DeliveryDetalleDto();
+            if (editAction == "2")
+            {
+                entidad = _deliveryDetalleService.GetAllDelivery(new Dictionary<string, object>()).First(x => x.DeliveryDetalleId == Convert.ToInt32(detailsId));
+            }
           
             ListarUbigeo();
 
