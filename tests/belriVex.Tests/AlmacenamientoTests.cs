@@ -36,6 +36,7 @@ namespace belriVex.Tests
 
             var descarga = await servicio.FileDownloadAsync(new AwsFileUpload { NroDocumento = ruc, Filename = nombre, Ruta = RutasDocumento.ARCHIVOS });
             Assert.Equal(contenido, descarga.File);
+            Assert.Equal(contenido, await servicio.AmazonS3DownloadAsync(new AwsFileUpload { NroDocumento = ruc, Filename = nombre, Ruta = RutasDocumento.ARCHIVOS }));
         }
     }
 }

@@ -349,8 +349,8 @@ namespace belriVex.Services
         }
 
         /// <summary>
-        /// Does not check the provider setting; online companies are always read from S3. Offline
-        /// reads always use the company's NumeroRuc folder and ignore RutaGeneral.
+        /// Reads from where AmazonS3UploadAsync stored the file: S3 or Azure for online companies,
+        /// as the provider setting says, and otherwise the local folder RutaGeneral picks.
         /// </summary>
         public async Task<byte[]> AmazonS3DownloadAsync(AwsFileUpload upload)
         {
@@ -363,7 +363,7 @@ namespace belriVex.Services
                 if (empresa == null)
                     empresa = new Empresa { Online = false };
 
-                if (empresa.Online)
+                if (empresa.Online && _buketCloud == "AWS")
                 {
                     var _credentials = new BasicAWSCredentials(_accessKey, _secretKey);
                     var _bucketName = _buketName + '/' + upload.Ruta;
@@ -391,9 +391,14 @@ namespace belriVex.Services
                         _file = ms.ToArray();
                     }
                 }
+                else if (empresa.Online)
+                {
+                    BlobClient blobClient = _blobServiceClient.GetBlobContainerClient(_container).GetBlobClient(upload.Filename);
+                    _file = (await blobClient.DownloadAsync()).Value.Content.ReadAllBytes();
+                }
                 else
                 {
-                    string dirNameEmpresa = _buketFileUpload + "\\" + empresa.NumeroRuc;
+                    string dirNameEmpresa = upload.RutaGeneral == true ? _buketFileUpload + "\\" : _buketFileUpload + "\\" + empresa.NumeroRuc;
                     string pathToSave = ObtenerRutaArchivo(dirNameEmpresa, upload.Ruta, upload.Filename);
                     // Throws if the local file is missing, whereas AmazonS3Download returns null
                     // in that case.
