@@ -552,7 +552,7 @@ namespace belriVex.Services.Mappers
             };
             guiaElectronica.DocumentoRelacionado = new DocumentoRelacionado
             {
-                NroDocumento = "F001-000029",
+                NroDocumento = guia.NroDocumento,
                 TipoDocumento = "01"
             };
             // The departure and arrival districts are separate properties of the guide. Both must
