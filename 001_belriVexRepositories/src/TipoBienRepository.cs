@@ -43,7 +43,8 @@ namespace belriVex.Repositories
 
         public TipoBien GetTipoBien(string codigo)
         {
-            return _DbSet.Where(x => x.TipoBienId == 0).First();
+            int tipoBienId = System.Convert.ToInt32(codigo);
+            return _DbSet.Where(x => x.TipoBienId == tipoBienId).First();
         }
     }
 }
