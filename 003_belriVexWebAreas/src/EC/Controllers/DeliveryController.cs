@@ -143,7 +143,8 @@ namespace belriVex.Web.Areas.EC.Controllers
             DeliveryDetalleDto entidad = new DeliveryDetalleDto();
             if (editAction == "2")
             {
-                entidad = _deliveryDetalleService.GetAllDelivery(new Dictionary<string, object>()).First(x => x.DeliveryDetalleId == Convert.ToInt32(detailsId));
+                int deliveryDetalleId = Convert.ToInt32(detailsId);
+                entidad = _deliveryDetalleService.GetAllDelivery(new Dictionary<string, object>()).First(x => x.DeliveryDetalleId == deliveryDetalleId);
             }
           
             ListarUbigeo();
